@@ -1,0 +1,27 @@
+public enum AchievementType
+{
+    STORY_LEVEL_COMPLETED = 0,
+    MATCHES_PLAYED = 1,
+    AVATARS_CREATED = 2,
+    SMASH_COUNT = 3,
+    BLOCK_COUNT = 4,
+    QUICKEST_GAME = 5,
+    LONGEST_TOURNAMENT = 6,
+    EZ_GAME = 7,
+    TOO_LONG = 8,
+    A_REAL_PARTY = 9,
+    HOOKED = 10,
+    COMPLETE_STORY = 11,
+
+    //Extra Achievements
+    COMEBACK = 12,
+    FRIENDS = 13,
+    FALSE_FRIENDS = 14,
+    CRAZY_PARTY = 15,
+    CHICKEN_BALL = 16,
+    BOMBASTIC = 17,
+    STRICT_REFEREE = 18,
+    BAD_SHAPE = 19,
+    COOL_AND_COOL = 20,
+    HAVING_A_BLAST = 21
+}

@@ -1,0 +1,8 @@
+public class AvatarsConverter
+{
+
+	public AvatarsConverter() : base()
+	{
+
+	}
+}

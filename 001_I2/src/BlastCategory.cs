@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BlastCategory : MonoBehaviour
+{
+    public eSuperBlastElement m_SuperBlastElement;
+}

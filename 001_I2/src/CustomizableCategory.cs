@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CustomizableCategory : MonoBehaviour
+{
+    public CustomizableCategoriesEnum category;
+}

@@ -1,0 +1,6 @@
+public interface ITopButtonReceiver
+{
+    void OnAssetsPressed();
+    void OnModifiersPressed();
+    void OnColorsPressed();
+}

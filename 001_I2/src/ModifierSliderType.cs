@@ -1,0 +1,7 @@
+public enum ModifierSliderType
+{
+    Move,
+    Separate,
+    Rotate,
+    Scale
+}

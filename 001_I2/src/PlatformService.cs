@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PlatformService
+{
+	public static PlatformManager<XboxOneManager> Current
+	{
+		get { 
+			return null;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SwitchJapaneseLogo : MonoBehaviour
+{
+	void Awake()
+	{
+		gameObject.SetActive(false);
+	}
+}

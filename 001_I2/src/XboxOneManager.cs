@@ -1,0 +1,7 @@
+using System;
+using Object = UnityEngine.Object;
+
+public class XboxOneManager : SceneSingleton<UnityEngine.MonoBehaviour>
+{
+
+}
