@@ -1,0 +1,9 @@
+// Stand-in for Steamworks.NET's UserStatsReceived_t.
+namespace Steamworks
+{
+	public struct UserStatsReceived_t
+	{
+		public ulong m_nGameID;
+		public EResult m_eResult;
+	}
+}

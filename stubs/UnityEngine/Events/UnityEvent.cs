@@ -1,0 +1,42 @@
+// Stand-in for Unity's UnityEngine.Events: runtime listeners added and removed by delegate, called in order.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public abstract class UnityEventBase
+	{
+		public abstract void RemoveAllListeners();
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		readonly List<UnityAction> m_aoListeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) { m_aoListeners.Add(call); }
+		public void RemoveListener(UnityAction call) { m_aoListeners.Remove(call); }
+		public override void RemoveAllListeners() { m_aoListeners.Clear(); }
+
+		public void Invoke()
+		{
+			foreach (UnityAction a in m_aoListeners.ToArray()) a();
+		}
+	}
+
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		readonly List<UnityAction<T0>> m_aoListeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { m_aoListeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { m_aoListeners.Remove(call); }
+		public override void RemoveAllListeners() { m_aoListeners.Clear(); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> a in m_aoListeners.ToArray()) a(arg0);
+		}
+	}
+}

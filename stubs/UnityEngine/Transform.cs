@@ -1,0 +1,185 @@
+// Stand-in for Unity's UnityEngine.Transform: the hierarchy (parent, ordered children, Find by name or
+// path) and local position, rotation and scale, from which the world values are derived.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		Transform m_oParent;
+		internal readonly List<Transform> Children = new List<Transform>();
+
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		internal void CopyFrom(Transform o)
+		{
+			localPosition = o.localPosition;
+			localRotation = o.localRotation;
+			localScale = o.localScale;
+			m_oParent = o.m_oParent;
+			if (m_oParent != null) m_oParent.Children[m_oParent.Children.IndexOf(o)] = this;
+			Children.AddRange(o.Children);
+			foreach (Transform c in Children) c.m_oParent = this;
+		}
+
+		public Transform parent
+		{
+			get { return m_oParent; }
+			set { SetParent(value, true); }
+		}
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (ReferenceEquals(p, m_oParent)) return;
+			bool bWasActive = gameObject.activeInHierarchy;
+			Vector3 vPos = position;
+			Quaternion qRot = rotation;
+			Vector3 vScale = lossyScale;
+			if (m_oParent != null) m_oParent.Children.Remove(this);
+			m_oParent = p;
+			if (p != null)
+			{
+				p.Children.Add(this);
+				gameObject.MoveToScene(p.gameObject.scene);
+			}
+			if (worldPositionStays)
+			{
+				position = vPos;
+				rotation = qRot;
+				Vector3 vParentScale = p != null ? p.lossyScale : Vector3.one;
+				localScale = new Vector3(Div(vScale.x, vParentScale.x), Div(vScale.y, vParentScale.y), Div(vScale.z, vParentScale.z));
+			}
+			EngineHost.HierarchyActiveChanged(gameObject, bWasActive);
+		}
+
+		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+		public Transform root
+		{
+			get { Transform t = this; while (t.m_oParent != null) t = t.m_oParent; return t; }
+		}
+
+		public int childCount { get { return Children.Count; } }
+		public Transform GetChild(int index) { return Children[index]; }
+		public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
+
+		public int GetSiblingIndex() { return m_oParent == null ? 0 : m_oParent.Children.IndexOf(this); }
+
+		public void SetSiblingIndex(int index)
+		{
+			if (m_oParent == null) return;
+			m_oParent.Children.Remove(this);
+			m_oParent.Children.Insert(Mathf.Clamp(index, 0, m_oParent.Children.Count), this);
+		}
+
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+		public bool IsChildOf(Transform p)
+		{
+			for (Transform t = this; t != null; t = t.m_oParent) if (t == p) return true;
+			return false;
+		}
+
+		/// <summary>Finds a direct child by name, or a descendant by a "a/b/c" path.</summary>
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string sPart in n.Split('/'))
+			{
+				Transform oFound = null;
+				foreach (Transform c in t.Children)
+				{
+					if (c.name == sPart) { oFound = c; break; }
+				}
+				if (oFound == null) return null;
+				t = oFound;
+			}
+			return t;
+		}
+
+		public Vector3 position
+		{
+			get { return m_oParent == null ? localPosition : m_oParent.TransformPoint(localPosition); }
+			set { localPosition = m_oParent == null ? value : m_oParent.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return m_oParent == null ? localRotation : m_oParent.rotation * localRotation; }
+			set { localRotation = m_oParent == null ? value : Quaternion.Inverse(m_oParent.rotation) * value; }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return m_oParent == null ? localScale : Vector3.Scale(m_oParent.lossyScale, localScale); }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+			set { rotation = Quaternion.LookRotation(value); }
+		}
+
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+			Vector3 s = lossyScale;
+			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
+		}
+
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+		public void Translate(Vector3 v) { position += rotation * v; }
+		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 d = worldPosition - position;
+			if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform c in Children.ToArray()) c.SetParent(null);
+		}
+	}
+
+	/// <summary>Stand-in for Unity's RectTransform: a Transform of a UI element.</summary>
+	public class RectTransform : Transform
+	{
+		public Vector2 anchoredPosition;
+		public Vector2 sizeDelta;
+		public Vector2 anchorMin;
+		public Vector2 anchorMax;
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+	}
+}
