@@ -40,7 +40,7 @@ public class ActionPlayerAnimationController : ActionPlayerBase
 		{
 			if (UnityUtils.isNullOrEmpty(m_aoAnimationEntries[i].m_sFrom) || m_aoAnimationEntries[i].m_sFrom == m_sCurrentState)
 			{
-				if (_sName == m_aoAnimationEntries[i].m_sTo && m_aoAnimationEntries[i].m_iType == eAnimationTransition.On_Demand)
+				if (_sName == m_aoAnimationEntries[i].m_sTo && m_aoAnimationEntries[i].m_iType == eAnimationTransition.Normal)
 					fBlendTime = m_aoAnimationEntries[i].m_fBlendTime;
 			}
 

@@ -58,9 +58,9 @@ public static class GameUtils
     }
 
     /// <summary>
-    /// Bands around 0 and 180 degrees are Mid. The 22.5 to 157.5 band is Opposite for a Left player
-    /// and Same for a Right one, and 202.5 to 337.5 is the reverse; for example, 90 degrees from a
-    /// Left player gives Opposite.
+    /// Bands around 0 and 180 degrees are Mid. The 22.5 to 157.5 band is Far for a Left player
+    /// and Short for a Right one, and 202.5 to 337.5 is the reverse; for example, 90 degrees from a
+    /// Left player gives Far.
     /// </summary>
     public static eSmashRange getSmashRange(PlayerEntity _oPlayer, float _fAngle)
     {
@@ -71,7 +71,7 @@ public static class GameUtils
         }
         else if (_fAngle < 157.5) //1
         {
-            return _oPlayer.m_iZone == eActiveZone.Left ? eSmashRange.Opposite : eSmashRange.Same;
+            return _oPlayer.m_iZone == eActiveZone.Left ? eSmashRange.Far : eSmashRange.Short;
         }
         else if (_fAngle < 202.5) //2
         {
@@ -79,7 +79,7 @@ public static class GameUtils
         }
         else if (_fAngle < 337.5) //3
         {
-            return _oPlayer.m_iZone == eActiveZone.Left ? eSmashRange.Same : eSmashRange.Opposite;
+            return _oPlayer.m_iZone == eActiveZone.Left ? eSmashRange.Short : eSmashRange.Far;
         }
         else //0 or 4
         {

@@ -11,7 +11,7 @@ public class IncreaseAchievementStat : PlayerTimedEvent
 		{
 			switch( m_iMove )
 			{
-				case eAchievementMove.Smash:
+				case eAchievementMove.SuperSmash:
 				{
 					StateMachineSingleton<AchievementsManager>.Instance.Smashed();
 					break;

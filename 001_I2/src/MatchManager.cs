@@ -746,7 +746,7 @@ public class MatchManager : StateMachineSingleton<MatchManager>
 
         string sPointMessage = string.Empty;
         int poitlimit = SceneSingleton<GameCommon>.Instance.Points;
-        if (SceneSingleton<GameCommon>.Instance.VictoryType == eVictoryType.ABSOLUTE_VALUE)
+        if (SceneSingleton<GameCommon>.Instance.VictoryType == eVictoryType.DifferenceOfTwo)
         {
             if ((m_iLeftScore >= poitlimit && (m_iLeftScore - m_iRightScore) >= 2) ||
                 (m_iRightScore >= poitlimit && (m_iRightScore - m_iLeftScore) >= 2))
@@ -782,7 +782,7 @@ public class MatchManager : StateMachineSingleton<MatchManager>
                 }
             }
         }
-        else // SceneSingleton<GameCommon>.Instance.VictoryType == eVictoryType.VALUE_REACHED
+        else // SceneSingleton<GameCommon>.Instance.VictoryType == eVictoryType.FixedTop
         {
             if (m_iLeftScore >= poitlimit || m_iRightScore >= poitlimit)
             {
@@ -876,11 +876,11 @@ public class MatchManager : StateMachineSingleton<MatchManager>
         {
             if (m_aoAllPlayers[i].m_iZone == eActiveZone.Left)
             {
-                m_aoAllPlayers[i].m_iMood = (m_iLeftSets > m_iRightSets) ? ePlayerMood.Happy : ePlayerMood.Angry;
+                m_aoAllPlayers[i].m_iMood = (m_iLeftSets > m_iRightSets) ? ePlayerMood.Win : ePlayerMood.Lost;
             }
             else
             {
-                m_aoAllPlayers[i].m_iMood = (m_iLeftSets > m_iRightSets) ? ePlayerMood.Angry : ePlayerMood.Happy;
+                m_aoAllPlayers[i].m_iMood = (m_iLeftSets > m_iRightSets) ? ePlayerMood.Lost : ePlayerMood.Win;
             }
             m_aoAllPlayers[i].changeGameState("endMatch", false);
         }

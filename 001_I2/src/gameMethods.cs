@@ -230,3 +230,36 @@ public enum eStateTransition
     Regular,
     OneShot
 }
+
+/// <summary>
+/// Aim zones of a court: the center, then the eight 45-degree sectors clockwise from the stick's up
+/// </summary>
+public enum eZoneOctant
+{
+    Center,
+    Top,
+    TopRight,
+    Right,
+    BottomRight,
+    Bottom,
+    BottomLeft,
+    Left,
+    TopLeft,
+    OutOfBounds
+}
+
+/// <summary>
+/// Super blast elements that change the rules (same numbers as eSuperBlastElement)
+/// </summary>
+public enum eSuperBlast
+{
+    Icy = eSuperBlastElement.IcyFloor
+}
+
+/// <summary>
+/// Super blast elements that change the players (same numbers as eSuperBlastElement)
+/// </summary>
+public enum eSuperBlastEffect
+{
+    ExhaustionBalance = eSuperBlastElement.Exhaustion
+}

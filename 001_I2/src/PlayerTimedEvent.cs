@@ -1,0 +1,16 @@
+/*
+ * A timed event of a player's state machine, linked to that player.
+ */
+using UnityEngine;
+
+public class PlayerTimedEvent : TimedEvent
+{
+	[HideInInspector]
+	public PlayerEntity m_oPlayer;
+
+	public override void updateParentReferences()
+	{
+		base.updateParentReferences();
+		m_oPlayer = UnityUtils.getComponentInParents<PlayerEntity>(transform, true);
+	}
+}
