@@ -28,6 +28,7 @@ namespace Steamworks
 			uint appId;
 			if (File.Exists(path) && uint.TryParse(File.ReadAllText(path).Trim(), out appId))
 				s_appId = new AppId_t(appId);
+			SteamUserStats.Load();
 			s_initialized = true;
 			return true;
 		}

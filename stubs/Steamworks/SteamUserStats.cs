@@ -1,6 +1,8 @@
-// Stand-in for Steamworks.NET's SteamUserStats: the local client keeps the user's stats and achievements
-// in memory for as long as the process runs (across Shutdown and a new Init).
+// Stand-in for Steamworks.NET's SteamUserStats: the local client keeps the user's stats and achievements,
+// as the user's account does: StoreStats writes them to a file in the game's data folder and Init reads
+// them back.
 using System.Collections.Generic;
+using System.IO;
 
 namespace Steamworks
 {
@@ -9,6 +11,26 @@ namespace Steamworks
 		static readonly Dictionary<string, int> s_stats = new Dictionary<string, int>();
 		static readonly HashSet<string> s_achieved = new HashSet<string>();
 		static readonly List<string> s_unstoredAchievements = new List<string>();
+
+		static string FilePath { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "steam_userstats.txt"); } }
+
+		// Lines "stat <name> <value>" and "achievement <name>".
+		internal static void Load()
+		{
+			s_stats.Clear();
+			s_achieved.Clear();
+			s_unstoredAchievements.Clear();
+			if (!File.Exists(FilePath))
+				return;
+			foreach (string line in File.ReadAllLines(FilePath))
+			{
+				string[] parts = line.Split(' ');
+				if (parts[0] == "stat" && parts.Length == 3)
+					s_stats[parts[1]] = int.Parse(parts[2]);
+				else if (parts[0] == "achievement" && parts.Length == 2)
+					s_achieved.Add(parts[1]);
+			}
+		}
 
 		public static bool RequestCurrentStats()
 		{
@@ -54,6 +76,12 @@ namespace Steamworks
 				SteamAPI.Post(stored);
 			}
 			s_unstoredAchievements.Clear();
+			List<string> lines = new List<string>();
+			foreach (var stat in s_stats)
+				lines.Add("stat " + stat.Key + " " + stat.Value);
+			foreach (string name in s_achieved)
+				lines.Add("achievement " + name);
+			File.WriteAllLines(FilePath, lines);
 			return true;
 		}
 	}
