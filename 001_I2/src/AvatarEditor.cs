@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
-using ImmersiveVRTools.Runtime.Common;
 
 
 public class AvatarEditor : SceneSingleton<AvatarEditor> 

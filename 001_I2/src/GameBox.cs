@@ -1,6 +1,4 @@
 using UnityEngine;
-using State;
-using eFENVERIX;
 
 public class GameBox
 {

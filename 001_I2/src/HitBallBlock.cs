@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TeamUtility.IO;
 
 public class HitBallBlock : PlayerTimedEvent
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TeamUtility.IO;
 
 public class HitBallHardServe : HitBallBase
 {

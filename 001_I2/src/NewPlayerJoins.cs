@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 using UnityEngine;
 
 public class NewPlayerJoins : StateBehavior

@@ -1,5 +1,4 @@
 using UnityEngine;
-using HutongGames.PlayMaker;
 using System.Collections.Generic;
 
 public class PlayEndSetMatchSounds : TimedEvent

@@ -1,6 +1,4 @@
 using UnityEngine;
-using eFENVERIX;
-using State;
 
 public class SetEntityForce : TimedEvent
 {
