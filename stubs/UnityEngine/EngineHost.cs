@@ -21,6 +21,9 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by the game's messages; like Unity, a frame logs them and goes on.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
+		/// <summary>Raised at the start of each frame, once Time has advanced: libraries poll their devices here.</summary>
+		public static event Action FrameStarted;
+
 		/// <summary>Registers the builder that creates a scene's objects when the game loads that scene.</summary>
 		public static void RegisterScene(string name, Action builder) { s_aoSceneBuilders[name] = builder; }
 
@@ -44,6 +47,7 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = deltaTime;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += deltaTime;
+			if (FrameStarted != null) FrameStarted();
 
 			SceneManager.ProcessPendingLoads();
 
