@@ -44,6 +44,7 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = deltaTime;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += deltaTime;
+			Input.NextFrame();
 
 			SceneManager.ProcessPendingLoads();
 
@@ -58,6 +59,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in ActiveBehaviours())
 			{
 				if (b.m_bStarted && b.isActiveAndEnabled && !b.m_bDestroyed) Send(b, "Update");
+			}
+			foreach (Animator a in Object.FindObjectsOfType<Animator>())
+			{
+				if (a.enabled) a.Step(Time.deltaTime);
 			}
 			foreach (MonoBehaviour b in ActiveBehaviours())
 			{
@@ -100,6 +105,7 @@ namespace UnityEngine
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Application.s_bQuitRequested = false;
+			Input.Reset();
 		}
 
 		static List<MonoBehaviour> ActiveBehaviours()

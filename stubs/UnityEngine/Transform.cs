@@ -154,8 +154,15 @@ namespace UnityEngine
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 v) { position += rotation * v; }
+		public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.Self ? rotation * v : v; }
 		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
@@ -171,6 +178,12 @@ namespace UnityEngine
 		{
 			foreach (Transform c in Children.ToArray()) c.SetParent(null);
 		}
+	}
+
+	public enum Space
+	{
+		World,
+		Self
 	}
 
 	/// <summary>Stand-in for Unity's RectTransform: a Transform of a UI element.</summary>

@@ -1,0 +1,47 @@
+// Stand-in for Unity's UnityEngine.Screen, Resolution and QualitySettings: the display offers a small fixed
+// list of modes; the resolution and quality level the game sets are stored and read back.
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width;
+		public int height;
+		public int refreshRate;
+	}
+
+	public static class Screen
+	{
+		// the modes of the stand-in display, as Unity lists them: same sizes at several refresh rates
+		static readonly Resolution[] s_aoModes =
+		{
+			new Resolution { width = 1280, height = 720, refreshRate = 60 },
+			new Resolution { width = 1920, height = 1080, refreshRate = 50 },
+			new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+		};
+
+		public static Resolution[] resolutions { get { return (Resolution[])s_aoModes.Clone(); } }
+
+		public static int width { get; private set; } = 1920;
+		public static int height { get; private set; } = 1080;
+		public static bool fullScreen { get; set; } = true;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public static class QualitySettings
+	{
+		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
+
+		static int s_iLevel = 5;
+
+		public static int GetQualityLevel() { return s_iLevel; }
+
+		/// <summary>Out-of-range levels are clamped to the list, as Unity does.</summary>
+		public static void SetQualityLevel(int index) { s_iLevel = Mathf.Clamp(index, 0, names.Length - 1); }
+	}
+}
