@@ -33,7 +33,7 @@ namespace Rewired
 	public sealed class Keyboard : Controller
 	{
 		static readonly KeyCode[] s_aeKeys = Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>()
-			.Where(k => k > KeyCode.None && k < KeyCode.Mouse0).Distinct().ToArray();
+			.Where(k => k > KeyCode.None).Distinct().ToArray();
 
 		internal Keyboard() : base(0, ControllerType.Keyboard, "Keyboard", Guid.Empty) { }
 
