@@ -11,7 +11,7 @@ public class StoryManager : SceneSingleton<StoryManager> {
     private float[] m_positiveAdjustments = null;
 
     private int m_currentSlotIndex = 0;
-    private SaveData.SavedSlot m_currentSlot = null;
+    private SaveData.SavedSlot m_currentSlot;
 
     private bool m_wonLastMatch = false;
     private bool m_storyCompleted = false;
@@ -189,7 +189,7 @@ public class StoryManager : SceneSingleton<StoryManager> {
     public AvatarData GetAvatarData(string avatar)
     {
         string ret = "";
-        Avatar.eAvatarType type = Avatar.eAvatarType.NONE;
+        Avatar.eAvatarType type = Avatar.eAvatarType.GAME;
 
         if (avatar == "P1")
         {
@@ -204,7 +204,7 @@ public class StoryManager : SceneSingleton<StoryManager> {
         else
             return AvatarManager.Instance.GetStoryAvatar(avatar);
 
-        if (type == Avatar.eAvatarType.DEFAULT)
+        if (type == Avatar.eAvatarType.GAME)
             return AvatarManager.Instance.GetGameAvatar(ret);
         else if (type == Avatar.eAvatarType.STORY)
             return AvatarManager.Instance.GetStoryAvatar(ret);

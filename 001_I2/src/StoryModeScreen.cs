@@ -103,22 +103,22 @@ public class StoryModeScreen : MonoBehaviour
             // saved only once.
             bool change = false;
             //Revert if missing
-            if (s.m_avatar1Type == (int)Avatar.eAvatarType.Editor &&
+            if (s.m_avatar1Type == (int)Avatar.eAvatarType.EDITOR &&
                 !SceneSingleton<AvatarManager>.Instance.ExistsEditorAvatar(s.m_avatar1Name))
             {
                 // An editor avatar that no longer exists is swapped for a random game avatar, and
                 // its type becomes Game so the lookup below finds it.
                 s.m_avatar1Name = SceneSingleton<AvatarManager>.Instance.GetRandomGameAvatarName();
-                s.m_avatar1Type = (int)Avatar.eAvatarType.Game;
+                s.m_avatar1Type = (int)Avatar.eAvatarType.GAME;
 
                 change = true;
             }
 
-            if (s.m_avatar2Type == (int)Avatar.eAvatarType.Editor &&
+            if (s.m_avatar2Type == (int)Avatar.eAvatarType.EDITOR &&
                 !SceneSingleton<AvatarManager>.Instance.ExistsEditorAvatar(s.m_avatar2Name))
             {
                 s.m_avatar2Name = SceneSingleton<AvatarManager>.Instance.GetRandomGameAvatarName();
-                s.m_avatar2Type = (int)Avatar.eAvatarType.Game;
+                s.m_avatar2Type = (int)Avatar.eAvatarType.GAME;
 
                 change = true;
             }
