@@ -126,7 +126,7 @@ public class MenuManager : SceneSingleton<MenuManager>
     public void BlastQuickGame()
     {
 		m_oSuperBlastLocalize.m_sTerm = "titleYSettings";
-		m_oSuperBlastLocalize.updateText();
+		m_oSuperBlastLocalize.UpdateText();
 		SceneSingleton<GameCommon>.Instance.SetGameMode(eGameMode.QuickMatch);
 		SceneSingleton<EventManager>.Instance.TriggerEvent( "QuickGame" );
     }
@@ -137,7 +137,7 @@ public class MenuManager : SceneSingleton<MenuManager>
     public void BlastTournament()
     {
 		m_oSuperBlastLocalize.m_sTerm = "tnmtSettings";
-		m_oSuperBlastLocalize.updateText();
+		m_oSuperBlastLocalize.UpdateText();
 		SceneSingleton<GameCommon>.Instance.SetGameMode(eGameMode.Tournament);
 		SceneSingleton<EventManager>.Instance.TriggerEvent( "Tournament" );
     }

@@ -55,7 +55,7 @@ public abstract class PlatformManager<T> : SceneSingleton<T> where T : MonoBehav
 	{
 		var saveRequest = default(PlatformManager<T>.SaveRequest);
 
-		saveRequest.m_object = UnityUtils.getMemoryStreamOf(_oObject).GetBuffer();
+		saveRequest.m_object = UnityUtils.getMemoryStreamOf(_oObject).ToArray();
 		saveRequest.m_filename = _sFileName;
 		saveRequest.m_isAvatar = isAvatar;
 

@@ -5,7 +5,7 @@ public class PlatformService
 	public static PlatformManager<XboxOneManager> Current
 	{
 		get { 
-			return null;
+			return XboxOneManager.Instance;
 		}
 	}
 }

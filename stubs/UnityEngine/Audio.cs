@@ -19,6 +19,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
+		public float spatialBlend;
 
 		bool m_bPlaying;
 		float m_fStartTime;
