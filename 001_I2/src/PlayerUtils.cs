@@ -24,7 +24,7 @@ public class CleanTransitionTimed : PlayerTimedEvent
 	public override void play()
 	{
 		base.play();
-		AIUtils.setStateData(m_oPlayer.m_oActions.m_oMove, null);
+		AIUtils.setStateData(m_oPlayer.m_oActions.m_oMove, null, float.PositiveInfinity, Vector3.zero);
 	}
 }
 
