@@ -70,10 +70,10 @@ public class PlayerEntity : GameEntity
 	{
 		base.initialize();
 		m_vReadyPosition = transform.position;
-		initializePlayerOrAI();
+		applyControl();
 	}
 
-	/// <summary>Hands the player to its human (team Players with a controller index) or to the AI.</summary>
+	/// <summary>Hands the player to its human (team Players with a controller index) or to the AI, dropping what it was doing.</summary>
 	public void initializePlayerOrAI()
 	{
 		m_bAutomated = false;
@@ -89,6 +89,7 @@ public class PlayerEntity : GameEntity
 			m_iPlayerIndex = -1;
 		}
 		initialize();
+		initializePlayerOrAI();
 	}
 
 	/// <summary>With true a human's input is left out and its actions run on their own; false gives them back.</summary>

@@ -5,8 +5,8 @@ using UnityEngine;
 
 public class SetAtTransform : MonoBehaviour
 {
-	public FENVERIXTransform m_oT;							//!< Transform that follows
-	public FENVERIXTransform m_oTarget;						//!< Transform followed
+	public FENVERIXTransform m_oT = new FENVERIXTransform();		//!< Transform that follows
+	public FENVERIXTransform m_oTarget = new FENVERIXTransform();	//!< Transform followed
 
 	void Awake()
 	{
