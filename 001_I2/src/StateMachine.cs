@@ -21,7 +21,10 @@ public class StateMachine : MonoBehaviour
 	//-----------------------------------------------------------
 	protected virtual void Start()
 	{
-		initialize();
+		if (!m_bInitialized)
+		{
+			setUp();
+		}
 	}
 
 	void Update()
@@ -46,8 +49,14 @@ public class StateMachine : MonoBehaviour
 		get { return true; }
 	}
 
-	/// <summary>Links every part to its state and machine, then enters the initial state unless one is running.</summary>
+	/// <summary>Sets the machine up (subclasses add their own set-up; Start only sets up the machine).</summary>
 	public virtual void initialize()
+	{
+		setUp();
+	}
+
+	/// <summary>Links every part to its state and machine, then enters the initial state unless one is running.</summary>
+	void setUp()
 	{
 		m_aoStates.Clear();
 		m_aoTopStates.Clear();
@@ -89,7 +98,7 @@ public class StateMachine : MonoBehaviour
 	{
 		if (!m_bInitialized)
 		{
-			initialize();
+			setUp();
 		}
 		if (m_oCurrentState != null)
 		{
@@ -112,7 +121,7 @@ public class StateMachine : MonoBehaviour
 	public void restart()
 	{
 		stop();
-		initialize();
+		setUp();
 	}
 
 	public void changeGlobalState(string _sName)
@@ -129,7 +138,7 @@ public class StateMachine : MonoBehaviour
 	{
 		if (!m_bInitialized)
 		{
-			initialize();
+			setUp();
 		}
 		foreach (MachineState oState in m_aoStates)
 		{
