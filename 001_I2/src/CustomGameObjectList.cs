@@ -34,6 +34,7 @@ public class GameObjectSelector : CustomGameObjectList
         // probability.
         if(m_aoObjectProbabilities.Count == 1 && m_aoObjectProbabilities[0].m_fWeight == 0)
             m_aoObjectProbabilities[0].m_fWeight = 1f;
+        m_aoObjectProbabilities.normalizeProbabilities();
     }
 
 	public override GameObject getRandom()

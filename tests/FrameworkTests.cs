@@ -1,0 +1,161 @@
+// Issue 2: the state-machine framework (J23), the event bus (J22), the weighted pick (J26) and the
+// ball's parabola (J11, pure part).
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class FrameworkTests
+{
+	static T AddTo<T>(GameObject _oObject) where T : Component { return _oObject.AddComponent<T>(); }
+
+	[Fact]
+	public void MachineEntersStatesPlaysEventsUpdatesBehavioursAndMovesOn()
+	{
+		TestHost.Reset();
+		AddTo<EventManager>(new GameObject("events"));
+		GameObject oCamera = new GameObject("camera") { tag = "MainCamera" };
+		AddTo<Camera>(oCamera);
+		GameObject oPanel = new GameObject("panel");
+		oPanel.SetActive(false);
+		GameObject oSign = new GameObject("sign");
+
+		GameObject oMachine = TestHost.Inactive("menu");
+		StateMachine oSM = AddTo<StateMachine>(oMachine);
+		GameObject oIntro = TestHost.Child(oMachine.transform, "intro");
+		AddTo<MachineState>(oIntro);
+		ActivateObject oShow = AddTo<ActivateObject>(oIntro);
+		oShow.m_oObject = oPanel;
+		TriggerEvent oLater = AddTo<TriggerEvent>(oIntro);
+		oLater.m_sEvent = "IntroHalfway";
+		oLater.m_fTime = 0.5f;
+		BillboardUpdater oBillboard = AddTo<BillboardUpdater>(oIntro);
+		oBillboard.m_oTarget = new FENVERIXTransform { m_oT = oSign.transform };
+		GameObject oMain = TestHost.Child(oMachine.transform, "main");
+		MachineState oMainState = AddTo<MachineState>(oMain);
+		TriggerEvent oEnterMain = AddTo<TriggerEvent>(oMain);
+		oEnterMain.m_sEvent = "MainEntered";
+		TransitionTimed oTimed = AddTo<TransitionTimed>(oIntro);
+		oTimed.m_fTime = 1f;
+		oTimed.m_oTargetState = oMainState;
+		oMachine.SetActive(true);
+
+		List<string> asEvents = new List<string>();
+		EventManager.Instance.StartListening("IntroHalfway", () => asEvents.Add("IntroHalfway"));
+		EventManager.Instance.StartListening("MainEntered", () => asEvents.Add("MainEntered"));
+
+		EngineHost.RunFrame(0.1f);
+		Assert.True(oPanel.activeSelf);
+		Assert.Empty(asEvents);
+		oCamera.transform.position = new Vector3(10, 0, 0);
+		EngineHost.RunFrame(0.1f);
+		Assert.True(Vector3.Distance(oSign.transform.forward, Vector3.right) < 0.01f);
+
+		EngineHost.RunFor(0.45f, 0.1f);
+		Assert.Equal(new[] { "IntroHalfway" }, asEvents);
+		EngineHost.RunFor(0.5f, 0.1f);
+		Assert.Equal(new[] { "IntroHalfway", "MainEntered" }, asEvents);
+		Assert.Same(oMainState, oSM.m_oCurrentState);
+
+		oPanel.SetActive(false);
+		oSM.changeGlobalState("intro");
+		Assert.True(oPanel.activeSelf);
+		Assert.Equal("intro", oSM.m_oCurrentState.name);
+	}
+
+	[Fact]
+	public void SubStatesFollowTheirParentAndFinishedStateTakesItsTransition()
+	{
+		TestHost.Reset();
+		GameObject oMachine = TestHost.Inactive("tutorial");
+		StateMachine oSM = AddTo<StateMachine>(oMachine);
+		GameObject oLesson = TestHost.Child(oMachine.transform, "lesson");
+		MachineState oLessonState = AddTo<MachineState>(oLesson);
+		StateBehavior oStep = AddTo<StateBehavior>(TestHost.Child(oLesson.transform, "parts"));
+		AddTo<FENVERIXPlaceholder>(oStep.gameObject).m_iType = eFENVERIXComponent.Behavior;
+		StateTransition oOnFinished = AddTo<StateTransition>(oLesson);
+		MachineState oFirst = AddTo<MachineState>(TestHost.Child(oLesson.transform, "first"));
+		MachineState oSecond = AddTo<MachineState>(TestHost.Child(oLesson.transform, "second"));
+		MachineState oDone = AddTo<MachineState>(TestHost.Child(oMachine.transform, "done"));
+		oOnFinished.m_oTargetState = oDone;
+		oMachine.SetActive(true);
+
+		EngineHost.RunFrame();
+		Assert.True(oLessonState.isActive() && oFirst.isActive() && !oSecond.isActive());
+		oSM.changeState(oSecond, false);
+		Assert.True(oLessonState.isActive() && !oFirst.isActive() && oSecond.isActive());
+
+		oStep.m_bJustFinished = true;
+		EngineHost.RunFrame();
+		Assert.True(oDone.isActive());
+		Assert.False(oLessonState.isActive() || oSecond.isActive());
+	}
+
+	[Fact]
+	public void EventBusCallsListenersUntilTheyStop()
+	{
+		TestHost.Reset();
+		AddTo<EventManager>(new GameObject("events"));
+		int iCalls = 0;
+		UnityEngine.Events.UnityAction oListener = () => iCalls++;
+		EventManager.Instance.StartListening("Ping", oListener);
+		EventManager.Instance.TriggerEvent("Ping");
+		EventManager.Instance.TriggerEvent("Other");
+		EventManager.Instance.StopListening("Ping", oListener);
+		EventManager.Instance.TriggerEvent("Ping");
+		Assert.Equal(1, iCalls);
+	}
+
+	[Fact]
+	public void WeightedPicksFollowTheWeights()
+	{
+		TestHost.Reset();
+		Random.InitState(7);
+		List<IntProbability> aoNumbers = new List<IntProbability>
+		{
+			new IntProbability { m_iNumber = 1, m_fWeight = 1 },
+			new IntProbability { m_iNumber = 2, m_fWeight = 3 },
+		};
+		aoNumbers.normalizeProbabilities();
+		Assert.Equal(0.25f, aoNumbers[0].m_fProbability, 3);
+		int iTwos = 0;
+		for (int i = 0; i < 4000; i++) iTwos += aoNumbers.getRandomProbabilityElement("numbers").m_iNumber == 2 ? 1 : 0;
+		Assert.InRange(iTwos, 2800, 3200);
+
+		GameObject oRare = new GameObject("rare"), oCommon = new GameObject("common");
+		GameObject oSelectorObject = TestHost.Inactive("selector");
+		GameObjectSelector oSelector = AddTo<GameObjectSelector>(oSelectorObject);
+		oSelector.m_aoObjectProbabilities.Add(new ObjectProbability { m_oObject = oRare, m_fWeight = 1 });
+		oSelector.m_aoObjectProbabilities.Add(new ObjectProbability { m_oObject = oCommon, m_fWeight = 9 });
+		oSelectorObject.SetActive(true);
+		int iCommon = 0;
+		for (int i = 0; i < 2000; i++) iCommon += oSelector.getRandom() == oCommon ? 1 : 0;
+		Assert.InRange(iCommon, 1700, 1900);
+	}
+
+	[Fact]
+	public void InitialVelocityLandsOnTheTargetAndTheEntityFliesAlongIt()
+	{
+		TestHost.Reset();
+		Vector3 vOrigin = new Vector3(-6, 2, 1), vTarget = new Vector3(5, 0.3f, -2);
+		const float fTime = 1.2f, fGravity = -9.8f, fFriction = 0.5f, fMass = 1f;
+		Vector3 vVelocity = ParabolaUtils.getInitialVelocity(vOrigin, vTarget, fTime, fGravity, Vector3.zero, fMass, fFriction, fFriction / fMass);
+
+		GameObject oBall = TestHost.Inactive("ball");
+		GameEntity oEntity = AddTo<GameEntity>(oBall);
+		oEntity.m_fFriction = fFriction;
+		oEntity.m_fMass = fMass;
+		GameObject oFlying = TestHost.Child(oBall.transform, "flying");
+		AddTo<MachineState>(oFlying);
+		AddTo<MoveEntityInAir>(oFlying);
+		oBall.transform.position = vOrigin;
+		oBall.SetActive(true);
+		oEntity.m_vVelocity = vVelocity;
+
+		EngineHost.RunFrame(0f);
+		for (int i = 0; i < 1200; i++) EngineHost.RunFrame(fTime / 1200);
+		Assert.True(Vector3.Distance(oBall.transform.position, vTarget) < 0.05f, oBall.transform.position.ToString());
+
+		Vector3 vFixedSpeed = ParabolaUtils.getInitialVelocity(vOrigin, vTarget, 20f, fGravity, Vector3.zero, fMass, fFriction, fFriction / fMass, 100);
+		Assert.InRange(vFixedSpeed.magnitude, 0f, 20f);
+	}
+}
