@@ -124,8 +124,7 @@ public class SaveData : AutoSerializableData
 	}
 
 	/// <summary>
-	/// Each InitSlot call reruns InitRemaps over every slot, so after the loop all three slots have
-	/// empty names and fresh two-element remap arrays.
+	/// After the loop all three slots have empty names and fresh two-element remap arrays.
 	/// </summary>
 	public void firstTimeInitialize()
 	{
@@ -140,28 +139,23 @@ public class SaveData : AutoSerializableData
     }
 
     /// <summary>
-    /// Empty names mark the slot as new. InitRemaps resets the remap arrays of every slot, not only
-    /// this index.
+    /// Empty names mark the slot as new. InitRemaps resets the remap arrays of this slot only.
     /// </summary>
     private void InitSlot(int index)
 	{
 		m_savedSlots[index].m_avatar1Name = string.Empty;
 		m_savedSlots[index].m_avatar2Name = string.Empty;
 
-		InitRemaps ();
+		InitRemaps (index);
 	}
 
-	public void InitRemaps ()
+	public void InitRemaps (int a)
 	{
-
-		for (int a = 0; a < m_savedSlots.Length; ++a) 
-		{
 			m_savedSlots [a].m_controllerRemapped = new bool [2];
 				m_savedSlots [a].m_remapHit = new int [2];
 				m_savedSlots [a].m_remapPass = new int [2];
 				m_savedSlots [a].m_remapAlt = new int [2];
 				m_savedSlots [a].m_remapjump = new int [2];
-		}
 	}
 
 	/// <summary>
@@ -198,7 +192,7 @@ public class SaveData : AutoSerializableData
 
     /// <summary>
     /// Replaces the slot with a default struct, then InitSlot turns its null names into empty
-    /// strings. This also resets the remap arrays of all slots.
+    /// strings and gives it fresh remap arrays.
     /// </summary>
     public void DeleteSaveSlot(int slotIndex)
     {

@@ -1,6 +1,7 @@
 // Stand-in for Rewired's ReInput: the players, actions and controllers, set up from InputSettings.json at
-// first use. It polls the devices once a frame from EngineHost.FrameStarted (players' actions, vibration
-// time-outs, listening InputMappers). A host connects pads with controllers.ConnectJoystick: like
+// first use. Like Rewired's input manager from the scene's start, it polls the devices once a frame from
+// EngineHost.FrameStarted (players' actions, vibration time-outs, listening InputMappers) from the first
+// frame after its first use or Reset on. A host connects pads with controllers.ConnectJoystick: like
 // Rewired's auto-assignment, a new pad goes to the first player that takes joysticks and has none.
 using System;
 using System.Collections.Generic;
@@ -17,7 +18,11 @@ namespace Rewired
 		static readonly List<Joystick> s_aoJoysticks = new List<Joystick>();
 		static Keyboard s_oKeyboard;
 		static int s_iNextJoystickId;
-		static bool s_bHooked;
+
+		static ReInput()
+		{
+			EngineHost.FrameStarted += Tick;
+		}
 
 		public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
 		public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
@@ -55,16 +60,11 @@ namespace Rewired
 			// twice, so that keys already held are not taken for presses
 			Poll();
 			Poll();
-			if (!s_bHooked)
-			{
-				s_bHooked = true;
-				EngineHost.FrameStarted += Tick;
-			}
 		}
 
 		static void Tick()
 		{
-			if (s_oSettings == null) return;
+			Init();
 			Poll();
 			foreach (Joystick j in s_aoJoysticks) j.UpdateVibration();
 			InputMapper.PollAll();
