@@ -179,6 +179,12 @@ public class SystemsTests
 		Assert.Equal(new[] { "1280x720", "1920x1080" }, oResolutions.m_texts);
 		Assert.Equal(1f, oResolutions.m_slider.value);
 		Assert.Equal("1920x1080", oResolutions.m_text.text);
+
+		// The menu's apply sets the chosen mode
+		oResolutions.m_slider.value = 0;
+		MenuManager.Instance.ApplyGraphicsOptions();
+		Assert.Equal(1280, Screen.width);
+		Assert.Equal(1280, oData.m_resolutionWidth);
 	}
 
 	[Fact]

@@ -66,6 +66,18 @@ public class ResolutionsSlider : MonoBehaviour
         // m_justEnabled keeps that refresh silent.
         m_justEnabled = true;
         m_slider.onValueChanged.Invoke(m_slider.value);
+        SceneSingleton<EventManager>.Instance.StartListening("ApplyGraphicsOptions", ApplyResolution);
+    }
+
+    private void OnDisable()
+    {
+        SceneSingleton<EventManager>.Instance.StopListening("ApplyGraphicsOptions", ApplyResolution);
+    }
+
+    // The options menu's apply (MenuManager.ApplyGraphicsOptions) sets the chosen resolution.
+    private void ApplyResolution()
+    {
+        SceneSingleton<DataManager>.Instance.m_saveData.SetResolutionIndex((int)m_slider.value, Screen.fullScreen);
     }
 
     public void OnSliderValueChanged()
