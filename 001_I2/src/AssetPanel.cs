@@ -182,12 +182,15 @@ public class AssetPanel : MonoBehaviour
 
     /// <summary>
     /// Called by the parent panel after its asset changes. It re-applies the avatar's asset at its
-    /// index in the new list. If that name is absent, the entry at the previous index is applied.
+    /// index in the new list. If that name is absent, the entry at the previous index is applied, or
+    /// the first entry when the panel has none yet.
     /// </summary>
     public void UpdateAssets()
     {
         assetResource = SceneSingleton<AssetResources>.Instance.GetAssetResource(avatarControlName);
         UpdateCurrentAssetIndex();
+        if (currentAssetIndex < 0)
+            currentAssetIndex = 0;
 
         SetAssetToAvatar(assetResource.GetResourceList()[currentAssetIndex] == null ? string.Empty :
             assetResource.GetResourceList()[currentAssetIndex].name);

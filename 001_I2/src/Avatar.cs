@@ -247,11 +247,13 @@ public class Avatar : MonoBehaviour
             case ControlType.MoveRelative:
                 foreach (Transform obj in control.controlObjects)
                 {
-                    if (!m_movementReset.ContainsKey(name))
+                    // each object goes back to its own first position
+                    string resetKey = name + "/" + obj.GetInstanceID();
+                    if (!m_movementReset.ContainsKey(resetKey))
                     {
-                        m_movementReset[name] = obj.localPosition;
+                        m_movementReset[resetKey] = obj.localPosition;
                     }
-                    obj.localPosition = m_movementReset[name];
+                    obj.localPosition = m_movementReset[resetKey];
                     obj.Translate(control.min * Mathf.Lerp(control.range.x, control.range.y, value), Space.Self);
 
                 }

@@ -164,6 +164,8 @@ public class AvatarManager : SceneSingleton<AvatarManager>
 	{		
 		DirectoryInfo dir = new DirectoryInfo(folder);		
 		FileInfo[] info = dir.GetFiles();
+		// in name order, the order SetEditorAvatar keeps the names in
+		Array.Sort(info, (a, b) => Path.GetFileNameWithoutExtension(a.Name).CompareTo(Path.GetFileNameWithoutExtension(b.Name)));
 		
 		foreach (FileInfo f in info)
 		{

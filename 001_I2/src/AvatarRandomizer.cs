@@ -139,11 +139,12 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer>
 
 	string GetRandomAsset(string controlName, bool removeEmpty = false, bool female = false)
 	{
-		if (SceneSingleton<AssetResources>.Instance.GetAssetResource(controlName).GetResourceListGender(female).Length == 0)
+		UnityEngine.Object[] resources = SceneSingleton<AssetResources>.Instance.GetAssetResource(controlName).GetResourceListGender(female).Where(o => !removeEmpty || o != null).ToArray();
+		if (resources.Length == 0)
 		{
 			return string.Empty;
 		}
-		UnityEngine.Object t =  UnityUtils.getRandom(SceneSingleton<AssetResources>.Instance.GetAssetResource(controlName).GetResourceListGender(female));
+		UnityEngine.Object t =  UnityUtils.getRandom(resources);
 		
 		return (t == null ? string.Empty : t.name);
 	}

@@ -275,12 +275,17 @@ namespace UnityEngine
 			set { m_oMesh = value; m_bOwnMesh = false; }
 		}
 
-		/// <summary>This filter's own copy of its mesh (made on first use).</summary>
+		/// <summary>This filter's own copy of its mesh (made on first use; a new empty mesh when it has none).</summary>
 		public Mesh mesh
 		{
 			get
 			{
-				if (!m_bOwnMesh && m_oMesh != null)
+				if (m_oMesh == null)
+				{
+					m_oMesh = new Mesh();
+					m_bOwnMesh = true;
+				}
+				else if (!m_bOwnMesh)
 				{
 					m_oMesh = (Mesh)m_oMesh.CloneAsset();
 					m_oMesh.name += " Instance";
