@@ -4,6 +4,7 @@
 // options menu would and saves, so the next start reads the new value back.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,7 +17,7 @@ static class Program
 		Directory.CreateDirectory(Path.Combine(sData, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", sData);
 		Application.persistentDataPath = Path.Combine(sData, "data");
-		string sSave = Path.Combine(sData, "Documents/My Games/SuperVolleyBlast/SuperVolleyBlast.sav");
+		string sSave = Path.Combine(sData, "Documents/My Games", DataManager.FOLDERNAME, DataManager.FOLDERNAME + ".sav");
 		Console.WriteLine(File.Exists(sSave) ? "Save file found: " + sSave : "No save file yet: the game starts with fresh data");
 
 		EngineHost.RegisterScene("boot", BuildBoot);
@@ -42,6 +43,11 @@ static class Program
 			+ ", rumble " + oSave.m_rumble + ", resolution " + oSave.m_resolutionWidth + "x" + oSave.m_resolutionHeight
 			+ ", quality " + oSave.m_qualityLevel + ", language " + oSave.m_language + ", sets " + oSave.m_sets + ", points " + oSave.m_points);
 
+		System.Collections.Generic.List<AvatarData> aoAvatars = null;
+		System.Collections.Generic.List<string> asNames = null;
+		AvatarManager.Instance.GetAllAvatars(ref aoAvatars, ref asNames);
+		Console.WriteLine("Avatar catalogue: " + string.Join(", ", asNames));
+
 		// The options menu's music slider (0 to 10) moves one step, then the game saves
 		float fSlider = (Mathf.Round(oSave.m_musicVolume * 10f) + 1f) % 11f;
 		MenuManager.Instance.SetMusicVolume(fSlider);
@@ -50,6 +56,13 @@ static class Program
 		Console.WriteLine("Music volume set to " + (fSlider * 0.1f).ToString("0.0") + "; saved: " + File.Exists(sSave)
 			+ ". Run again to read it back.");
 		return EngineHost.Exceptions.Count == 0 ? 0 : 1;
+	}
+
+	/// <summary>The built-in avatars shipped beside the game (TextAssets named after their files).</summary>
+	static TextAsset[] Avatars(string _sFolder)
+	{
+		return Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Avatars", _sFolder), "*.bytes").OrderBy(f => f, StringComparer.Ordinal)
+			.Select(f => new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
 	}
 
 	/// <summary>The boot scene: the base systems (kept across scenes) with the manager prefabs, and the loading screen shown meanwhile.</summary>
@@ -67,11 +80,12 @@ static class Program
 			aoPrefabs[i] = new GameObject(aeManagers[i].Name, aeManagers[i]);
 			aoPrefabs[i].transform.SetParent(oPrefabs.transform, false);
 		}
-		// What the inspector holds for them: no clips, no avatar files, no achievements
+		// What the inspector holds for them: the built-in avatars; no clips, no crowd, no achievements
 		aoPrefabs[2].GetComponent<AudioManager>().m_aoClips = new AudioClip[0];
-		foreach (string sField in new[] { "m_gameAvatars", "m_storyAvatars" })
+		foreach (string sFolder in new[] { "Game", "Story" })
 		{
-			typeof(AvatarManager).GetField(sField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(aoPrefabs[6].GetComponent<AvatarManager>(), new TextAsset[0]);
+			typeof(AvatarManager).GetField("m_" + sFolder.ToLower() + "Avatars", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(aoPrefabs[6].GetComponent<AvatarManager>(), Avatars(sFolder));
 		}
 		typeof(AvatarManager).GetField("m_crowdAvatars", BindingFlags.Instance | BindingFlags.NonPublic)
 			.SetValue(aoPrefabs[6].GetComponent<AvatarManager>(), new AvatarManager.SceneCrowdAvatar[0]);

@@ -24,7 +24,7 @@ public static class BootScene
 
 	public static string SavePath
 	{
-		get { return Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents/My Games/SuperVolleyBlast/SuperVolleyBlast.sav"); }
+		get { return Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents/My Games", DataManager.FOLDERNAME, DataManager.FOLDERNAME + ".sav"); }
 	}
 
 	public static void Set(object _oTarget, string _sField, object _oValue)
