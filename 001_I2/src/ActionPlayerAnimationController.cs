@@ -76,11 +76,12 @@ public class ActionPlayerAnimationController : ActionPlayerBase
 	
 		if (!UnityUtils.isNullOrEmpty(m_sAutomaticAnimation))
 		{
-			m_fAutomaticTimer -= Time.fixedDeltaTime;
+			m_fAutomaticTimer -= Time.deltaTime;
 			if (m_fAutomaticTimer < 0)
 			{
-				play(m_sAutomaticAnimation);
+				string sAutomaticAnimation = m_sAutomaticAnimation;
 				m_sAutomaticAnimation = null;
+				play(sAutomaticAnimation);
 			}
 		}
 	}

@@ -14,11 +14,12 @@ public class SetBallTargetData : PlayerTimedEvent
 
 		Vector3 vDelta = Vector3.zero;
 		vDelta.z = UnityUtils.interpolate( m_oPlayer.transform.position.z, m_vPositionFromCenter.z, m_fZPlayerOrPos );
-		vDelta.x = UnityUtils.interpolate( m_oPlayer.transform.position.x, m_vPositionFromCenter.x, m_fXPlayerOrPos );
+		float fPositionX = m_vPositionFromCenter.x;
 		if ( GameBox.m_oBall.m_iZone == eActiveZone.Right )
 		{
-			vDelta.x = -vDelta.x;
+			fPositionX = -fPositionX;
 		}
+		vDelta.x = UnityUtils.interpolate( m_oPlayer.transform.position.x, fPositionX, m_fXPlayerOrPos );
 		UnityUtils.moveToKeepingY( m_oPlayer.m_oBallTarget.transform, vDelta );
 	}
 }
