@@ -337,7 +337,7 @@ public class CharacterSelectionBehavior : StateBehavior
                         {
                             if (m_playerStates[i] == ePlayerState.NotJoined)
                             {
-                                int rand = RandomUtils.getInt("avatar", 0, m_allAvatars.Count - 1);
+                                int rand = RandomUtils.getInt("avatar", 0, m_allAvatars.Count);
                                 m_currentPages[i] = rand / (m_maxCols * m_maxRows);
                                 m_cursors[i] = rand - m_currentPages[i] * m_maxCols * m_maxRows;
                                 UpdateMarker(i);

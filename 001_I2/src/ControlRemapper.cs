@@ -224,6 +224,12 @@ public class ControlRemapper
                 break;
         }
 
+        // A pad keeps no remap of another mode or player: without one here it plays with its defaults
+        if (!IsControlRemapped() && m_controllerMap.controllerType == ControllerType.Joystick)
+        {
+            ResetRemap();
+        }
+
         return ( m_controllerMap != null );
     }
 

@@ -25,6 +25,7 @@ namespace Rewired
 		public string categoryName { get; private set; }
 		public string layoutName { get; private set; }
 		public Guid hardwareGuid { get { return controller.hardwareTypeGuid; } }
+		public ControllerType controllerType { get { return controller.type; } }
 
 		public ActionElementMap[] GetElementMapsWithAction(string actionName)
 		{
