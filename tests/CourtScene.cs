@@ -91,7 +91,7 @@ public class CourtScene
 	//-----------------------------------------------------------
 	// The scene
 
-	void build()
+	public void build()
 	{
 		buildNet();
 		buildBall();

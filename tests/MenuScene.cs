@@ -1,7 +1,7 @@
 // The main menu's quick match screens as the game's menu scene holds them: the four menu avatars
 // (MenuVisuals), the menu machine with the character selection, team and versus states, the menu
-// flow's "QuickGame" event leading to the character selection, and the pads that play on them.
-using System;
+// flow's "QuickGame" event leading to the character selection, and the pads that play on them. A stage
+// scene (the court, CheckJoinedPlayers, the tournament's versus screen) and the story's versus screen.
 using System.Linq;
 using Rewired;
 using TMPro;
@@ -19,6 +19,10 @@ public class MenuScene
 	public BasicLocalize Settings;
 	public GameObject[] RemapScreens, Custom;
 	public TextMeshProUGUI[] RemapTexts;
+	public CourtScene Court;
+	public StateMachine Flow;
+	public MachineState Normal, Demo, Tournament;
+	public TournamentUI TournamentUI;
 
 	/// <summary>Boots the game (base systems and the avatar catalogue, AvatarScenes) and goes back to this main menu.</summary>
 	public static MenuScene Boot()
@@ -26,6 +30,7 @@ public class MenuScene
 		AvatarScenes.Boot();
 		MenuScene m = new MenuScene();
 		EngineHost.RegisterScene(Scenes.MAINMENU, m.build);
+		EngineHost.RegisterScene("beach", m.buildStage);
 		LoadingManager.Instance.LoadLevel(Scenes.MAINMENU);
 		TestHost.Frames(3);
 		return m;
@@ -66,9 +71,9 @@ public class MenuScene
 		return Enumerable.Range(0, count).Select(i => TestHost.Child(parent, name + i).AddComponent<T>()).ToArray();
 	}
 
-	static GameObject[] Objects(Transform parent, string name)
+	static GameObject[] Objects(Transform parent, string name, int count = 4)
 	{
-		return Many<Transform>(parent, name).Select(t => t.gameObject).ToArray();
+		return Many<Transform>(parent, name, count).Select(t => t.gameObject).ToArray();
 	}
 
 	static T Screen<T>(Transform menu, string name, out MachineState state) where T : StateBehavior
@@ -93,6 +98,39 @@ public class MenuScene
 		story.SetActive(true);
 		EngineHost.RunFrame();
 		return ui;
+	}
+
+	/// <summary>A stage: the court (CourtScene) with avatars on its players, and the match flow's first state checking who plays.</summary>
+	void buildStage()
+	{
+		Court = new CourtScene();
+		Court.build();
+		foreach (PlayerEntity p in Court.Players)
+		{
+			p.gameObject.AddComponent<Avatar>().controlList = AvatarScenes.Rig(p.transform, Avatar.eAvatarType.GAME).controlList;
+		}
+		Flow = new GameObject("Flow").AddComponent<StateMachine>();
+		GameObject first = TestHost.Child(Flow.transform, "check");
+		first.AddComponent<MachineState>();
+		CheckJoinedPlayers check = first.AddComponent<CheckJoinedPlayers>();
+		check.m_oTargetStateNormal = Normal = TestHost.Child(Flow.transform, "normal").AddComponent<MachineState>();
+		check.m_oTargetStateDemo = Demo = TestHost.Child(Flow.transform, "demo").AddComponent<MachineState>();
+
+		// A tournament match starts on its versus screen, where the pads join again
+		TournamentUI = new GameObject("TournamentUI").AddComponent<TournamentUI>();
+		Transform ui = TournamentUI.transform;
+		TournamentUI.m_vsScreen = TestHost.Child(ui, "vs");
+		TournamentUI.m_vsContinueButton = TestHost.Child(ui, "continue");
+		TournamentUI.m_vsNames = Many<TextMeshProUGUI>(ui, "name");
+		TournamentUI.m_controllerIcons = Objects(ui, "icon", 16);
+		TournamentUI.m_controllerHighlights = Objects(ui, "highlight", 16);
+		TournamentUI.m_confirmedMarks = Objects(ui, "confirmed");
+		TournamentUI.m_customControllers = Objects(ui, "custom");
+		TournamentUI.m_remapScreens = Objects(ui, "remap");
+		TournamentUI.m_remapTexts = TournamentUI.m_remapScreens.Select(g => g.AddComponent<TextMeshProUGUI>()).ToArray();
+		check.m_oTargetStateTournament = Tournament = TestHost.Child(Flow.transform, "tournamentVS").AddComponent<MachineState>();
+		Tournament.gameObject.AddComponent<TournamentVSBehavior>().m_nextState = Normal;
+		Tournament.gameObject.AddComponent<AllowPlayerJoins>();
 	}
 
 	void build()

@@ -1,4 +1,5 @@
 // Quick match setup (J7) through the menu scene's screens, and the pad remap (J6) of the versus screens.
+using System.Collections.Generic;
 using System.Linq;
 using Rewired;
 using TMPro;
@@ -48,7 +49,7 @@ public class QuickMatchTests
 		Press(p1, A);
 		Press(p2, A);
 		string[] catalogue = { "Alex", "Bea", "Carlos", "Dana" };
-		var drawn = new System.Collections.Generic.HashSet<string>();
+		HashSet<string> drawn = new HashSet<string>();	// the last avatar too
 		for (int i = 0; i < 30; i++)
 		{
 			Press(p1, Y);
@@ -76,6 +77,71 @@ public class QuickMatchTests
 		common.m_scenes = new[] { "beach" };
 		MenuManager.Instance.SetRandomScene();
 		Assert.Equal("beach", common.m_sSceneToLoad);
+		MenuManager.Instance.LoadLevel();
+		TestHost.Frames(3);
+
+		// The match: joined players are humans, the others CPUs, each with the avatar picked
+		Assert.Equal(m.Normal, m.Flow.m_oCurrentState);
+		PlayerEntity[] players = m.Court.Players;
+		Assert.Equal(new[] { "Carlos", "Alex", common.GetAvatarName(1), common.GetAvatarName(3) }, players.Select(p => p.PlayerName));
+		Assert.Equal(new[] { eTeam.Players, eTeam.AIs, eTeam.Players, eTeam.AIs }, players.Select(p => p.m_iTeam));
+		Assert.Equal(new[] { 0, 1 }, new[] { players[0].m_iPlayerIndex, players[2].m_iPlayerIndex });
+		Assert.Equal("Alex CPU", ScoreReport.Instance.players[1].text);
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.Equal(common.GetAvatar(common.GetPlayer(i / 2, i % 2)).values.First(v => v.name == "shirt").strValue, players[i].GetComponent<Avatar>().GetAsset("shirt"));
+		}
+		Assert.Empty(EngineHost.Exceptions);
+
+		// The save keeps the picks for the next start; a stage loaded with no pad in plays the demo
+		TestHost.Frames(60);
+		EngineHost.Reset();
+		ReInput.Reset();
+		m = MenuScene.Boot();
+		MenuManager.Instance.BlastQuickGame();
+		EngineHost.RunFrame();
+		Assert.Equal(new[] { "Carlos", "Alex" }, new[] { GameCommon.Instance.GetAvatarName(0), GameCommon.Instance.GetAvatarName(2) });
+		MenuManager.Instance.SetScene("beach");
+		MenuManager.Instance.LoadLevel();
+		TestHost.Frames(3);
+		Assert.Equal(m.Demo, m.Flow.m_oCurrentState);
+	}
+
+	[Fact]
+	public void UnpluggedPadLeavesItsSeat_Player0CancelGoesBack_TwoHumansOnOneSideGetTheCpusOpposite()
+	{
+		TestHost.Reset();
+		MenuScene m = MenuScene.Boot();
+		MenuManager.Instance.BlastQuickGame();
+		EngineHost.RunFrame();
+		Joystick p1 = ReInput.controllers.ConnectJoystick(), p2 = ReInput.controllers.ConnectJoystick(), p3 = ReInput.controllers.ConnectJoystick();
+		Press(p1, A);
+		Press(p2, A);
+		Press(p3, A);
+		ReInput.controllers.DisconnectJoystick(p3);
+		EngineHost.RunFrame();
+		Assert.False(RewiredManager.Instance.IsPlayerJoined(2));
+		Assert.True(m.Visuals.m_cpuMarkers[2].activeSelf);
+		Press(p1, B);
+		Assert.Equal(m.Title, m.Menu.m_oCurrentState);
+		Assert.False(m.Visuals.m_avatars[0].gameObject.activeSelf);
+
+		MenuManager.Instance.BlastQuickGame();
+		EngineHost.RunFrame();
+		Press(p1, A);
+		Press(p2, A);
+		Press(p1, A);
+		EngineHost.RunFrame();
+		Press(p1, B);
+		Assert.Equal(m.Characters, m.Menu.m_oCurrentState);
+		Press(p1, A);
+		Press(p2, A);
+		Press(p1, A);
+		EngineHost.RunFrame();
+		foreach (Joystick p in new[] { p1, p1, p2, p2 }) Press(p, RIGHT);
+		Press(p1, A);
+		GameCommon common = GameCommon.Instance;
+		Assert.Equal(new[] { 2, 3, 0, 1 }, new[] { common.GetPlayer(0, 0), common.GetPlayer(0, 1), common.GetPlayer(1, 0), common.GetPlayer(1, 1) });
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -150,6 +216,37 @@ public class QuickMatchTests
 		Assert.True(ui.m_customControllers[0].activeSelf);
 		Press(pad, START);
 		Assert.True(Layout(pad, RB, LB, A, X));
+
+		// Tournament: the remap is the participant's (participant 0 on seat 0), kept in GameCommon for the next match
+		GameCommon common = GameCommon.Instance;
+		common.SetTournamentTeamCount(0);
+		common.SetTournamentPlayerCount(0);
+		List<AvatarData> avatars = null;
+		List<string> names = null;
+		AvatarManager.Instance.GetAllAvatars(ref avatars, ref names);
+		for (int i = 0; i < 8; i++)
+		{
+			common.SetTournamentAvatar(i, names[i % 4], avatars[i % 4]);
+			common.SetTournamentTeamSlot(i, i);
+		}
+		common.SetTournamentTeamsInDraw(new[] { 0, 1, 2, 3 });
+		common.SetGameMode(eGameMode.Tournament);
+		MenuManager.Instance.SetScene("beach");
+		MenuManager.Instance.LoadLevel();
+		TestHost.Frames(3);
+		Assert.Equal(m.Tournament, m.Flow.m_oCurrentState);
+		Press(pad, A);		// joins
+		Press(pad, A);		// takes the seat
+		Remap(pad, LB, RB, X, A);
+		Assert.True(common.m_tnmtRemapped[0]);
+		Assert.Equal(new[] { LB, RB, X, A }, new[] { common.m_tnmtRemapHit[0], common.m_tnmtRemapPass[0], common.m_tnmtRemapAlt[0], common.m_tnmtRemapJump[0] });
+		Press(pad, A);
+		Assert.Equal(m.Normal, m.Flow.m_oCurrentState);
+		Assert.True(Layout(pad, LB, RB, X, A));
+		m.Flow.changeGlobalState(m.Tournament);
+		Press(pad, A);
+		Press(pad, A);
+		Assert.True(m.TournamentUI.m_customControllers[0].activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
