@@ -138,6 +138,8 @@ public class InGameUI : SceneSingleton<InGameUI>
 		m_endGameTNMTScreen_BackToMenuButton.SetActive (!SceneSingleton<GameCommon>.Instance.IsTournamentFinal());
 		m_endGameTNMTScreen.SetActive (true);
 		SetScoreboardVisible (true, true);
+		// the match's winner moves on in the bracket (after the final's check above)
+		SceneSingleton<GameCommon>.Instance.AddTournamentResult(StateMachineSingleton<MatchManager>.Instance.m_iRightSets > StateMachineSingleton<MatchManager>.Instance.m_iLeftSets);
 
 	}
 

@@ -1047,6 +1047,7 @@ public class MatchManager : StateMachineSingleton<MatchManager>
                 bool bLeftWonMatch = m_iLeftSets > m_iRightSets;
                 SceneSingleton<InGameUI>.Instance.SetStoryWonMatch(bLeftWonMatch);
                 SceneSingleton<StoryManager>.Instance.SetStoryWonMatch(bLeftWonMatch);
+                SceneSingleton<StoryDialogManager>.Instance.CheckEndDialog();
 
 
                 if (bLeftWonMatch)

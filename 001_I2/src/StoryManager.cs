@@ -66,10 +66,10 @@ public class StoryManager : SceneSingleton<StoryManager> {
         return ret;
     }
     //-----------------------------------------------------------------------------------------------
-    public void SetAvatar(string avatarName, Avatar.eAvatarType avatarType)
+    public void SetAvatar(int player, string avatarName, Avatar.eAvatarType avatarType)
     {
         //First player
-        if (m_currentSlot.m_avatar1Name.Length == 0)
+        if (player == 0)
         {
             m_currentSlot.m_avatar1Name = avatarName;
             m_currentSlot.m_avatar1Type = (int)avatarType;

@@ -350,7 +350,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
         // The pick is stored as an absolute index and sent to StoryManager by name and type.
         m_playerAvatarIndex[m_currentPlayer] = m_currentPage * (m_maxCols * m_maxRows) + m_cursorIndex;
 
-        SceneSingleton<StoryManager>.Instance.SetAvatar(m_allNames[m_playerAvatarIndex[m_currentPlayer]], m_allAvatarTypes[m_playerAvatarIndex[m_currentPlayer]]);
+        SceneSingleton<StoryManager>.Instance.SetAvatar(m_currentPlayer, m_allNames[m_playerAvatarIndex[m_currentPlayer]], m_allAvatarTypes[m_playerAvatarIndex[m_currentPlayer]]);
 
         ++m_currentPlayer;
 

@@ -10,7 +10,12 @@ public class TournamentDrawBehavior : StateBehavior {
 			drawTeams.Add( i );
 		}
 
-		drawTeams.Sort( ( x, y ) => { return RandomUtils.getInt( "teams", -1, 1 ); } );
+		for( int i = teamCount - 1; i > 0; i-- ) {
+			int j = RandomUtils.getInt( "teams", 0, i + 1 );
+			int team = drawTeams[ i ];
+			drawTeams[ i ] = drawTeams[ j ];
+			drawTeams[ j ] = team;
+		}
 
 		SceneSingleton<GameCommon>.Instance.SetTournamentTeamsInDraw( drawTeams.ToArray() );
 		SceneSingleton<GameCommon>.Instance.ResetTournametProgress();
