@@ -92,6 +92,7 @@ public class ScoreReport : SceneSingleton<ScoreReport>
 			scoresTeam2[i].color = m_colorDefault;
 		}
 		SetTotals(0, 0);
+		System.Array.Clear(m_scores, 0, m_scores.Length);
 	}
 
 	public int[,] GetScores()
