@@ -213,7 +213,7 @@ public static class ModesScenes
 		EngineHost.RegisterScene(name, () =>
 		{
 			Stage st = new Stage { Court = new CourtScene() };
-			typeof(CourtScene).GetMethod("build", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(st.Court, null);
+			st.Court.build();
 			foreach (PlayerEntity p in st.Court.Players) p.gameObject.AddComponent<Avatar>().controlList = new List<Avatar.CustomizationControl>();
 			st.Tournament = Fill(Add<TournamentUI>(null, "TournamentUI"), 16);
 
