@@ -13,6 +13,7 @@ using UnityEngine;
 public class CourtScene
 {
 	public const float HALF_LENGTH = 8f, HALF_WIDTH = 4f;		// the court: x in [-8, 8] (net at x = 0), z in [-4, 4]
+	public const float POINT_PAUSE = 2f;					// seconds between a point and the next serve
 	public const float HAND_HEIGHT = 2.7f, SERVE_HEIGHT = 2.3f, TORSO_HEIGHT = 1.2f, HIT_RANGE = 1.2f, SHOULDERS = 1.6f;
 
 	public MatchManager Match;
@@ -31,13 +32,20 @@ public class CourtScene
 	{
 		TestHost.Reset();
 		BaseSystems();
+		CourtScene c = Register(_configure);
+		EngineHost.LoadSceneNow("match");
+		return c;
+	}
+
+	/// <summary>Registers the match scene with the running engine (e.g. a booted game), to be built when it loads.</summary>
+	public static CourtScene Register(Action<CourtScene> _configure = null)
+	{
 		CourtScene c = new CourtScene();
 		EngineHost.RegisterScene("match", () =>
 		{
 			c.build();
 			if (_configure != null) _configure(c);
 		});
-		EngineHost.LoadSceneNow("match");
 		return c;
 	}
 
@@ -73,7 +81,7 @@ public class CourtScene
 		return oPad;
 	}
 
-	/// <summary>Ends the "EndPoint" pause and starts the next point, as the flow does between points.</summary>
+	/// <summary>Ends the "EndPoint" pause and starts the next point (the "EndPoint" machine does it after POINT_PAUSE).</summary>
 	public void NextPoint()
 	{
 		StatesManager.Instance.SetMachineEnabled("EndPoint", false);
@@ -103,6 +111,7 @@ public class CourtScene
 		buildMatchManager();
 		buildSceneManagers();
 		buildFlowMachines();
+		new GameObject("camera3D").AddComponent<Camera>().transform.position = new Vector3(0f, 6f, -20f);
 	}
 
 	void buildNet()
@@ -414,7 +423,10 @@ public class CourtScene
 		oGameUI.m_keptMessage = message(oUI, "keptMessage", eMatchMessageType.ImportantPoint);
 	}
 
-	/// <summary>"Game" plays a point (ResetNewPoint, then play with the net checker and the human/AI rechecks); "EndPoint" and "EndSet" start off.</summary>
+	/// <summary>
+	/// "Game" plays a point (ResetNewPoint, then play with the net checker and the human/AI rechecks); "EndPoint" and "EndSet"
+	/// start off: after a point "EndPoint" pauses, then hands the next point back to "Game"; after a set "EndSet" waits for a button.
+	/// </summary>
 	void buildFlowMachines()
 	{
 		Game = new GameObject("Game").AddComponent<StateMachine>();
@@ -427,11 +439,32 @@ public class CourtScene
 		add<RecheckActive>(oPlay).m_iTeam = eActiveZone.Right;
 
 		EndPoint = new GameObject("EndPoint").AddComponent<StateMachine>();
-		state(EndPoint.transform, "pointEnded");
+		MachineState oPointEnded = state(EndPoint.transform, "pointEnded");
+		MachineState oHandBack = state(EndPoint.transform, "handBack");
+		timed(oPointEnded, POINT_PAUSE, oHandBack);
+		add<SceneCall>(oHandBack).m_oCall = NextPoint;
 		EndPoint.enabled = false;
+
+		// The end-of-set and end-of-match screens' buttons (InGameUI's events): the next set, a rematch, the main menu
 		EndSet = new GameObject("EndSet").AddComponent<StateMachine>();
-		state(EndSet.transform, "setEnded").gameObject.AddComponent<EndSetUpdater>();
+		EndSetUpdater oUpdater = state(EndSet.transform, "setEnded").gameObject.AddComponent<EndSetUpdater>();
+		EndGameMenu oMenu = add<EndGameMenu>(oUpdater);
 		EndSet.enabled = false;
+		EventManager.Instance.StartListening("ContinuePressed", oUpdater.restart);
+		EventManager.Instance.StartListening("RematchPressed", () => { Match.restart(); oUpdater.restart(); });
+		EventManager.Instance.StartListening("BackToMenuPressed", oMenu.BackToMenu);
+	}
+
+	/// <summary>Stands in for the scene's PlayMaker action that calls a method when its state starts.</summary>
+	public class SceneCall : TimedEvent
+	{
+		public Action m_oCall;
+
+		public override void play()
+		{
+			base.play();
+			m_oCall();
+		}
 	}
 
 	//-----------------------------------------------------------

@@ -13,21 +13,21 @@ public class MatchTests : IDisposable
 	}
 
 	// The player's HitBall as its "hit" state plays it, aimed at _vTarget instead of where the stick points; the ball leaves from above the player
-	static void Hit(PlayerEntity _oPlayer, Vector3 _vTarget)
+	internal static void Hit(PlayerEntity _oPlayer, Vector3 _vTarget, float _fFlyTime = 1.5f)
 	{
 		GameBox.m_oBall.transform.position = _oPlayer.transform.position + Vector3.up * 2f;
 		_oPlayer.m_oBallTarget.transform.position = _vTarget;
-		_oPlayer.m_oBallTarget.m_fFlyTime = 1.5f;
+		_oPlayer.m_oBallTarget.m_fFlyTime = _fFlyTime;
 		_oPlayer.getState("hit").GetComponent<HitBall>().play();
 	}
 
-	static void FramesUntil(Func<bool> _bDone, int _iMax = 600)
+	internal static void FramesUntil(Func<bool> _bDone, int _iMax = 600)
 	{
 		for (int i = 0; i < _iMax && !_bDone(); i++) EngineHost.RunFrame();
 	}
 
 	/// <summary>The court with the serve taken away from the hand: the server just plays, the ball rests at _vBall.</summary>
-	static CourtScene Rally(Vector3 _vBall, Action<CourtScene> _configure = null)
+	internal static CourtScene Rally(Vector3 _vBall, Action<CourtScene> _configure = null)
 	{
 		CourtScene c = CourtScene.Load(_configure);
 		c.Server.changeGameState("playing", true);
@@ -35,10 +35,21 @@ public class MatchTests : IDisposable
 		return c;
 	}
 
-	static void Human(PlayerEntity _oPlayer, int _iIndex)
+	internal static void Human(PlayerEntity _oPlayer, int _iIndex)
 	{
 		_oPlayer.m_iTeam = eTeam.Players;
 		_oPlayer.m_iPlayerIndex = _iIndex;
+	}
+
+	// Players that stand still (humans whose pad is not in), so no AI plays the ball back
+	internal static void Still(params PlayerEntity[] _aoPlayers)
+	{
+		foreach (PlayerEntity p in _aoPlayers) Human(p, 3);
+	}
+
+	static void RightStill(CourtScene _c)
+	{
+		Still(_c.Players[2], _c.Players[3]);
 	}
 
 	//-----------------------------------------------------------
@@ -76,7 +87,7 @@ public class MatchTests : IDisposable
 	[Fact]
 	public void TheServerHoldsTheBallAndItsServeGoesIntoTheOtherCourt()
 	{
-		CourtScene c = CourtScene.Load(s => Human(s.Players[3], 0));
+		CourtScene c = CourtScene.Load(s => { Human(s.Players[3], 0); Still(s.Players[0], s.Players[1]); });
 		Joystick oPad = CourtScene.JoinPad();
 		EngineHost.RunFrame();
 		Transform oHand = c.Server.transform.Find("hand");
@@ -115,7 +126,7 @@ public class MatchTests : IDisposable
 	[InlineData("airHit")]
 	public void HitsSendTheBallToTheTarget(string _sHit)
 	{
-		CourtScene c = Rally(new Vector3(-0.8f, 3.3f, 0.3f), s => Human(s.Players[0], 0));
+		CourtScene c = Rally(new Vector3(-0.8f, 3.3f, 0.3f), s => { Human(s.Players[0], 0); RightStill(s); });
 		c.Players[0].transform.position = new Vector3(-1f, 0f, 0f);
 		CourtScene.Act(c.Players[0], _sHit);
 		Assert.True(c.Ball.getState("move").isActive());
@@ -202,7 +213,7 @@ public class MatchTests : IDisposable
 	[Fact]
 	public void TheBallGroundedInTheRightCourtGivesTheLeftAPoint()
 	{
-		CourtScene c = Rally(new Vector3(-3f, 2f, 0f));
+		CourtScene c = Rally(new Vector3(-3f, 2f, 0f), RightStill);
 		Hit(c.Players[0], new Vector3(6.5f, 0f, 0f));
 		FramesUntil(() => c.Match.m_bEndPoint.getValue());
 		Assert.True(c.Ball.transform.position.x > 0f);
@@ -339,7 +350,7 @@ public class MatchTests : IDisposable
 	[Fact]
 	public void UpdateBallBouncesBouncesTheBallAndStopsIt()
 	{
-		CourtScene c = Rally(new Vector3(3f, 1.5f, 0f));
+		CourtScene c = Rally(new Vector3(3f, 1.5f, 0f), RightStill);
 		Hit(c.Players[2], new Vector3(4f, 0f, 0f));	// a short touch that falls on the right
 		FramesUntil(() => c.Ball.m_bGrounded);
 		EngineHost.RunFrame();

@@ -156,9 +156,18 @@ public class PlayerEntity : GameEntity
 		changeState(_oAction, _bForce);
 	}
 
-	/// <summary>Starts the action after a reaction time (a negative one is the player's own) spent in the wait-reaction action.</summary>
+	/// <summary>
+	/// Starts the action after a reaction time (a negative one is the player's own) spent in the wait-reaction action.
+	/// An AI sent to try a hit first runs to where the last shot comes down to be played.
+	/// </summary>
 	public void changeActionWithReaction(MachineState _oAction, float _fReaction)
 	{
+		if (m_iTeam == eTeam.AIs && (_oAction == m_oActions.m_oTryHit || _oAction == m_oActions.m_oTryPass || _oAction == m_oActions.m_oTryAlt))
+		{
+			Vector3 vDestination = StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vDiveHitPosition;
+			m_oActions.m_oMove.setStateData(_oAction, this.toReachPoint(vDestination), (vDestination - transform.position).toYAt(0f).normalized);
+			_oAction = m_oActions.m_oMove;
+		}
 		if (_fReaction < 0f)
 		{
 			_fReaction = getReactionTime(0);
