@@ -6,7 +6,7 @@ using UnityEngine;
 [System.Serializable]
 public class BombBallUpdate
 {
-	public Vector2 m_vFuseTime = new Vector2(8f, 15f);		//!< Seconds of play before the bomb explodes
+	public Vector2 m_vFuseTime = new Vector2(8f, 15f);		//!< Seconds of play before the bomb would explode
 	public float m_fAboutToExplodeTime = 3f;
 	[HideInInspector]
 	public bool m_bAboutToExplode;
@@ -18,11 +18,10 @@ public class BombBallUpdate
 		m_bAboutToExplode = false;
 	}
 
-	/// <summary>Burns the fuse; true when the bomb explodes.</summary>
-	public bool update(float _fTime)
+	/// <summary>Burns the fuse.</summary>
+	public void update(float _fTime)
 	{
 		m_fFuse -= _fTime;
 		m_bAboutToExplode = m_fFuse <= m_fAboutToExplodeTime;
-		return m_fFuse <= 0f;
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The ball is a bomb whose fuse burns while the ball is in play; a point won while it is about to
-/// explode is worth three (MatchManager.endPoint), and when it explodes the side it is on loses the point
+/// explode is worth three (MatchManager.endPoint)
 /// </summary>
 public class SuperBlastBomb : SuperBlastElement
 {
@@ -25,9 +25,6 @@ public class SuperBlastBomb : SuperBlastElement
 		{
 			return;
 		}
-		if (m_oBombBallUpdate.update(Time.deltaTime))
-		{
-			oMatch.endPoint(GameBox.m_oBall.transform.position.x >= 0f, string.Empty, eMatchMessageType.Out);
-		}
+		m_oBombBallUpdate.update(Time.deltaTime);
 	}
 }
