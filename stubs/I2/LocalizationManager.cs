@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization's I2.Loc.LocalizationManager: the current language and a term table per
-// language that a host (or the game) fills; a missing term translates to its own key.
+// language that a host fills; a missing term translates to its own key.
 using System.Collections.Generic;
 
 namespace I2.Loc

@@ -10,19 +10,16 @@ namespace Rewired
 {
 	public abstract class Controller
 	{
-		internal Controller(int id, ControllerType type, string name, Guid hardwareTypeGuid)
+		internal Controller(int id, ControllerType type, Guid hardwareTypeGuid)
 		{
 			this.id = id;
 			this.type = type;
-			this.name = name;
 			this.hardwareTypeGuid = hardwareTypeGuid;
 		}
 
 		public int id { get; private set; }
 		public ControllerType type { get; private set; }
-		public string name { get; private set; }
 		public Guid hardwareTypeGuid { get; private set; }
-		public bool isConnected { get; internal set; } = true;
 
 		/// <summary>The element ids of this controller, with their type.</summary>
 		internal abstract IEnumerable<KeyValuePair<int, ControllerElementType>> Elements { get; }
@@ -35,7 +32,7 @@ namespace Rewired
 		static readonly KeyCode[] s_aeKeys = Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>()
 			.Where(k => k > KeyCode.None).Distinct().ToArray();
 
-		internal Keyboard() : base(0, ControllerType.Keyboard, "Keyboard", Guid.Empty) { }
+		internal Keyboard() : base(0, ControllerType.Keyboard, Guid.Empty) { }
 
 		public bool GetKey(KeyCode key) { return Input.GetKey(key); }
 
@@ -55,7 +52,7 @@ namespace Rewired
 		readonly float[] m_afMotor = new float[2];
 		readonly float[] m_afMotorEnd = new float[2];
 
-		internal Joystick(int id, InputSettings.JoystickData data) : base(id, ControllerType.Joystick, data.name, data.hardwareGuid)
+		internal Joystick(int id, InputSettings.JoystickData data) : base(id, ControllerType.Joystick, data.hardwareGuid)
 		{
 			m_aoElements = data.elements;
 		}
@@ -65,8 +62,6 @@ namespace Rewired
 
 		/// <summary>Host API of the stand-in: moves an axis (-1..1; up and right are positive).</summary>
 		public void SetAxisValue(int elementIdentifierId, float value) { m_afValues[elementIdentifierId] = Mathf.Clamp(value, -1f, 1f); }
-
-		public int vibrationMotorCount { get { return m_afMotor.Length; } }
 
 		/// <summary>Runs a motor at a level for duration seconds (until stopped when duration is 0).</summary>
 		public void SetVibration(int motorIndex, float motorLevel, float duration = 0f, bool stopOtherMotors = false)
@@ -106,19 +101,5 @@ namespace Rewired
 		}
 
 		internal int GetElementId(string name) { return m_aoElements.First(e => e.name == name).id; }
-	}
-
-	public class ControllerStatusChangedEventArgs : EventArgs
-	{
-		internal ControllerStatusChangedEventArgs(Controller controller)
-		{
-			name = controller.name;
-			controllerId = controller.id;
-			controllerType = controller.type;
-		}
-
-		public string name { get; private set; }
-		public int controllerId { get; private set; }
-		public ControllerType controllerType { get; private set; }
 	}
 }

@@ -9,19 +9,16 @@ namespace Rewired
 {
 	public class ControllerMap
 	{
-		static int s_iNextId;
 		internal readonly List<ActionElementMap> m_aoElementMaps = new List<ActionElementMap>();
 
 		internal ControllerMap(Controller controller, string categoryName, string layoutName)
 		{
-			id = s_iNextId++;
 			this.controller = controller;
 			this.categoryName = categoryName;
 			this.layoutName = layoutName;
 		}
 
 		internal Controller controller { get; private set; }
-		public int id { get; private set; }
 		public string categoryName { get; private set; }
 		public string layoutName { get; private set; }
 		public Guid hardwareGuid { get { return controller.hardwareTypeGuid; } }
@@ -43,14 +40,10 @@ namespace Rewired
 			return m_aoElementMaps.FirstOrDefault(e => e.id == elementMapId);
 		}
 
-		/// <summary>Binds the element map to a keyboard key; false when the map has no element map of that id.</summary>
+		/// <summary>Binds the element map to a keyboard key (the game asks for no modifier keys); false when the map has no element map of that id.</summary>
 		public bool ReplaceElementMap(int elementMapId, int actionId, Pole axisContribution, KeyCode keyCode, ModifierKeyFlags modifierKeyFlags)
 		{
-			ActionElementMap e = GetElementMap(elementMapId);
-			if (e == null) return false;
-			e.Set(actionId, axisContribution, (int)keyCode, ControllerElementType.Button, AxisRange.Full, false);
-			e.modifierKeyFlags = modifierKeyFlags;
-			return true;
+			return ReplaceElementMap(elementMapId, actionId, axisContribution, (int)keyCode, ControllerElementType.Button, AxisRange.Full, false);
 		}
 
 		/// <summary>Binds the element map to a controller element; false when the map has no element map of that id.</summary>
@@ -90,7 +83,6 @@ namespace Rewired
 		public int elementIdentifierId { get; private set; }
 		public string elementIdentifierName { get { return controllerMap.controller.GetElementName(elementIdentifierId); } }
 		public KeyCode keyCode { get { return controllerMap.controller.type == ControllerType.Keyboard ? (KeyCode)elementIdentifierId : KeyCode.None; } }
-		public ModifierKeyFlags modifierKeyFlags { get; internal set; }
 		public bool invert { get; private set; }
 
 		internal void Set(int actionId, Pole axisContribution, int elementIdentifierId, ControllerElementType elementType, AxisRange axisRange, bool invert)

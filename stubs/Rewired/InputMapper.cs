@@ -15,9 +15,10 @@ namespace Rewired
 		public class Options
 		{
 			public bool allowAxes { get; set; } = true;
-			public bool ignoreMouseXAxis { get; set; } = true;
-			public bool ignoreMouseYAxis { get; set; } = true;
-			public bool checkForConflicts { get; set; } = true;
+			// set by the game, not read: the stand-in has no mouse and does not check for conflicts
+			public bool ignoreMouseXAxis { get; set; }
+			public bool ignoreMouseYAxis { get; set; }
+			public bool checkForConflicts { get; set; }
 		}
 
 		public class Context
@@ -30,13 +31,11 @@ namespace Rewired
 
 		public class InputMappedEventData
 		{
-			internal InputMappedEventData(InputMapper inputMapper, ActionElementMap actionElementMap)
+			internal InputMappedEventData(ActionElementMap actionElementMap)
 			{
-				this.inputMapper = inputMapper;
 				this.actionElementMap = actionElementMap;
 			}
 
-			public InputMapper inputMapper { get; private set; }
 			public ActionElementMap actionElementMap { get; private set; }
 		}
 
@@ -45,7 +44,7 @@ namespace Rewired
 		Context m_oContext;
 		HashSet<int> m_aiHeld = new HashSet<int>();
 
-		public Options options { get; set; } = new Options();
+		public Options options { get; } = new Options();
 		public Status status { get; private set; }
 
 		public event Action<InputMappedEventData> InputMappedEvent;
@@ -117,7 +116,7 @@ namespace Rewired
 			{
 				oMapped = oMap.CreateElementMap(m_oContext.actionId, ePole, iPressed, eType, eRange, false);
 			}
-			if (InputMappedEvent != null) InputMappedEvent(new InputMappedEventData(this, oMapped));
+			if (InputMappedEvent != null) InputMappedEvent(new InputMappedEventData(oMapped));
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Rewired
 		public class ActionData { public int id; public string name; public InputActionType type; }
 		public class PlayerData { public int id; public string name; public bool keyboard; public bool joysticks; }
 		public class ElementData { public int id; public string name; public ControllerElementType type; }
-		public class JoystickData { public string name; public Guid hardwareGuid; public List<ElementData> elements; }
+		public class JoystickData { public Guid hardwareGuid; public List<ElementData> elements; }
 
 		/// <summary>One default binding: a key (keyboard) or a pad element by name (joystick), to an action.</summary>
 		public class BindingData

@@ -36,11 +36,6 @@ namespace Rewired
 
 		public float GetAxis(string actionName) { ActionState s = State(actionName); return s != null ? s.m_fValue : 0f; }
 
-		public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName)
-		{
-			return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName));
-		}
-
 		public void SetVibration(int motorIndex, float motorLevel, float duration = 0f, bool stopOtherMotors = false)
 		{
 			foreach (Joystick j in controllers.Joysticks) j.SetVibration(motorIndex, motorLevel, duration, stopOtherMotors);

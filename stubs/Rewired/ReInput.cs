@@ -3,7 +3,6 @@
 // EngineHost.FrameStarted (players' actions, vibration time-outs, listening InputMappers) from the first
 // frame after its first use or Reset on. A host connects pads with controllers.ConnectJoystick: like
 // Rewired's auto-assignment, a new pad goes to the first player that takes joysticks and has none.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -24,9 +23,6 @@ namespace Rewired
 			EngineHost.FrameStarted += Tick;
 		}
 
-		public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
-		public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
-
 		public static PlayerHelper players { get { Init(); return new PlayerHelper(); } }
 		public static MappingHelper mapping { get { Init(); return new MappingHelper(); } }
 		public static ControllerHelper controllers { get { Init(); return new ControllerHelper(); } }
@@ -41,8 +37,6 @@ namespace Rewired
 			s_aoJoysticks.Clear();
 			s_oKeyboard = null;
 			s_iNextJoystickId = 0;
-			ControllerConnectedEvent = null;
-			ControllerDisconnectedEvent = null;
 		}
 
 		static void Init()
@@ -106,9 +100,7 @@ namespace Rewired
 		{
 			internal PlayerHelper() { }
 
-			public int playerCount { get { return s_aoPlayers.Count; } }
 			public IList<Player> GetPlayers() { return s_aoPlayers.ToArray(); }
-			public Player GetPlayer(int playerId) { return s_aoPlayers.FirstOrDefault(p => p.id == playerId); }
 			public Player GetPlayer(string name) { return s_aoPlayers.FirstOrDefault(p => p.name == name); }
 		}
 
@@ -124,15 +116,7 @@ namespace Rewired
 		{
 			internal ControllerHelper() { }
 
-			public Keyboard Keyboard { get { return s_oKeyboard; } }
-			public int joystickCount { get { return s_aoJoysticks.Count; } }
 			public IList<Joystick> Joysticks { get { return s_aoJoysticks.ToArray(); } }
-
-			public Controller GetController(ControllerType controllerType, int controllerId)
-			{
-				if (controllerType == ControllerType.Keyboard) return controllerId == 0 ? s_oKeyboard : null;
-				return s_aoJoysticks.FirstOrDefault(j => j.type == controllerType && j.id == controllerId);
-			}
 
 			/// <summary>Host API of the stand-in: plugs in a pad of the settings' kind and assigns it.</summary>
 			public Joystick ConnectJoystick()
@@ -141,7 +125,6 @@ namespace Rewired
 				s_aoJoysticks.Add(j);
 				InputSettings.PlayerData pd = s_oSettings.players.FirstOrDefault(d => d.joysticks && GetPlayerById(d.id).controllers.joystickCount == 0);
 				if (pd != null) GetPlayerById(pd.id).controllers.AddController(j, false);
-				if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(j));
 				return j;
 			}
 
@@ -149,9 +132,7 @@ namespace Rewired
 			public void DisconnectJoystick(Joystick joystick)
 			{
 				if (!s_aoJoysticks.Remove(joystick)) return;
-				joystick.isConnected = false;
 				foreach (Player p in s_aoPlayers) p.controllers.RemoveController(joystick);
-				if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(joystick));
 			}
 
 			static Player GetPlayerById(int id) { return s_aoPlayers.First(p => p.id == id); }

@@ -3,13 +3,10 @@ namespace Steamworks
 {
 	public static class SteamClient
 	{
-		// The local client raises no warnings, so the hook is kept but never called.
-		internal static SteamAPIWarningMessageHook_t s_warningHook;
-
+		// The local client raises no warnings, so the hook would never be called and is not kept.
 		public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction)
 		{
 			SteamAPI.TestIfInitialized();
-			s_warningHook = pFunction;
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace TMPro
 		[SerializeField] string m_text = string.Empty;
 		[SerializeField] int m_maxVisibleCharacters = 99999;
 
-		public virtual string text { get { return m_text; } set { m_text = value ?? string.Empty; } }
+		public string text { get { return m_text; } set { m_text = value ?? string.Empty; } }
 
 		public int maxVisibleCharacters { get { return m_maxVisibleCharacters; } set { m_maxVisibleCharacters = value; } }
 

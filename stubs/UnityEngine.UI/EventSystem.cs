@@ -15,16 +15,15 @@ namespace UnityEngine.EventSystems
 
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
-		protected virtual void OnEnable() { s_aoEnabled.Add(this); }
-		protected virtual void OnDisable() { s_aoEnabled.Remove(this); }
+		void OnEnable() { s_aoEnabled.Add(this); }
+		void OnDisable() { s_aoEnabled.Remove(this); }
 	}
 
-	public enum MoveDirection { Left, Up, Right, Down, None }
+	public enum MoveDirection { Left, Up, Right, Down }
 
+	/// <summary>No input module here, so nothing creates move events; the game only overrides the handler that takes them.</summary>
 	public class AxisEventData
 	{
-		public AxisEventData(EventSystem eventSystem) { }
-
 		public MoveDirection moveDir { get; set; }
 	}
 }

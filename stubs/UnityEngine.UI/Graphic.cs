@@ -5,7 +5,7 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] Color m_Color = Color.white;
 
-		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public Color color { get { return m_Color; } set { m_Color = value; } }
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}

@@ -27,6 +27,6 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float inTangent;
 		public float outTangent;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -25,9 +24,8 @@ namespace UnityEngine
 		public Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+		/// <summary>For the copy of a serialized curve (Instantiate creates it by reflection).</summary>
 		public AnimationCurve() : this(new Keyframe[0]) { }
-
-		public int length { get { return keys.Length; } }
 
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
 		{

@@ -24,8 +24,6 @@ namespace UnityEngine
 			set { s_sPersistentDataPath = value; }
 		}
 
-		public static bool isPlaying { get { return true; } }
-
 		/// <summary>True once the game asked to quit; the host loop stops then.</summary>
 		public static bool s_bQuitRequested;
 
@@ -34,23 +32,11 @@ namespace UnityEngine
 
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
+		DontSave = 52
 	}
 
+	/// <summary>The game only declares a field of this type; none of its values is named.</summary>
 	public enum LogType
 	{
-		Error,
-		Assert,
-		Warning,
-		Log,
-		Exception
 	}
 }

@@ -12,29 +12,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : Attribute
-	{
-		public TooltipAttribute(string tooltip) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TextAreaAttribute : Attribute
-	{
-		public TextAreaAttribute() { }
-		public TextAreaAttribute(int minLines, int maxLines) { }
+		public RangeAttribute(float min, float max) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -42,10 +26,4 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DisallowMultipleComponent : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type) { }
-	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour. The engine stand-in calls a
 // behaviour's Awake, OnEnable, Start, Update, LateUpdate, OnDisable and OnDestroy by reflection, as
 // Unity does (see EngineHost).
-using System;
 
 namespace UnityEngine
 {
@@ -9,7 +8,7 @@ namespace UnityEngine
 	{
 		GameObject m_oGameObject;
 
-		internal virtual void Attach(GameObject go) { m_oGameObject = go; }
+		internal void Attach(GameObject go) { m_oGameObject = go; }
 
 		public GameObject gameObject { get { return m_oGameObject; } }
 		public Transform transform { get { return m_oGameObject != null ? m_oGameObject.transform : null; } }
@@ -20,19 +19,9 @@ namespace UnityEngine
 			set { if (m_oGameObject != null) m_oGameObject.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_oGameObject.tag; }
-			set { m_oGameObject.tag = value; }
-		}
-
-		public bool CompareTag(string t) { return m_oGameObject.CompareTag(t); }
-
 		public T GetComponent<T>() { return m_oGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_oGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_oGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_oGameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_oGameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_oGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_oGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_oGameObject.GetComponentInParent<T>(); }
@@ -61,7 +50,5 @@ namespace UnityEngine
 		internal bool m_bAwoken;
 		internal bool m_bOnEnableCalled;
 		internal bool m_bStarted;
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

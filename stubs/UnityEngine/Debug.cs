@@ -14,16 +14,9 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Write("Exception: ", e); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
 		/// <summary>Loads a registered scene and runs the frame that finishes the load.</summary>
 		public static void LoadSceneNow(string name)
 		{
-			SceneManager.LoadScene(name);
+			SceneManager.LoadScene(name, LoadSceneMode.Single);
 			RunFrame(0f);
 		}
 
@@ -81,7 +81,6 @@ namespace UnityEngine
 					DestroyNow(oEntry.Key);
 				}
 			}
-			Time.frameCount++;
 		}
 
 		/// <summary>Runs frames until the given number of seconds of game time has passed or the game quits.</summary>
@@ -106,7 +105,6 @@ namespace UnityEngine
 			Exceptions.Clear();
 			SceneManager.Reset();
 			Time.time = Time.unscaledTime = 0f;
-			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Application.s_bQuitRequested = false;
 			Input.Reset();

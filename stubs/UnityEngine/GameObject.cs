@@ -17,8 +17,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, new Type[0]) { }
 
 		public GameObject(string name, params Type[] components)
@@ -50,8 +48,6 @@ namespace UnityEngine
 				return p == null || p.gameObject.activeInHierarchy;
 			}
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -166,8 +162,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 

@@ -52,22 +52,12 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
-			return (T)ObjectCloner.Instantiate(original, parent, worldPositionStays, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)ObjectCloner.Instantiate(original, null, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)ObjectCloner.Instantiate(original, parent, true, position, rotation);
+			return (T)ObjectCloner.Instantiate(original, parent, worldPositionStays);
 		}
 
 		public static Object Instantiate(Object original)
 		{
-			return ObjectCloner.Instantiate(original, null, true, null, null);
+			return ObjectCloner.Instantiate(original, null, true);
 		}
 
 		/// <summary>Destroys at the end of the frame (or after t seconds).</summary>
@@ -93,10 +83,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
 		public static T[] FindObjectsOfType<T>() where T : Object { return Find(typeof(T)).Cast<T>().ToArray(); }
-
-		public static Object FindObjectOfType(Type type) { return Find(type).FirstOrDefault(); }
-
-		public static Object[] FindObjectsOfType(Type type) { return Find(type).ToArray(); }
 
 		static IEnumerable<Object> Find(Type type)
 		{

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		static readonly object Skip = new object();
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject goOriginal = original as GameObject ?? (original as Component)?.gameObject;
@@ -27,11 +27,9 @@ namespace UnityEngine
 				goCopy.name = goOriginal.name + "(Clone)";
 				foreach (var oPair in aoMap)
 				{
-					if (oPair.Key is Component && (!(oPair.Key is Transform) || oPair.Key is RectTransform)) CopyFields(oPair.Key, oPair.Value, aoMap);
+					if (oPair.Key is Component && !(oPair.Key is Transform)) CopyFields(oPair.Key, oPair.Value, aoMap);
 				}
 				if (parent != null) goCopy.transform.SetParent(parent, worldPositionStays);
-				if (position.HasValue) goCopy.transform.position = position.Value;
-				if (rotation.HasValue) goCopy.transform.rotation = rotation.Value;
 			}
 			finally
 			{
@@ -77,15 +75,15 @@ namespace UnityEngine
 			return f.GetCustomAttribute<SerializeField>() != null;
 		}
 
+		/// <summary>Copies the serialized fields of a component, struct or serializable class, up to (not into) Object.</summary>
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
 		{
-			for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+			for (Type t = src.GetType(); t != typeof(object) && t != typeof(ValueType) && t != typeof(Object); t = t.BaseType)
 			{
-				if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f)) continue;
-					object v = CopyValue(f.GetValue(src), f.FieldType, map);
+					object v = CopyValue(f.GetValue(src), map);
 					if (v != Skip) f.SetValue(dst, v);
 				}
 			}
@@ -98,7 +96,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Copies a value as Unity's serializer would: objects by (remapped) reference, the rest by value.</summary>
-		static object CopyValue(object v, Type declared, Dictionary<Object, Object> map)
+		static object CopyValue(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null) return null;
 			Object o = v as Object;
@@ -113,28 +111,20 @@ namespace UnityEngine
 			{
 				Array a = (Array)v;
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) copy.SetValue(Element(CopyValue(a.GetValue(i), t.GetElementType(), map)), i);
+				for (int i = 0; i < a.Length; i++) copy.SetValue(Element(CopyValue(a.GetValue(i), map)), i);
 				return copy;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList l = (IList)v;
 				IList copy = (IList)Activator.CreateInstance(t);
-				foreach (object e in l) copy.Add(Element(CopyValue(e, t.GetGenericArguments()[0], map)));
+				foreach (object e in l) copy.Add(Element(CopyValue(e, map)));
 				return copy;
 			}
 			if (t.IsValueType || IsSerializableClass(t))
 			{
 				object copy = t.IsValueType ? v : Activator.CreateInstance(t, true);
-				for (Type tt = t; tt != null && tt != typeof(object) && tt != typeof(ValueType); tt = tt.BaseType)
-				{
-					foreach (FieldInfo f in tt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!IsSerialized(f)) continue;
-						object fv = CopyValue(f.GetValue(v), f.FieldType, map);
-						if (fv != Skip) f.SetValue(copy, fv);
-					}
-				}
+				CopyFields(v, copy, map);
 				return copy;
 			}
 			// other references (dictionaries, delegates, events) are not serialized: the copy keeps its own value

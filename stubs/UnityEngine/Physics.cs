@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics: Physics.SphereCast sweeps a sphere against the scene's active box colliders
-// (real geometry); Collider, BoxCollider, RaycastHit, LayerMask, and a Rigidbody whose torque changes its
-// angular velocity at once (no simulation step, unit inertia per mass).
+// (real geometry); Collider, BoxCollider, RaycastHit, and a Rigidbody whose torque changes its angular
+// velocity at once (no simulation step).
 using System;
 
 namespace UnityEngine
@@ -13,23 +13,8 @@ namespace UnityEngine
 		public Collider collider;
 	}
 
-	public struct LayerMask
-	{
-		public int value;
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int mask) { return new LayerMask { value = mask }; }
-	}
-
 	public class Collider : Component
 	{
-		[SerializeField] bool m_bEnabled = true;
-
-		public bool enabled
-		{
-			get { return m_bEnabled; }
-			set { m_bEnabled = value; }
-		}
 	}
 
 	/// <summary>A box of the given size around the given centre, both in the object's local space.</summary>
@@ -42,7 +27,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		/// <summary>
-		/// Sweeps a sphere from origin along direction for up to maxDistance and reports the first enabled box
+		/// Sweeps a sphere from origin along direction for up to maxDistance and reports the first box
 		/// collider, on an active object whose layer is in layerMask, that it touches. As in Unity, colliders the
 		/// sphere already overlaps at the origin are not reported.
 		/// </summary>
@@ -53,7 +38,7 @@ namespace UnityEngine
 			Vector3 vDir = direction.normalized;
 			foreach (BoxCollider b in Object.FindObjectsOfType<BoxCollider>())
 			{
-				if (!b.enabled || (layerMask & (1 << b.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << b.gameObject.layer)) == 0) continue;
 				RaycastHit h;
 				if (SweepBox(b, origin, radius, vDir, maxDistance, out h) && (!bHit || h.distance < hitInfo.distance))
 				{
@@ -117,25 +102,18 @@ namespace UnityEngine
 
 	public enum ForceMode
 	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5
 	}
 
 	public class Rigidbody : Component
 	{
-		public float mass = 1f;
 		public float maxAngularVelocity = 7f;
 		public Vector3 angularVelocity;
 
-		/// <summary>Applies a torque given in local axes over this frame (Force, Acceleration) or at once (Impulse, VelocityChange).</summary>
+		/// <summary>Applies a torque given in local axes as an angular acceleration over this frame (ForceMode.Acceleration, the one mode the game uses).</summary>
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode)
 		{
-			Vector3 v = transform.TransformDirection(torque);
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) v *= Time.deltaTime;
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) v /= mass;
-			angularVelocity = Vector3.ClampMagnitude(angularVelocity + v, maxAngularVelocity);
+			angularVelocity = Vector3.ClampMagnitude(angularVelocity + transform.TransformDirection(torque) * Time.deltaTime, maxAngularVelocity);
 		}
 	}
 }

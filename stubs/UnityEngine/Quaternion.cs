@@ -29,36 +29,6 @@ namespace UnityEngine
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// inverse of Euler(): R = Ry * Rx * Rz
-				Vector3 f = this * Vector3.forward;
-				Vector3 u = this * Vector3.up;
-				float ex = (float)Math.Asin(Mathf.Clamp(-f.y, -1f, 1f));
-				float ey, ez;
-				if (Math.Abs(f.y) < 0.9999f)
-				{
-					ey = (float)Math.Atan2(f.x, f.z);
-					Vector3 r = this * Vector3.right;
-					ez = (float)Math.Atan2(r.y, u.y);
-				}
-				else
-				{
-					Vector3 r = this * Vector3.right;
-					ey = (float)Math.Atan2(-r.z, r.x);
-					ez = 0f;
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
-
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
 			forward = forward.normalized;
@@ -96,8 +66,6 @@ namespace UnityEngine
 			return q.Normalized();
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
@@ -106,25 +74,6 @@ namespace UnityEngine
 		{
 			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
 			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			float th = (float)Math.Acos(d);
-			float sa = (float)Math.Sin((1 - t) * th) / (float)Math.Sin(th);
-			float sb = (float)Math.Sin(t * th) / (float)Math.Sin(th);
-			return new Quaternion(a.x * sa + b.x * sb, a.y * sa + b.y * sb, a.z * sa + b.z * sb, a.w * sa + b.w * sb);
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Normalized();
 		}
 
 		Quaternion Normalized()
@@ -148,11 +97,5 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 }

@@ -25,15 +25,5 @@ namespace UnityEngine
 				return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
 			}
 		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
 	}
 }

@@ -110,7 +110,6 @@ namespace UnityEngine
 			return m_aoColors.TryGetValue(Shader.PropertyToID(name), out c) ? c : Color.white;
 		}
 
-		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { m_afFloats[nameID] = value; }
 		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 
@@ -129,19 +128,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
+	public class Texture : Object { }
 
+	/// <summary>No pixels are kept: nothing reads a texture's size or contents.</summary>
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
+		public Texture2D(int width, int height) { }
 	}
 
 	public sealed class Sprite : Object { }
@@ -269,12 +261,6 @@ namespace UnityEngine
 		[SerializeField] Mesh m_oMesh;
 		bool m_bOwnMesh;
 
-		public Mesh sharedMesh
-		{
-			get { return m_oMesh; }
-			set { m_oMesh = value; m_bOwnMesh = false; }
-		}
-
 		/// <summary>This filter's own copy of its mesh (made on first use; a new empty mesh when it has none).</summary>
 		public Mesh mesh
 		{
@@ -297,23 +283,18 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A particle effect: records whether it was told to play.</summary>
+	/// <summary>A particle effect: nothing is emitted or drawn, and nothing reads its state.</summary>
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 }
 
 namespace UnityEngine.Rendering
 {
-	/// <summary>Present because the game imports UnityEngine.Rendering; nothing in it is called.</summary>
+	/// <summary>Present because the game imports UnityEngine.Rendering (a namespace needs a type); nothing in it is used.</summary>
 	public enum ShadowCastingMode
 	{
-		Off,
-		On,
-		TwoSided,
-		ShadowsOnly
 	}
 }

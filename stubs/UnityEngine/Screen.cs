@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Screen, Resolution and QualitySettings: the display offers a small fixed
-// list of modes; the resolution and quality level the game sets are stored and read back.
+// list of modes; the resolution the game sets is stored and read back.
 namespace UnityEngine
 {
 	public struct Resolution
@@ -35,13 +35,7 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-
-		static int s_iLevel = 5;
-
-		public static int GetQualityLevel() { return s_iLevel; }
-
-		/// <summary>Out-of-range levels are clamped to the list, as Unity does.</summary>
-		public static void SetQualityLevel(int index) { s_iLevel = Mathf.Clamp(index, 0, names.Length - 1); }
+		/// <summary>Nothing is rendered and nothing reads the level back, so it is not kept.</summary>
+		public static void SetQualityLevel(int index) { }
 	}
 }

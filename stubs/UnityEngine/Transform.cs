@@ -31,8 +31,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, m_oParent)) return;
@@ -68,24 +66,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return Children[index]; }
 		public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
 
-		public int GetSiblingIndex() { return m_oParent == null ? 0 : m_oParent.Children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_oParent == null) return;
-			m_oParent.Children.Remove(this);
-			m_oParent.Children.Insert(Mathf.Clamp(index, 0, m_oParent.Children.Count), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_oParent) if (t == p) return true;
-			return false;
-		}
-
 		/// <summary>Finds a direct child by name, or a descendant by a "a/b/c" path.</summary>
 		public Transform Find(string n)
 		{
@@ -120,23 +100,7 @@ namespace UnityEngine
 			get { return m_oParent == null ? localScale : Vector3.Scale(m_oParent.lossyScale, localScale); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
-		}
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -151,48 +115,27 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 v) { position += rotation * v; }
-		public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.Self ? rotation * v : v; }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		// The game moves and turns only in the object's own axes (Space.Self).
+		public void Translate(Vector3 v, Space relativeTo) { position += rotation * v; }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in Children.ToArray()) c.SetParent(null);
-		}
 	}
 
 	public enum Space
 	{
-		World,
-		Self
+		Self = 1
 	}
 
 	/// <summary>Stand-in for Unity's RectTransform: a Transform of a UI element.</summary>
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
-		public Vector2 anchorMin;
-		public Vector2 anchorMax;
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 	}
 }

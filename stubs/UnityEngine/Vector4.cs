@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Vector4: four floats, convertible to and from Color as in Unity.
+// Stand-in for Unity's UnityEngine.Vector4: four floats, convertible to Color as in Unity.
 using System;
 
 namespace UnityEngine
@@ -16,6 +16,5 @@ namespace UnityEngine
 		public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
 
 		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
-		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
 	}
 }

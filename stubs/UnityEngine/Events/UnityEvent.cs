@@ -7,18 +7,13 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	public abstract class UnityEventBase
-	{
-		public abstract void RemoveAllListeners();
-	}
-
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		readonly List<UnityAction> m_aoListeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { m_aoListeners.Add(call); }
 		public void RemoveListener(UnityAction call) { m_aoListeners.Remove(call); }
-		public override void RemoveAllListeners() { m_aoListeners.Clear(); }
+		public void RemoveAllListeners() { m_aoListeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -26,13 +21,11 @@ namespace UnityEngine.Events
 		}
 	}
 
-	public class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> m_aoListeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { m_aoListeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_aoListeners.Remove(call); }
-		public override void RemoveAllListeners() { m_aoListeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{
