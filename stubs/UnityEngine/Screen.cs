@@ -35,7 +35,10 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		/// <summary>Nothing is rendered and nothing reads the level back, so it is not kept.</summary>
-		public static void SetQualityLevel(int index) { }
+		static int s_iLevel;
+
+		public static int GetQualityLevel() { return s_iLevel; }
+
+		public static void SetQualityLevel(int index) { s_iLevel = index; }
 	}
 }
