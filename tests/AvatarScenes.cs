@@ -1,16 +1,15 @@
-// Scenes for the avatar tests as the game's scenes hold them: the boot scene (base systems, with the
-// avatar catalogue and the built-in avatars of 001_I2/Avatars), the main menu, an avatar's rig (a
-// character's customizable parts) and the avatar editor scene.
+// The avatars as the game's scenes hold them: the boot scene's avatar catalogue (with the built-in avatars
+// of 001_I2/Avatars), an avatar's rig (a character's customizable parts) and the avatar editor scene.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static TestHost;
 using CC = Avatar.CustomizationControl;
 using CT = Avatar.ControlType;
 using AR = AssetResources;
@@ -22,31 +21,6 @@ public static class AvatarScenes
 	{
 		return Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Avatars", folder), "*.bytes").OrderBy(f => f, StringComparer.Ordinal)
 			.Select(f => new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
-	}
-
-	/// <summary>Boots the game into the main menu, with the avatar editor scene registered.</summary>
-	public static void Boot()
-	{
-		// each test is a new session, where Steam initializes again
-		typeof(SteamManager).GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		EngineHost.RegisterScene("boot", BuildBoot);
-		EngineHost.RegisterScene(Scenes.LOADING, () => { });
-		EngineHost.RegisterScene(Scenes.MAINMENU, () => new GameObject("MenuManager", typeof(MenuManager)));
-		EngineHost.RegisterScene("avatarEditor", BuildEditor);
-		EngineHost.LoadSceneNow("boot");
-		TestHost.Frames(4);
-	}
-
-	static GameObject Go(string name, Transform parent, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
-	static T Add<T>(Transform parent, string name, params Type[] more) where T : Component
-	{
-		return Go(name, parent, more.Concat(new[] { typeof(T) }).ToArray()).GetComponent<T>();
 	}
 
 	static T[] Named<T>(Func<T> create, params string[] names) where T : Object
@@ -83,27 +57,18 @@ public static class AvatarScenes
 		return new CC { name = name, range = new Vector2(min, max), min = axis };
 	}
 
-	/// <summary>The base systems: manager prefabs (inactive, as assets) that the ManagerContainer instantiates.</summary>
-	static void BuildBoot()
+	/// <summary>The avatar catalogue's manager prefabs (the built-in avatars, the customizable controls, the parts, the randomizer).</summary>
+	public static void Catalogue(Transform prefabs)
 	{
-		Transform prefabs = Go("Prefabs", null).transform;
-		prefabs.gameObject.SetActive(false);
-		foreach (Type t in new[] { typeof(DataManager), typeof(RewiredManager), typeof(GameCommon), typeof(LocalizationGlobalParameters),
-			typeof(EventManager), typeof(NameGenerator), typeof(SteamManager), typeof(LoadingManager) }) Go(t.Name, prefabs, t);
-		Add<AudioManager>(prefabs, "AudioManager").m_aoClips = new AudioClip[0];
-		Add<AchievementsManager>(prefabs, "AchievementsManager").m_achievements = new[] {
-			new Achievement { m_name = "ACH_AVATAR", m_id = 3, m_achievementType = AchievementType.AVATARS_CREATED, m_requirement = 1 } };
-
 		AvatarManager am = Add<AvatarManager>(prefabs, "AvatarManager");
 		AvatarControls ac = am.gameObject.AddComponent<AvatarControls>();
 		ac.m_controlList = new List<CC> { R("gender", 0, 100), R("fat", 0, 100), R("smile", 0, 1), R("blink", 0, 1),
 			R("earsUp", -0.1f, 0.1f, Vector3.up), R("earsTilt", -30, 30, Vector3.forward),
 			new CC { name = "headSize", scaleMin = 0.8f, scaleMax = 1.2f, scaleVector = Vector3.one } };
-		Action<string, object> Set = (f, v) => typeof(AvatarManager).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(am, v);
-		Set("m_avatarControls", ac);
-		Set("m_gameAvatars", LoadAvatars("Game"));
-		Set("m_storyAvatars", LoadAvatars("Story"));
-		Set("m_crowdAvatars", new AvatarManager.SceneCrowdAvatar[0]);
+		Set(am, "m_avatarControls", ac);
+		Set(am, "m_gameAvatars", LoadAvatars("Game"));
+		Set(am, "m_storyAvatars", LoadAvatars("Story"));
+		Set(am, "m_crowdAvatars", new AvatarManager.SceneCrowdAvatar[0]);
 
 		AR res = Add<AR>(prefabs, "AssetResources");
 		res.m_aAssetResources = new[] { Res("shirt", true, Named(NewMesh, "shirtTee", "shirtTank", "shirtPolo")),
@@ -126,9 +91,6 @@ public static class AvatarScenes
 		rnd.beardControl = "beard";
 		rnd.moustacheControl = "moustache";
 
-		GameObject bs = Go("baseSystems", null, typeof(DontDestroyOnLoad));
-		bs.tag = "baseSystems";
-		bs.AddComponent<ManagerContainer>().m_managers = prefabs.Cast<Transform>().Select(t => t.gameObject).ToArray();
 	}
 
 	static CC C(string name, CT type, Transform obj, string index = "", params int[] ints)
@@ -152,12 +114,12 @@ public static class AvatarScenes
 	/// <summary>A character with its customizable parts (the avatar prefab); its Avatar wakes when it is active.</summary>
 	public static Avatar Rig(Transform parent, Avatar.eAvatarType type, string toLoad = "")
 	{
-		GameObject root = Go("avatar", parent);
+		GameObject root = Child(parent, "avatar");
 		root.SetActive(false);
 		Transform body = Part<SkinnedMeshRenderer>(root.transform, "body", "gender", "fat"), shirt = Part<SkinnedMeshRenderer>(root.transform, "shirt", "fat");
-		Transform neck = Go("CUSTOM_neck", root.transform).transform, head = Part<MeshRenderer>(neck, "head");
+		Transform neck = Child(root.transform, "CUSTOM_neck").transform, head = Part<MeshRenderer>(neck, "head");
 		head.gameObject.AddComponent<Animator>().layerNames = new[] { "Base Layer", "smile" };
-		Transform earL = Go("earL", neck).transform, earR = Go("earR", neck).transform, ear = Go("ear", earL).transform;
+		Transform earL = Child(neck, "earL").transform, earR = Child(neck, "earR").transform, ear = Child(earL, "ear").transform;
 		earL.localPosition = Vector3.left;
 		earR.localPosition = Vector3.right;
 		Transform hair = Part<SkinnedMeshRenderer>(head, "hair"), beard = Part<MeshRenderer>(head, "beard");
@@ -169,7 +131,7 @@ public static class AvatarScenes
 			C("earsUp", CT.MoveRelative, earL), C("earsTilt", CT.RotateAxis, ear), C("headSize", CT.Scale, head),
 			C("shirt", CT.MeshChange, shirt), C("shirtPrint", CT.TextureChange, shirt), C("hair", CT.MeshChange, hair),
 			C("beard", CT.MeshChange, beard), C("moustache", CT.MeshChange, Part<MeshRenderer>(head, "moustache")),
-			C("eyes", CT.SpriteChange, Go("eyes", head, typeof(SpriteRenderer)).transform),
+			C("eyes", CT.SpriteChange, Child(head, "eyes", typeof(SpriteRenderer)).transform),
 			C("skin", CT.Color, body), C("hairColor", CT.Color, hair, "_tint"), C("beardColor", CT.VertexColor, beard) };
 		Action<int, Transform[]> Objects = (i, a) => { CC c = av.controlList[i]; c.controlObjects = a; av.controlList[i] = c; };
 		Objects(5, new[] { earL, earR });
@@ -178,15 +140,13 @@ public static class AvatarScenes
 		return av;
 	}
 
-	static TextMeshProUGUI Text(Transform parent, string name = "label") { return Add<TextMeshProUGUI>(parent, name); }
-
-	static PageMarker Marker(Transform parent)
+	public static PageMarker Marker(Transform parent)
 	{
 		PageMarker mk = Add<PageMarker>(parent, "pageMarker");
 		mk.pageText = Text(mk.transform);
-		mk.m_page = Go("page", mk.transform);
-		mk.m_pageUp = Go("up", mk.transform);
-		mk.m_pageDown = Go("down", mk.transform);
+		mk.m_page = Child(mk.transform, "page");
+		mk.m_pageUp = Child(mk.transform, "up");
+		mk.m_pageDown = Child(mk.transform, "down");
 		return mk;
 	}
 
@@ -194,7 +154,7 @@ public static class AvatarScenes
 	static GameObject Screen(Transform ui, string name, string control, AssetButton.AssetType type, string colors = null)
 	{
 		AssetPanel panel = Add<AssetPanel>(ui, name);
-		Transform screen = panel.transform, main = Go("main", screen, typeof(RectTransform)).transform;
+		Transform screen = panel.transform, main = Child(screen, "main", typeof(RectTransform)).transform;
 		panel.avatarControlName = control;
 		panel.maxColumns = 2;
 		panel.maxRows = 1;
@@ -207,7 +167,7 @@ public static class AvatarScenes
 		if (colors == null) return screen.gameObject;
 		CategoryContainer cc = screen.gameObject.AddComponent<CategoryContainer>();
 		cc.main = main.gameObject;
-		cc.colors = Go("colors", screen);
+		cc.colors = Child(screen, "colors");
 		ColorsPanel cp = screen.gameObject.AddComponent<ColorsPanel>();
 		cp.avatarControlName = colors;
 		cp.referenceButton = Add<Button>(cc.colors.transform, "colorButton", typeof(Image));
@@ -222,14 +182,15 @@ public static class AvatarScenes
 		return s;
 	}
 
-	static void BuildEditor()
+	/// <summary>The avatar editor scene.</summary>
+	public static void BuildEditor()
 	{
-		Go("EventSystem", null, typeof(EventSystem));
-		Go("Main Camera", null, typeof(Camera)).tag = "MainCamera";
-		Transform ui = Go("Canvas", null).transform;
+		Child(null, "EventSystem", typeof(EventSystem));
+		Child(null, "Main Camera", typeof(Camera)).tag = "MainCamera";
+		Transform ui = Child(null, "Canvas").transform;
 		AvatarEditor ed = Add<AvatarEditor>(ui, "AvatarEditor");
 		ed.avatar = Rig(null, Avatar.eAvatarType.EDITOR);
-		ed.mainScreen = Go("mainScreen", ui, typeof(MenuCanvas));
+		ed.mainScreen = Child(ui, "mainScreen", typeof(MenuCanvas));
 		Transform main = ed.mainScreen.transform;
 		ed.m_loadButton = Add<Button>(main, "load");
 		ed.avatarName = Text(main, "name");
@@ -238,14 +199,14 @@ public static class AvatarScenes
 			Add<CustomizableCategory>(main, e.ToString(), typeof(Button)).category = e;
 		}
 		Slider<GenderSlider>(main, "gender", "gender");
-		ed.modifiers = Go("modifiers", ui);
+		ed.modifiers = Child(ui, "modifiers");
 		ed.modifierSliders = new[] { ModifierSliderType.Move, ModifierSliderType.Rotate, ModifierSliderType.Scale }.Select(t => {
 			ModifierSlider s = Slider<ModifierSlider>(ed.modifiers.transform, t.ToString());
 			s.modifierSliderType = t;
 			return s; }).ToArray();
 
 		// categories: Body (shirts, skin colour), Head (the shirt's prints), Ears (shape sliders), Hair (hair, its colour, modifiers)
-		Transform shape = Go("shape", ui).transform;
+		Transform shape = Child(ui, "shape").transform;
 		Slider fat = Slider<CustomizationSlider>(shape, "fat", "fat").GetComponent<Slider>(), smile = Slider<CustomizationSlider>(shape, "smile", "smile").GetComponent<Slider>();
 		Slider<RelatedSlider>(shape, "fatAndSmile").relatedSliders = new[] { fat, smile };
 		GameObject hair = Screen(ui, "hair", "hair", AssetButton.AssetType.Mesh, "hairColor");
@@ -257,12 +218,12 @@ public static class AvatarScenes
 			Screen(ui, "print", "shirtPrint", AssetButton.AssetType.Texture), shape.gameObject, hair };
 
 		TopButtons top = Add<TopButtons>(ui, "TopButtons");
-		top.topButtons = Go("bar", top.transform);
+		top.topButtons = Child(top.transform, "bar");
 		top.buttons = new[] { "assets", "modifiers", "colors" }.Select(s => Add<Button>(top.topButtons.transform, s)).ToArray();
 		top.buttons[0].onClick.AddListener(top.OnAssetButtonPressed);
 		top.buttons[1].onClick.AddListener(top.OnModifiersButtonPressed);
 		top.buttons[2].onClick.AddListener(top.OnColorsButtonPressed);
-		top.selected = Go("selected", top.topButtons.transform).transform;
+		top.selected = Child(top.topButtons.transform, "selected").transform;
 
 		VirtualKeyboard kb = Add<VirtualKeyboard>(ui, "VirtualKeyboard");
 		kb.m_aKeyboard = Add<Animator>(kb.transform, "keys");
@@ -272,21 +233,16 @@ public static class AvatarScenes
 		kb.m_aoLetters = kb.m_asLetters.Select(c => { Button b = Add<Button>(keys, c.ToString()); Text(b.transform); return b; }).ToArray();
 		kb.m_oEnter = Add<Button>(keys, "enter");
 		kb.m_oInputText = Text(keys, "input");
-		kb.m_aoShiftImages = new[] { Go("lower", keys), Go("upperOnce", keys), Go("upper", keys) };
+		kb.m_aoShiftImages = new[] { Child(keys, "lower"), Child(keys, "upperOnce"), Child(keys, "upper") };
 
-		ConfirmationMessage cm = Add<ConfirmationMessage>(ui, "ConfirmationMessage");
-		cm.m_screen = Go("screen", cm.transform);
-		cm.m_screen.SetActive(false);
-		cm.m_message = Text(cm.m_screen.transform, "message");
-		cm.m_buttonsYesNo = Go("yesNo", cm.m_screen.transform);
-		cm.m_buttonsOk = Go("ok", cm.m_screen.transform);
+		BootScene.Confirmation(ui, out _);
 
 		AvatarLoadPanel lp = Add<AvatarLoadPanel>(ui, "AvatarLoadPanel");
 		lp.m_menuCanvas = Add<MenuCanvas>(lp.transform, "panel", typeof(Animator));
 		lp.m_oPanel = lp.m_menuCanvas.gameObject;
 		lp.m_oPanel.SetActive(false);
 		lp.m_aAnimator = lp.m_oPanel.GetComponent<Animator>();
-		lp.sourceButton = Go("avatarButton", lp.m_oPanel.transform, typeof(Button));
+		lp.sourceButton = Child(lp.m_oPanel.transform, "avatarButton", typeof(Button));
 		Text(lp.sourceButton.transform);
 		Rig(lp.sourceButton.transform, Avatar.eAvatarType.EDITOR);
 		lp.maxCols = 2;

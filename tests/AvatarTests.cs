@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class AvatarTests
 {
@@ -21,14 +22,6 @@ public class AvatarTests
 	static T Part<T>(Component o, string name) { return Find(o, name).GetComponent<T>(); }
 	static string EditorFile(string name) { return Application.persistentDataPath + "/editor/" + name + ".upc"; }
 
-	static void Press(KeyCode key, int frames = 1)
-	{
-		Input.PressKey(key);
-		TestHost.Frames(1);
-		Input.ReleaseKey(key);
-		TestHost.Frames(frames);
-	}
-
 	/// <summary>Editor avatars made before: the game's avatars Bea and Carlos saved as Ann and Cid.</summary>
 	static void MadeBefore()
 	{
@@ -43,7 +36,7 @@ public class AvatarTests
 	{
 		TestHost.Reset();
 		MadeBefore();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		Assert.Equal(Scenes.MAINMENU, SceneManager.GetActiveScene().name);
 		List<AvatarData> all = null;
 		List<string> names = null;
@@ -98,7 +91,7 @@ public class AvatarTests
 	public void AvatarDataShowsOnEveryPart()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		// a game avatar loads its own when it wakes while nobody has joined (attract mode)
 		Avatar av = AvatarScenes.Rig(null, Avatar.eAvatarType.GAME, "Carlos");
 		AvatarData carlos = Manager.GetAvatar("Carlos");
@@ -121,6 +114,7 @@ public class AvatarTests
 
 	static AvatarEditor OpenEditor()
 	{
+		EngineHost.RegisterScene("avatarEditor", AvatarScenes.BuildEditor);
 		MenuManager.Instance.LoadAvatarEditor();
 		TestHost.Frames(2);
 		Assert.Equal("avatarEditor", SceneManager.GetActiveScene().name);
@@ -136,7 +130,7 @@ public class AvatarTests
 	public void EditorFirstVisitRandomizesBothGendersAndCancelGoesBack()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		AvatarEditor ed = OpenEditor();
 		GameCommon common = GameCommon.Instance;
 		Assert.Equal(0f, F(common.GetEditorAvatar(true), "gender"));
@@ -160,7 +154,7 @@ public class AvatarTests
 	public void EditorCategoriesTabsPartsColoursAndModifiers()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		OpenEditor();
 		Press(KeyCode.Escape, 3);
 		AvatarEditor ed = OpenEditor();
@@ -214,7 +208,7 @@ public class AvatarTests
 	public void EditorSlidersGenderSwitchAndRandomize()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		AvatarEditor ed = OpenEditor();
 		SkinnedMeshRenderer body = Part<SkinnedMeshRenderer>(ed.avatar, "body");
 		Category(ed, CustomizableCategoriesEnum.Ears);
@@ -254,7 +248,7 @@ public class AvatarTests
 	{
 		TestHost.Reset();
 		MadeBefore();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		AvatarEditor ed = OpenEditor();
 		Assert.True(ed.m_loadButton.interactable);
 		ed.OnSavePressed();
@@ -321,7 +315,7 @@ public class AvatarTests
 	public void RandomizerGivesFacialHairAsOftenAsAsked()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		AvatarRandomizer rnd = AvatarRandomizer.Instance;
 		rnd.faceHairProb = rnd.beardVsMoustacheProb = 1f;
 		Avatar av = AvatarScenes.Rig(null, Avatar.eAvatarType.EDITOR);

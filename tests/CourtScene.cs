@@ -1,12 +1,9 @@
-// The match scene as the game's would hold it, for the match tests: the base systems that the boot keeps
-// across scenes, then the court loaded as a scene (EngineHost.RegisterScene): the net with its line
-// points and collision box, the ball and its states, four players and their state machines, the
-// MatchManager with its positions, the HUD parts it feeds, and the "Game", "EndPoint" and "EndSet" machines.
+// The match scene as the game's would hold it, for the match tests: the court loaded as a scene of the
+// booted game (EngineHost.RegisterScene): the net with its line points and collision box, the ball and
+// its states, four players and their state machines, the MatchManager with its positions, the HUD parts it feeds, and the "Game", "EndPoint" and "EndSet" machines.
 // Load() wakes it all: the MatchManager's first state plays InitializeMatch and the "Game" machine's first
 // state plays ResetNewPoint, so the first point is set up once Load returns.
 using System;
-using System.Reflection;
-using Rewired;
 using TMPro;
 using UnityEngine;
 
@@ -25,13 +22,13 @@ public class CourtScene
 	public GameObject Fire;
 
 	/// <summary>
-	/// A fresh engine with the base systems, then the match scene loaded. _configure runs at the end of the
+	/// A fresh game booted into the main menu (BootScene), then the match scene loaded. _configure runs at the end of the
 	/// scene's build, before anything in it wakes (set players human, the rules, ...).
 	/// </summary>
 	public static CourtScene Load(Action<CourtScene> _configure = null)
 	{
 		TestHost.Reset();
-		BaseSystems();
+		BootScene.Start();
 		CourtScene c = Register(_configure);
 		EngineHost.LoadSceneNow("match");
 		return c;
@@ -47,38 +44,6 @@ public class CourtScene
 			if (_configure != null) _configure(c);
 		});
 		return c;
-	}
-
-	/// <summary>What the boot leaves running: the managers the match calls, kept across scene loads, the save loaded.</summary>
-	public static void BaseSystems()
-	{
-		typeof(SteamManager).GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		GameObject oBase = TestHost.Inactive("baseSystems");
-		Type[] aeManagers = { typeof(DataManager), typeof(RewiredManager), typeof(AudioManager), typeof(GameCommon),
-			typeof(LocalizationGlobalParameters), typeof(EventManager), typeof(SteamManager), typeof(AchievementsManager), typeof(StatesManager) };
-		foreach (Type eType in aeManagers)
-		{
-			TestHost.Child(oBase.transform, eType.Name).AddComponent(eType);
-		}
-		oBase.GetComponentInChildren<AudioManager>(true).m_aoClips = new AudioClip[0];
-		oBase.GetComponentInChildren<AchievementsManager>(true).m_achievements = new Achievement[0];
-		UnityEngine.Object.DontDestroyOnLoad(oBase);
-		oBase.SetActive(true);
-		DataManager oData = SceneSingleton<DataManager>.Instance;
-		oData.InitializeDataPaths();
-		oData.Load();
-	}
-
-	/// <summary>A new pad that joins as the next player (its slot is the player index); axis 0/1 = left stick, button 4 = X.</summary>
-	public static Joystick JoinPad()
-	{
-		Joystick oPad = ReInput.controllers.ConnectJoystick();
-		RewiredManager.Instance.AllowPlayerJoining(true);
-		oPad.SetButtonValue(2, true);
-		EngineHost.RunFrame(0f);
-		oPad.SetButtonValue(2, false);
-		RewiredManager.Instance.AllowPlayerJoining(false);
-		return oPad;
 	}
 
 	/// <summary>Ends the "EndPoint" pause and starts the next point (the "EndPoint" machine does it after POINT_PAUSE).</summary>
@@ -144,7 +109,7 @@ public class CourtScene
 		Fire = TestHost.Child(oBall.transform, "fire");
 		Fire.SetActive(false);
 		Ball.m_oFireEffect = Fire;
-		Ball.m_oSpecialShotEffect = TestHost.Child(oBall.transform, "specialShot").AddComponent<ParticleSystem>();
+		Ball.m_oSpecialShotEffect = TestHost.Add<ParticleSystem>(oBall.transform, "specialShot");
 		Shadow = TestHost.Child(oBall.transform, "shadow").transform;
 		MeshRenderer oShadowRenderer = Shadow.gameObject.AddComponent<MeshRenderer>();
 		oShadowRenderer.sharedMaterial = new Material((Shader)null);
@@ -351,7 +316,7 @@ public class CourtScene
 		GameObject oActiveMark = new GameObject("activeMark");
 		Match.m_oSetActivaMarkAt = oActiveMark.AddComponent<SetAtTransform>();
 		Match.m_oSetActivaMarkAt.m_oT.m_oT = oActiveMark.transform;
-		Match.m_oWaitingHitNet = TestHost.Child(oM.transform, "waitingHitNet").AddComponent<WaitingHitNet>();
+		Match.m_oWaitingHitNet = TestHost.Add<WaitingHitNet>(oM.transform, "waitingHitNet");
 		Match.m_oLeftScore = text(oM, "leftScore");
 		Match.m_oRightScore = text(oM, "rightScore");
 		Match.m_oLeftSets = text(oM, "leftSets");
@@ -367,7 +332,7 @@ public class CourtScene
 		oTierManager.m_aoDifficultyTiers = new AITier[11];
 		for (int i = 0; i <= 10; i++)
 		{
-			AITier t = TestHost.Child(oTiers.transform, "tier" + i).AddComponent<AITier>();
+			AITier t = TestHost.Add<AITier>(oTiers.transform, "tier" + i);
 			float f = i / 10f;	// the harder, the quicker and the smarter
 			t.m_vReactionTimeRange = new Vector2(0.5f - 0.4f * f, 0.6f - 0.4f * f);
 			t.m_vReactionNetTimeRange = t.m_vReactionTimeRange + Vector2.one * 0.1f;
@@ -383,11 +348,11 @@ public class CourtScene
 
 		GameObject oBlast = new GameObject("SuperBlastManager");
 		oBlast.AddComponent<SuperBlastManager>();
-		TestHost.Child(oBlast.transform, "chicken").AddComponent<SuperBlastChicken>();
-		TestHost.Child(oBlast.transform, "bomb").AddComponent<SuperBlastBomb>();
-		TestHost.Child(oBlast.transform, "icyFloor").AddComponent<SuperBlastIcyFloor>();
-		TestHost.Child(oBlast.transform, "exhaustion").AddComponent<SuperBlastExhaustion>();
-		TestHost.Child(oBlast.transform, "max2Touches").AddComponent<SuperBlastMax2Touches>();
+		TestHost.Add<SuperBlastChicken>(oBlast.transform, "chicken");
+		TestHost.Add<SuperBlastBomb>(oBlast.transform, "bomb");
+		TestHost.Add<SuperBlastIcyFloor>(oBlast.transform, "icyFloor");
+		TestHost.Add<SuperBlastExhaustion>(oBlast.transform, "exhaustion");
+		TestHost.Add<SuperBlastMax2Touches>(oBlast.transform, "max2Touches");
 
 		new GameObject("CrowdManager").AddComponent<CrowdManager>().m_aoSeats = new Transform[0];
 		new GameObject("stage").AddComponent<StageData>();
@@ -482,7 +447,7 @@ public class CourtScene
 
 	static MachineState state(Transform _oParent, string _sName)
 	{
-		return TestHost.Child(_oParent, _sName).AddComponent<MachineState>();
+		return TestHost.Add<MachineState>(_oParent, _sName);
 	}
 
 	static TransitionTimed timed(MachineState _oState, float _fTime, MachineState _oTarget)
@@ -517,13 +482,13 @@ public class CourtScene
 
 	static TextMeshPro text(GameObject _oParent, string _sName)
 	{
-		return TestHost.Child(_oParent.transform, _sName).AddComponent<TextMeshPro>();
+		return TestHost.Add<TextMeshPro>(_oParent.transform, _sName);
 	}
 
 	static TextMeshProUGUI[] uiTexts(GameObject _oParent, string _sName, int _iCount)
 	{
 		TextMeshProUGUI[] ao = new TextMeshProUGUI[_iCount];
-		for (int i = 0; i < _iCount; i++) ao[i] = TestHost.Child(_oParent.transform, _sName + i).AddComponent<TextMeshProUGUI>();
+		for (int i = 0; i < _iCount; i++) ao[i] = TestHost.Add<TextMeshProUGUI>(_oParent.transform, _sName + i);
 		return ao;
 	}
 

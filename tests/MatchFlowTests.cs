@@ -7,11 +7,10 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestHost;
 
 public class MatchFlowTests : IDisposable
 {
-	const int A = 2, DPAD_LEFT = 12, DPAD_RIGHT = 13;	// pad buttons: UISubmit, "left", "right"
-
 	public void Dispose()
 	{
 		Assert.Empty(EngineHost.Exceptions);
@@ -34,16 +33,8 @@ public class MatchFlowTests : IDisposable
 	static void CheckPlayers()
 	{
 		GameObject oFlow = new GameObject("Flow");
-		TestHost.Child(oFlow.transform, "check").AddComponent<MachineState>().gameObject.AddComponent<CheckJoinedPlayers>();
+		TestHost.Add<MachineState>(oFlow.transform, "check").gameObject.AddComponent<CheckJoinedPlayers>();
 		oFlow.AddComponent<StateMachine>();
-		EngineHost.RunFrame();
-	}
-
-	static void Press(Joystick _oPad, int _iButton)
-	{
-		_oPad.SetButtonValue(_iButton, true);
-		EngineHost.RunFrame();
-		_oPad.SetButtonValue(_iButton, false);
 		EngineHost.RunFrame();
 	}
 
@@ -110,7 +101,7 @@ public class MatchFlowTests : IDisposable
 	public void AITierManagerBlendsTheTiersAndAHumansPartnerGetsThePartnerDifficulty()
 	{
 		CourtScene c = CourtScene.Load(s => { GameCommon.Instance.SetDifficulty(45f); Picks(s); });
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		AITierManager.Instance.m_oPlayerPartnersDifficulty = AnimationCurve.Linear(0f, 0f, 100f, 50f);
 		CheckPlayers();
 		Assert.Equal(0, c.Players[0].m_iPlayerIndex);
@@ -165,7 +156,7 @@ public class MatchFlowTests : IDisposable
 	public void RecheckActiveHandsTheBallToTheAIPartnerWhenTheHumanFallsBehind()
 	{
 		CourtScene c = MatchTests.Rally(Vector3.zero, s => { MatchTests.Human(s.Players[0], 0); MatchTests.Still(s.Players[2], s.Players[3]); });
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		MatchTests.Hit(c.Players[2], new Vector3(-3f, 0f, 2f));
 		Assert.Same(c.Players[0], c.Match.m_oActivePlayer);
 		c.Players[0].transform.position = new Vector3(-7f, 0f, -3.5f);	// the human runs away
@@ -186,7 +177,7 @@ public class MatchFlowTests : IDisposable
 			MatchTests.Human(s.Players[0], 0);
 			MatchTests.Still(s.Players[2], s.Players[3]);
 		});
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		MatchTests.Hit(c.Players[2], new Vector3(-4f, 0f, 2f));
 		MatchTests.Hit(c.Players[0], new Vector3(-2f, 0f, -1f));		// the human's pass goes to the AI partner
 		Assert.Same(c.Players[1], c.Match.m_oActivePlayer);
@@ -252,8 +243,8 @@ public class MatchFlowTests : IDisposable
 		};
 		foreach (string sHint in new[] { "cancel", "accept", "top", "left", "stick" })
 		{
-			BootScene.Set(oChart, "m_" + sHint + "Icon", TestHost.Child(oChart.transform, sHint + "Icon"));
-			BootScene.Set(oChart, "m_" + sHint + "Text", label(sHint + "Text"));
+			TestHost.Set(oChart, "m_" + sHint + "Icon", TestHost.Child(oChart.transform, sHint + "Icon"));
+			TestHost.Set(oChart, "m_" + sHint + "Text", label(sHint + "Text"));
 		}
 		BasicLocalize oAccept = label("screenAccept");		// a screen's hint
 		oAccept.m_sCategory = "menus";
@@ -274,22 +265,22 @@ public class MatchFlowTests : IDisposable
 	public void ANewPadPicksAnAIPlayerWithLeftAndRightAndTakesItOver()
 	{
 		CourtScene c = CourtScene.Load(Picks);
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		CheckPlayers();
 		AITierManager.Instance.m_oPlayerPartnersDifficulty = AnimationCurve.Linear(0f, 0f, 100f, 50f);
 		// The scene's drop-in machine: a pad that joins during the match goes to its NewPlayerJoins state
 		StateMachine oDropIn = new GameObject("DropIn").AddComponent<StateMachine>();
-		MachineState oPlaying = TestHost.Child(oDropIn.transform, "playing").AddComponent<MachineState>();
-		NewPlayerJoins oJoins = TestHost.Child(oDropIn.transform, "join").AddComponent<MachineState>().gameObject.AddComponent<NewPlayerJoins>();
+		MachineState oPlaying = TestHost.Add<MachineState>(oDropIn.transform, "playing");
+		NewPlayerJoins oJoins = TestHost.Add<MachineState>(oDropIn.transform, "join").gameObject.AddComponent<NewPlayerJoins>();
 		oJoins.m_oNextState = oPlaying;
 		oJoins.m_oSelector = new GameObject("selector").transform;
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		oDropIn.changeGlobalState("join");
 		Assert.Equal(c.Players[1].transform.position, oJoins.m_oSelector.position);	// the AIs from the left of the screen
-		Press(oPad, DPAD_RIGHT);
-		Press(oPad, DPAD_RIGHT);
+		Press(oPad, RIGHT);
+		Press(oPad, RIGHT);
 		Assert.Equal(c.Players[3].transform.position, oJoins.m_oSelector.position);
-		Press(oPad, DPAD_LEFT);
+		Press(oPad, LEFT);
 		Press(oPad, A);
 		Assert.Equal(new[] { eTeam.Players, eTeam.AIs }, new[] { c.Players[2].m_iTeam, c.Players[3].m_iTeam });
 		Assert.Equal(1, c.Players[2].m_iPlayerIndex);
@@ -393,10 +384,10 @@ public class MatchFlowTests : IDisposable
 			oBallMove.gameObject.AddComponent<TutorialBallVSNetCollision>();
 			PlayerEntity p = s.Players[0];
 			oTutorial = new GameObject("TutorialManager").AddComponent<TutorialManager>();
-			MachineState oJoin = TestHost.Child(oTutorial.transform, "join").AddComponent<MachineState>();
-			MachineState oServe = TestHost.Child(oTutorial.transform, "serve").AddComponent<MachineState>();
-			MachineState oAim = TestHost.Child(oTutorial.transform, "aim").AddComponent<MachineState>();
-			MachineState oDone = TestHost.Child(oTutorial.transform, "done").AddComponent<MachineState>();
+			MachineState oJoin = TestHost.Add<MachineState>(oTutorial.transform, "join");
+			MachineState oServe = TestHost.Add<MachineState>(oTutorial.transform, "serve");
+			MachineState oAim = TestHost.Add<MachineState>(oTutorial.transform, "aim");
+			MachineState oDone = TestHost.Add<MachineState>(oTutorial.transform, "done");
 			oJoin.gameObject.AddComponent<TutorialPlayerJoin>().m_oPlayer = p;
 			oJoin.gameObject.AddComponent<StateTransition>().m_oTargetState = oServe;
 			oServe.gameObject.AddComponent<InitializeTutorial>();
@@ -427,7 +418,7 @@ public class MatchFlowTests : IDisposable
 		});
 		TestHost.Frames(10);
 		Assert.True(oTutorial.getState("join").isActive());
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		EngineHost.RunFrame();
 		Assert.True(oTutorial.getState("serve").isActive());
 		PlayerEntity p0 = c.Players[0];

@@ -88,7 +88,7 @@ public class MatchTests : IDisposable
 	public void TheServerHoldsTheBallAndItsServeGoesIntoTheOtherCourt()
 	{
 		CourtScene c = CourtScene.Load(s => { Human(s.Players[3], 0); Still(s.Players[0], s.Players[1]); });
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		EngineHost.RunFrame();
 		Transform oHand = c.Server.transform.Find("hand");
 		Assert.Equal(oHand.position, c.Ball.transform.position);
@@ -112,7 +112,7 @@ public class MatchTests : IDisposable
 	public void SetTargetWithStickAimsWhereTheStickPoints(float _fX, float _fY, float _fTargetX, float _fTargetZ)
 	{
 		CourtScene c = Rally(new Vector3(-3f, 2f, 0f), s => Human(s.Players[0], 0));
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		oPad.SetAxisValue(0, _fX);
 		oPad.SetAxisValue(1, _fY);
 		EngineHost.RunFrame();

@@ -1,30 +1,16 @@
 // Scenes for the mode tests as the game's hold them: the tournament's and the story's menu screens (put into
-// the main menu that AvatarScenes.Boot loads), the mode managers kept across scenes, the stage scene (the
-// court of CourtScene with the modes' parts) and the win scene.
+// the main menu that BootScene.Start loads), the story manager kept across scenes, the stage scene (the court
+// of CourtScene with the modes' parts, where quick matches are played too) and the win scene.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static TestHost;
 
 public static class ModesScenes
 {
-	static GameObject Go(string name, Transform parent, params Type[] types)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
-		foreach (Type t in types) go.AddComponent(t);	// under an inactive parent, they wake with it
-		return go;
-	}
-
-	static T Add<T>(Transform parent, string name, params Type[] more) where T : Component
-	{
-		return Go(name, parent, more.Concat(new[] { typeof(T) }).ToArray()).GetComponent<T>();
-	}
-
 	/// <summary>A machine with its states (the first is entered first).</summary>
 	static MachineState[] Machine(string name, Transform parent, params string[] states)
 	{
@@ -42,9 +28,9 @@ public static class ModesScenes
 		{
 			Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 			if (f.GetValue(c) != null || (e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) || e == typeof(MachineState) || e == typeof(StateMachine)) continue;
-			Func<int, object> make = i => e == typeof(GameObject) ? Go(f.Name + i, c.transform) : e == typeof(Transform) ? Go(f.Name + i, c.transform).transform
+			Func<int, object> make = i => e == typeof(GameObject) ? Child(c.transform, f.Name + i) : e == typeof(Transform) ? Child(c.transform, f.Name + i).transform
 				: e == typeof(Avatar) ? AvatarScenes.Rig(c.transform, Avatar.eAvatarType.GAME) : e == typeof(PageMarker) ? Fill(Add<PageMarker>(c.transform, f.Name), 1)
-				: (object)Go(f.Name + i, c.transform, e).GetComponent(e);
+				: (object)Child(c.transform, f.Name + i, e).GetComponent(e);
 			Array a = Array.CreateInstance(e, f.FieldType.IsArray ? n : 1);
 			for (int i = 0; i < a.Length; i++) a.SetValue(make(i), i);
 			f.SetValue(c, f.FieldType.IsArray ? a : a.GetValue(0));
@@ -56,21 +42,13 @@ public static class ModesScenes
 	static T PickScreen<T>(MachineState state, int players) where T : StateBehavior
 	{
 		T screen = state.gameObject.AddComponent<T>();
-		GameObject b = Go("avatarButton", screen.transform, typeof(Button)), go = Go("continue", screen.transform);
+		GameObject b = Child(screen.transform, "avatarButton", typeof(Button)), go = Child(screen.transform, "continue");
 		AvatarScenes.Rig(b.transform, Avatar.eAvatarType.GAME);
 		Add<TextMeshProUGUI>(b.transform, "name");
-		Go("button", go.transform, typeof(Button));
+		Child(go.transform, "button", typeof(Button));
 		foreach (object[] fv in new[] { new object[] { "sourceButton", b }, new object[] { "m_continueText", go }, new object[] { "buttonDelta", new Vector2(3, -3) },
 			new object[] { "m_maxCols", 2 }, new object[] { "m_maxRows", 2 } }) typeof(T).GetField((string)fv[0]).SetValue(screen, fv[1]);
 		return Fill(screen, players);
-	}
-
-	/// <summary>What a menu screen has about: the main camera, the event system, the title the mode buttons name.</summary>
-	static void MenuBasics()
-	{
-		Go("Main Camera", null, typeof(Camera)).tag = "MainCamera";
-		Go("EventSystem", null, typeof(EventSystem));
-		MenuManager.Instance.m_oSuperBlastLocalize = Add<BasicLocalize>(TestHost.Inactive("titleScreen").transform, "modeTitle", typeof(TextMeshProUGUI));
 	}
 
 	public class TournamentMenu
@@ -87,9 +65,8 @@ public static class ModesScenes
 	/// </summary>
 	public static TournamentMenu Tournament()
 	{
-		MenuBasics();
 		TournamentMenu t = new TournamentMenu();
-		GameObject menu = TestHost.Inactive("TournamentMenu");
+		GameObject menu = Inactive("TournamentMenu");
 		MachineState[] s = Machine("machine", menu.transform, "settings", "participants", "teams", "draw");
 		t.Machine = s[0].GetComponentInParent<StateMachine>();
 		t.Players = Add<TournamentPlayersSlider>(s[0].transform, "players", typeof(Slider));
@@ -136,18 +113,12 @@ public static class ModesScenes
 	/// </summary>
 	public static StoryMenu StoryScreens()
 	{
-		MenuBasics();
 		StoryMenu m = new StoryMenu();
-		GameObject ui = TestHost.Inactive("StoryUI");
+		GameObject ui = Inactive("StoryUI");
 		m.Slots = Add<StoryModeScreen>(ui.transform, "slots");
-		m.Slots.m_progressStages = Enumerable.Range(0, 7).Select(i => Go("stage" + i, ui.transform)).ToArray();
+		m.Slots.m_progressStages = Enumerable.Range(0, 7).Select(i => Child(ui.transform, "stage" + i)).ToArray();
 		Fill(m.Slots, 3);
-		ConfirmationMessage cm = m.Confirmation = Fill(Add<ConfirmationMessage>(ui.transform, "ConfirmationMessage"), 1);
-		cm.m_screen.SetActive(false);
-		m.Yes = Add<Button>(cm.m_buttonsYesNo.transform, "yes");
-		m.Yes.onClick.AddListener(cm.Accept);
-		m.Yes.onClick.AddListener(() => MenuManager.Instance.TriggerEvent("YesPressed"));
-		EventManager.Instance.StartListening("ShowConfirmationMessage", () => cm.Show("Delete?"));
+		m.Confirmation = BootScene.Confirmation(ui.transform, out m.Yes);
 
 		MachineState[] s = Machine("StoryMenu", ui.transform, "slots", "pick");
 		EventManager.Instance.StartListening("StoryNewGame", () => s[0].GetComponentInParent<StateMachine>().changeGlobalState("pick"));
@@ -164,15 +135,14 @@ public static class ModesScenes
 	}
 
 	/// <summary>
-	/// The managers the modes add to the boot's: StatesManager, and StoryManager with eight chapters (0 to 7): chapter
+	/// The manager the modes add to the boot's: StoryManager with eight chapters (0 to 7): chapter
 	/// c in the stage "stage" + c against Story{c}A and Story{c}B (chapter 0 the first pair too), one set (three in
 	/// the last) of 10 + c points at difficulty 10 * c; the adjustments step by 5 points.
 	/// </summary>
 	public static void Systems()
 	{
-		GameObject holder = TestHost.Inactive("modeSystems");
+		GameObject holder = Inactive("modeSystems");
 		UnityEngine.Object.DontDestroyOnLoad(holder);
-		holder.AddComponent<StatesManager>();
 		StoryManager story = holder.AddComponent<StoryManager>();
 		Type chapterType = typeof(StoryManager).GetNestedType("StoryChapter", BindingFlags.NonPublic);
 		Type sceneType = typeof(StoryManager).GetNestedType("StoryScene", BindingFlags.NonPublic);
@@ -187,9 +157,9 @@ public static class ModesScenes
 			scenes.SetValue(Struct(sceneType, "m_sceneToLoad", "stage" + c, "m_avatarAssets", new[] { opponents[pair], opponents[pair + 1] }, "m_settings", rules), 0);
 			chapters.SetValue(Struct(chapterType, "m_chapterName", "Chapter" + c, "m_scenes", scenes), c);
 		}
-		BootScene.Set(story, "m_storyChapters", chapters);
-		BootScene.Set(story, "m_positiveAdjustments", new[] { 5f, 10f });
-		BootScene.Set(story, "m_negativeAdjustments", new[] { -5f, -10f });
+		Set(story, "m_storyChapters", chapters);
+		Set(story, "m_positiveAdjustments", new[] { 5f, 10f });
+		Set(story, "m_negativeAdjustments", new[] { -5f, -10f });
 		holder.SetActive(true);
 	}
 
@@ -203,8 +173,9 @@ public static class ModesScenes
 
 	/// <summary>
 	/// A stage scene: the court (CourtScene) with an avatar on each player, the tournament's versus screen
-	/// (TournamentUI), the story's parts and the flow machine: its "check" state sends the match to its mode's
-	/// versus screen (CheckJoinedPlayers); in a story, the end menu's continue leads to "next" (StoryModeNextScene).
+	/// (TournamentUI), the story's parts and the flow machine: its "check" state (CheckJoinedPlayers) sends the
+	/// match to "normal", to "demo" with no pad in, or to its mode's versus screen, which leads to "normal"; in a
+	/// story, the end menu's continue leads to "next" (StoryModeNextScene).
 	/// The story's dialog machine: "closed" (the box hidden), "dialog" (a phrase: typing, skipped to its end with
 	/// submit, read until submit).
 	/// </summary>
@@ -214,28 +185,29 @@ public static class ModesScenes
 		{
 			Stage st = new Stage { Court = new CourtScene() };
 			st.Court.build();
-			foreach (PlayerEntity p in st.Court.Players) p.gameObject.AddComponent<Avatar>().controlList = new List<Avatar.CustomizationControl>();
+			foreach (PlayerEntity p in st.Court.Players) p.gameObject.AddComponent<Avatar>().controlList = AvatarScenes.Rig(p.transform, Avatar.eAvatarType.GAME).controlList;
 			st.Tournament = Fill(Add<TournamentUI>(null, "TournamentUI"), 16);
 
-			MachineState[] f = Machine("Flow", null, "check", "tournamentVS", "storyVS", "play", "next");
+			MachineState[] f = Machine("Flow", null, "check", "tournamentVS", "storyVS", "normal", "demo", "next");
 			st.Flow = f[0].GetComponentInParent<StateMachine>();
 			CheckJoinedPlayers c = f[0].gameObject.AddComponent<CheckJoinedPlayers>();
-			c.m_oTargetStateNormal = c.m_oTargetStateDemo = f[3];
+			c.m_oTargetStateNormal = f[3];
+			c.m_oTargetStateDemo = f[4];
 			c.m_oTargetStateTournament = f[1];
 			c.m_oTargetStateStory = f[2];
 			f[1].gameObject.AddComponent<AllowPlayerJoins>();
 			f[1].gameObject.AddComponent<TournamentVSBehavior>().m_nextState = f[3];
 			f[2].gameObject.AddComponent<StoryVSBehavior>().m_nextState = f[3];
-			f[4].gameObject.AddComponent<StoryModeNextScene>();
+			f[5].gameObject.AddComponent<StoryModeNextScene>();
 
 			Add<StoryDialogManager>(null, "StoryDialogManager").m_dialogs = dialogs;
 			StoryUI ui = Fill(Add<StoryUI>(null, "StoryUI"), 2);
-			GameObject box = Go("box", ui.transform);
+			GameObject box = Child(ui.transform, "box");
 			StoryText text = st.Text = Add<StoryText>(box.transform, "text", typeof(TextMeshProUGUI));
 			MachineState[] d = Machine("Dialog", null, "closed", "dialog");
 			ui.m_dialogMachine = d[0].GetComponentInParent<StateMachine>();
 			MachineState typing = Add<MachineState>(d[1].transform, "typing"), skip = Add<MachineState>(d[1].transform, "skip"), read = Add<MachineState>(d[1].transform, "read");
-			Func<Component, Component> Text = x => { x.GetType().GetField("m_text", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(x, text); return x; };
+			Func<Component, Component> Text = x => { Set(x, "m_text", text); return x; };
 			Action<MachineState, bool> Show = (s, on) => { ActivateObject a = s.gameObject.AddComponent<ActivateObject>(); a.m_oObject = box; a.m_bActive = on; };
 			Action<MachineState, MachineState> OnSubmit = (s, to) => { TransitionOnRewiredAction a = s.gameObject.AddComponent<TransitionOnRewiredAction>(); a.m_sAction = "UISubmit"; a.m_oTargetState = to; };
 			Show(d[0], false);

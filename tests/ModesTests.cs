@@ -4,6 +4,7 @@ using System.Linq;
 using Rewired;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 using DC = StoryDialogManager.StoryDialogCondition;
 
 public class ModesTests
@@ -11,25 +12,9 @@ public class ModesTests
 	static GameCommon Common { get { return GameCommon.Instance; } }
 	static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
-	static void Press(KeyCode key, int frames = 1)
-	{
-		Input.PressKey(key);
-		TestHost.Frames(1);
-		Input.ReleaseKey(key);
-		TestHost.Frames(frames);
-	}
-
 	static void Keys(params KeyCode[] keys)
 	{
 		foreach (KeyCode k in keys) Press(k);
-	}
-
-	static void PadA(Joystick pad)
-	{
-		pad.SetButtonValue(2, true);
-		TestHost.Frames(1);
-		pad.SetButtonValue(2, false);
-		TestHost.Frames(1);
 	}
 
 	/// <summary>Each control of the avatar has the data's value.</summary>
@@ -70,7 +55,7 @@ public class ModesTests
 	public void TournamentFromSettingsThroughTheBracketToTheWinner()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		DataManager.Instance.m_saveData.SetMaxLevelCompleted(2);	// eight avatars in all
 		AvatarManager.Instance.UpdateAvatarLists();
 		ModesScenes.Systems();
@@ -128,11 +113,11 @@ public class ModesTests
 			Assert.Equal(names[slots[2]] + (slots[2] < 2 ? "" : " CPU"), ScoreReport.Instance.players[2].text);
 			int humans = slots.Count(i => i < 2);
 			Press(KeyCode.Return);
-			if (humans == 2) PadA(pad);
+			if (humans == 2) Press(pad, A);
 			if (humans > 0) Press(KeyCode.Return);
-			if (humans == 2) PadA(pad);
+			if (humans == 2) Press(pad, A);
 			Press(KeyCode.Return);
-			Assert.True(stage.Flow.getState("play").isActive());
+			Assert.True(stage.Flow.getState("normal").isActive());
 			Assert.Equal(humans, stage.Court.Players.Count(p => p.m_iPlayerIndex >= 0));
 			reaction[match] = stage.Court.Players[3].m_oStats.m_fAIReactionTime.getValue().x;
 
@@ -164,7 +149,7 @@ public class ModesTests
 		MenuManager.Instance.SetTournamentTeamCount(1);
 		GameObject menu = TestHost.Inactive("menu");
 		StateMachine machine = menu.AddComponent<StateMachine>();
-		TestHost.Child(menu.transform, "draw").AddComponent<MachineState>().gameObject.AddComponent<TournamentDrawBehavior>();
+		TestHost.Add<MachineState>(menu.transform, "draw").gameObject.AddComponent<TournamentDrawBehavior>();
 		menu.SetActive(true);
 		int meetings = 0;
 		for (int i = 0; i < 600; i++)
@@ -179,7 +164,7 @@ public class ModesTests
 	public void StorySlotsNewGamePickFirstChapterAndItsDialogs()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		SaveData save = Saved(1, 3, 1, "Alex", "Bea", Avatar.eAvatarType.GAME);
 		ModesScenes.Systems();
 		ModesScenes.StoryMenu menu = ModesScenes.StoryScreens();
@@ -225,7 +210,7 @@ public class ModesTests
 		Assert.Equal("Hi Carlos", shown.text);
 		Assert.InRange(shown.maxVisibleCharacters, 1, 8);
 		Press(KeyCode.Return, 2);
-		Assert.True(stage.Flow.getState("play").isActive());
+		Assert.True(stage.Flow.getState("normal").isActive());
 		Assert.True(stage.Text.IsFinished() && shown.maxVisibleCharacters == 9);
 		Press(KeyCode.Return, 40);
 		Assert.Equal("storyTerm", shown.text);
@@ -249,7 +234,7 @@ public class ModesTests
 	public void TheLastChapterLostThenWonOnARematchLeadsToTheWinSceneAndNewGamePlus()
 	{
 		TestHost.Reset();
-		AvatarScenes.Boot();
+		BootScene.Start();
 		SaveData save = Saved(0, 7, 0, "Alex", "Story2A", Avatar.eAvatarType.STORY);
 		save.SetMaxLevelCompleted(6);
 		ModesScenes.Systems();

@@ -2,7 +2,6 @@
 // and the wheel sample (J27). The streaming install (J24) is in StreamingInstallTests.
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using UnityEngine.SceneManagement;
@@ -10,43 +9,11 @@ using Xunit;
 
 public class PlatformTests
 {
-	/// <summary>A console boot scene: the persistent base systems with the Xbox One platform, and the menu scenes.</summary>
-	static void BootConsole()
-	{
-		EngineHost.RegisterScene("boot", () =>
-		{
-			GameObject oBase = new GameObject("baseSystems") { tag = "baseSystems" };
-			oBase.AddComponent<DontDestroyOnLoad>();
-			oBase.AddComponent<RewiredManager>();
-			oBase.AddComponent<AudioManager>();
-			oBase.AddComponent<GameCommon>();
-			oBase.AddComponent<LocalizationGlobalParameters>();
-			oBase.AddComponent<DataManager>();
-			EmptyInspectorArrays(oBase.AddComponent<AvatarManager>());
-			oBase.AddComponent<XboxOneManager>();
-			oBase.AddComponent<LoadingManager>();
-		});
-		EngineHost.RegisterScene(Scenes.LOADING, () => { });
-		EngineHost.RegisterScene(Scenes.MAINMENU, () => { });
-		EngineHost.LoadSceneNow("boot");
-	}
-
-	/// <summary>The inspector gives a component's serialized arrays that nothing was put in as empty arrays.</summary>
-	static void EmptyInspectorArrays(Component _oComponent)
-	{
-		foreach (FieldInfo oField in _oComponent.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-		{
-			if (oField.FieldType.IsArray && oField.GetCustomAttribute<SerializeField>() != null && oField.GetValue(_oComponent) == null)
-				oField.SetValue(_oComponent, Array.CreateInstance(oField.FieldType.GetElementType(), 0));
-		}
-	}
-
 	[Fact]
 	public void ConsoleSavesQueueTheLatestPerFileAndReloadThroughThePlatform()
 	{
 		TestHost.Reset();
-		BootConsole();
-		TestHost.Frames(5);
+		BootScene.Start(null, typeof(XboxOneManager));	// a console's boot: the Xbox One platform in place of Steam
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Equal(Scenes.MAINMENU, SceneManager.GetActiveScene().name);
 		DataManager oData = DataManager.Instance;

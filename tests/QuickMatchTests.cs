@@ -5,7 +5,7 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using static MenuScene;
+using static TestHost;
 
 public class QuickMatchTests
 {
@@ -20,7 +20,7 @@ public class QuickMatchTests
 		EngineHost.RunFrame();
 		Assert.Equal(m.Characters, m.Menu.m_oCurrentState);
 		Assert.Equal(eGameMode.QuickMatch, common.m_iMode);
-		Assert.Equal("titleYSettings", m.Settings.GetComponent<TMP_Text>().text);
+		Assert.Equal("titleYSettings", MenuManager.Instance.m_oSuperBlastLocalize.GetComponent<TMP_Text>().text);
 
 		// Two pads join; the first browses the pages (two avatars a page), the second picks a generated avatar, leaves and comes back
 		Joystick p1 = ReInput.controllers.ConnectJoystick(), p2 = ReInput.controllers.ConnectJoystick();
@@ -81,8 +81,8 @@ public class QuickMatchTests
 		TestHost.Frames(3);
 
 		// The match: joined players are humans, the others CPUs, each with the avatar picked
-		Assert.Equal(m.Normal, m.Flow.m_oCurrentState);
-		PlayerEntity[] players = m.Court.Players;
+		Assert.Equal(m.Match.Flow.getState("normal"), m.Match.Flow.m_oCurrentState);
+		PlayerEntity[] players = m.Match.Court.Players;
 		Assert.Equal(new[] { "Carlos", "Alex", common.GetAvatarName(1), common.GetAvatarName(3) }, players.Select(p => p.PlayerName));
 		Assert.Equal(new[] { eTeam.Players, eTeam.AIs, eTeam.Players, eTeam.AIs }, players.Select(p => p.m_iTeam));
 		Assert.Equal(new[] { 0, 1 }, new[] { players[0].m_iPlayerIndex, players[2].m_iPlayerIndex });
@@ -95,8 +95,6 @@ public class QuickMatchTests
 
 		// The save keeps the picks for the next start; a stage loaded with no pad in plays the demo
 		TestHost.Frames(60);
-		EngineHost.Reset();
-		ReInput.Reset();
 		m = MenuScene.Boot();
 		MenuManager.Instance.BlastQuickGame();
 		EngineHost.RunFrame();
@@ -104,7 +102,7 @@ public class QuickMatchTests
 		MenuManager.Instance.SetScene("beach");
 		MenuManager.Instance.LoadLevel();
 		TestHost.Frames(3);
-		Assert.Equal(m.Demo, m.Flow.m_oCurrentState);
+		Assert.Equal(m.Match.Flow.getState("demo"), m.Match.Flow.m_oCurrentState);
 	}
 
 	[Fact]
@@ -143,6 +141,17 @@ public class QuickMatchTests
 		GameCommon common = GameCommon.Instance;
 		Assert.Equal(new[] { 2, 3, 0, 1 }, new[] { common.GetPlayer(0, 0), common.GetPlayer(0, 1), common.GetPlayer(1, 0), common.GetPlayer(1, 1) });
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>Whether the slot's action is down while the pad holds the button.</summary>
+	static bool Answers(Joystick pad, int button, int slot, string action)
+	{
+		pad.SetButtonValue(button, true);
+		EngineHost.RunFrame();
+		bool b = RewiredManager.Instance.GetActionDown(slot, action);
+		pad.SetButtonValue(button, false);
+		EngineHost.RunFrame();
+		return b;
 	}
 
 	static bool Layout(Joystick pad, int hit, int pass, int alt, int jump)
@@ -187,8 +196,6 @@ public class QuickMatchTests
 		TestHost.Frames(60);
 
 		// Next start: the quick match's remap comes back from the save; UIRandom resets it
-		EngineHost.Reset();
-		ReInput.Reset();
 		m = Versus();
 		pad = ReInput.controllers.Joysticks[0];
 		Assert.True(m.Custom[0].activeSelf);
@@ -200,7 +207,7 @@ public class QuickMatchTests
 		// Story: the remap is the story slot's, and the quick match plays with the defaults
 		StateMachine story;
 		MachineState storyVersus;
-		StoryUI ui = StoryVersus(out story, out storyVersus);
+		StoryUI ui = MenuScene.StoryVersus(out story, out storyVersus);
 		story.changeGlobalState(storyVersus);
 		Remap(pad, RB, LB, A, X);
 		Press(pad, START);
@@ -234,19 +241,19 @@ public class QuickMatchTests
 		MenuManager.Instance.SetScene("beach");
 		MenuManager.Instance.LoadLevel();
 		TestHost.Frames(3);
-		Assert.Equal(m.Tournament, m.Flow.m_oCurrentState);
+		Assert.Equal(m.Match.Flow.getState("tournamentVS"), m.Match.Flow.m_oCurrentState);
 		Press(pad, A);		// joins
 		Press(pad, A);		// takes the seat
 		Remap(pad, LB, RB, X, A);
 		Assert.True(common.m_tnmtRemapped[0]);
 		Assert.Equal(new[] { LB, RB, X, A }, new[] { common.m_tnmtRemapHit[0], common.m_tnmtRemapPass[0], common.m_tnmtRemapAlt[0], common.m_tnmtRemapJump[0] });
 		Press(pad, A);
-		Assert.Equal(m.Normal, m.Flow.m_oCurrentState);
+		Assert.Equal(m.Match.Flow.getState("normal"), m.Match.Flow.m_oCurrentState);
 		Assert.True(Layout(pad, LB, RB, X, A));
-		m.Flow.changeGlobalState(m.Tournament);
+		m.Match.Flow.changeGlobalState("tournamentVS");
 		Press(pad, A);
 		Press(pad, A);
-		Assert.True(m.TournamentUI.m_customControllers[0].activeSelf);
+		Assert.True(m.Match.Tournament.m_customControllers[0].activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -13,23 +13,16 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class SystemsTests
 {
-	static void Press(KeyCode _eKey)
-	{
-		Input.PressKey(_eKey);
-		EngineHost.RunFrame();
-		Input.ReleaseKey(_eKey);
-		EngineHost.RunFrame();
-	}
-
 	/// <summary>A menu machine with the state "options" (entered first) and a screen state holding the behaviour.</summary>
 	static T MenuScreen<T>(out StateMachine _oMachine, out MachineState _oOptions, Action<T, MachineState> _fill) where T : StateBehavior
 	{
 		GameObject oMenu = TestHost.Inactive("Menu");
 		_oMachine = oMenu.AddComponent<StateMachine>();
-		_oOptions = TestHost.Child(oMenu.transform, "options").AddComponent<MachineState>();
+		_oOptions = TestHost.Add<MachineState>(oMenu.transform, "options");
 		GameObject oScreen = TestHost.Child(oMenu.transform, "screen");
 		oScreen.AddComponent<MachineState>();
 		T oBehavior = oScreen.AddComponent<T>();
@@ -37,11 +30,6 @@ public class SystemsTests
 		oMenu.SetActive(true);
 		EngineHost.RunFrame();
 		return oBehavior;
-	}
-
-	static TextMeshProUGUI Text(Transform _oParent, string _sName)
-	{
-		return TestHost.Child(_oParent, _sName).AddComponent<TextMeshProUGUI>();
 	}
 
 	[Fact]
@@ -117,7 +105,7 @@ public class SystemsTests
 		oData.m_achievementsCompleted.Add(5);
 		DataManager.Instance.SaveGame(true);
 
-		DataManager oNew = TestHost.Add<DataManager>(new GameObject("DataManager"));
+		DataManager oNew = new GameObject("DataManager").AddComponent<DataManager>();
 		oNew.InitializeDataPaths();
 		oNew.Load();
 		JsonSerializerOptions oJson = new JsonSerializerOptions { IncludeFields = true };
@@ -256,10 +244,10 @@ public class SystemsTests
 			float[] afMax = { 2, 2, 1, 5 };
 			for (int i = 0; i < 4; i++)
 			{
-				aoSliders[i] = TestHost.Child(oBehavior.transform, asFields[i]).AddComponent<Slider>();
+				aoSliders[i] = TestHost.Add<Slider>(oBehavior.transform, asFields[i]);
 				aoSliders[i].wholeNumbers = true;
 				aoSliders[i].maxValue = afMax[i];
-				BootScene.Set(oBehavior, asFields[i], aoSliders[i]);
+				TestHost.Set(oBehavior, asFields[i], aoSliders[i]);
 			}
 			oBehavior.m_previousState = oPrevious;
 		});
@@ -312,10 +300,10 @@ public class SystemsTests
 			for (int i = 0; i < 10; i++) aoTexts[i] = Text(oBehavior.transform, "Key" + i);
 			oRemapScreen = TestHost.Child(oBehavior.transform, "RemapScreen");
 			oRemapScreen.SetActive(false);
-			BootScene.Set(oBehavior, "m_inputTexts", aoTexts);
-			BootScene.Set(oBehavior, "m_remappingScreen", oRemapScreen);
+			TestHost.Set(oBehavior, "m_inputTexts", aoTexts);
+			TestHost.Set(oBehavior, "m_remappingScreen", oRemapScreen);
 			oAsked = Text(oRemapScreen.transform, "Asked");
-			BootScene.Set(oBehavior, "m_remappingText", oAsked);
+			TestHost.Set(oBehavior, "m_remappingText", oAsked);
 			oBehavior.m_previousState = oPrevious;
 		});
 		oMachine.changeGlobalState(oRemap.GetComponent<MachineState>());
@@ -390,19 +378,8 @@ public class SystemsTests
 	{
 		TestHost.Reset();
 		BootScene.Start();
-		GameObject oObject = TestHost.Inactive("ConfirmationMessage");
-		ConfirmationMessage oConfirmation = oObject.AddComponent<ConfirmationMessage>();
-		oConfirmation.m_screen = TestHost.Child(oObject.transform, "Screen");
-		oConfirmation.m_screen.SetActive(false);
-		oConfirmation.m_message = Text(oConfirmation.m_screen.transform, "Message");
-		oConfirmation.m_buttonsYesNo = TestHost.Child(oConfirmation.m_screen.transform, "YesNo");
-		oConfirmation.m_buttonsOk = TestHost.Child(oConfirmation.m_screen.transform, "Ok");
-		Button oYes = TestHost.Child(oConfirmation.m_buttonsYesNo.transform, "Yes").AddComponent<Button>();
-		oObject.SetActive(true);
-		// As the menu scene wires it: the message opens on "ShowConfirmationMessage", Yes accepts and says "YesPressed"
-		EventManager.Instance.StartListening("ShowConfirmationMessage", () => oConfirmation.Show("Delete?"));
-		oYes.onClick.AddListener(oConfirmation.Accept);
-		oYes.onClick.AddListener(() => MenuManager.Instance.TriggerEvent("YesPressed"));
+		Button oYes;
+		ConfirmationMessage oConfirmation = BootScene.Confirmation(null, out oYes);
 		int iYes = 0;
 		EventManager.Instance.StartListening("YesPressed", () => iYes++);
 

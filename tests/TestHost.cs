@@ -1,49 +1,95 @@
-// Test helper: a fresh engine stand-in per test (objects, scenes, time, input, save folders) and
-// small builders for scene objects. Tests share static engine state, so they run one at a time.
+// Test helper: a fresh engine stand-in per test (objects, scenes, time, input, save folders), small builders
+// of scene objects and presses of keys and pad buttons. Tests share static engine state, so they run one at a time.
 using System;
 using System.IO;
+using System.Reflection;
+using Rewired;
+using TMPro;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 public static class TestHost
 {
+	// Pad buttons (InputSettings.json): A submits and passes, B cancels, X deletes and hits, Y randoms and jumps
+	public const int A = 2, B = 3, X = 4, Y = 5, LB = 6, RB = 7, START = 9, LEFT = 12, RIGHT = 13;
+
 	/// <summary>Destroys everything and points the game's data folders (persistent data, documents) at a new temp folder.</summary>
-	public static string Reset()
+	public static void Reset()
 	{
 		EngineHost.Reset();
-		Rewired.ReInput.Reset();
+		ReInput.Reset();
 		string sDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(sDir, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", sDir);
 		Application.persistentDataPath = Path.Combine(sDir, "data");
 		Debug.s_bEnabled = false;
-		return sDir;
 	}
 
 	/// <summary>A new inactive object (so fields can be set before Awake); Activate it when filled.</summary>
 	public static GameObject Inactive(string _sName, Transform _oParent = null)
 	{
-		GameObject go = new GameObject(_sName);
+		GameObject go = Child(_oParent, _sName);
 		go.SetActive(false);
-		if (_oParent != null) go.transform.SetParent(_oParent, false);
 		return go;
 	}
 
-	public static T Add<T>(GameObject _oObject) where T : Component
-	{
-		return _oObject.AddComponent<T>();
-	}
-
-	public static GameObject Child(Transform _oParent, string _sName)
+	/// <summary>A new object under _oParent (none: at the root) with the components; under an inactive parent they wake with it.</summary>
+	public static GameObject Child(Transform _oParent, string _sName, params Type[] _aeTypes)
 	{
 		GameObject go = new GameObject(_sName);
-		go.transform.SetParent(_oParent, false);
+		if (_oParent != null) go.transform.SetParent(_oParent, false);
+		foreach (Type eType in _aeTypes) go.AddComponent(eType);
 		return go;
+	}
+
+	/// <summary>A new object holding the other components, then T.</summary>
+	public static T Add<T>(Transform _oParent, string _sName, params Type[] _aeMore) where T : Component
+	{
+		return Child(_oParent, _sName, _aeMore).AddComponent<T>();
+	}
+
+	public static TextMeshProUGUI Text(Transform _oParent, string _sName = "label")
+	{
+		return Add<TextMeshProUGUI>(_oParent, _sName);
+	}
+
+	/// <summary>Sets a field, public or not, as the inspector would.</summary>
+	public static void Set(object _oTarget, string _sField, object _oValue)
+	{
+		_oTarget.GetType().GetField(_sField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(_oTarget, _oValue);
 	}
 
 	public static void Frames(int _iCount, float _fDelta = 1f / 60f)
 	{
 		for (int i = 0; i < _iCount; i++) EngineHost.RunFrame(_fDelta);
+	}
+
+	/// <summary>Presses and releases a key, a frame each (more after the release if asked).</summary>
+	public static void Press(KeyCode _eKey, int _iFrames = 1)
+	{
+		Input.PressKey(_eKey);
+		EngineHost.RunFrame();
+		Input.ReleaseKey(_eKey);
+		Frames(_iFrames);
+	}
+
+	/// <summary>Presses and releases a pad button, a frame each.</summary>
+	public static void Press(Joystick _oPad, int _iButton)
+	{
+		_oPad.SetButtonValue(_iButton, true);
+		EngineHost.RunFrame();
+		_oPad.SetButtonValue(_iButton, false);
+		EngineHost.RunFrame();
+	}
+
+	/// <summary>A pad plugged in that joins (A) as the next player (its slot is the player index); axis 0/1 = left stick.</summary>
+	public static Joystick JoinPad()
+	{
+		Joystick oPad = ReInput.controllers.ConnectJoystick();
+		RewiredManager.Instance.AllowPlayerJoining(true);
+		Press(oPad, A);
+		RewiredManager.Instance.AllowPlayerJoining(false);
+		return oPad;
 	}
 }
