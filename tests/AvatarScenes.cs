@@ -140,16 +140,6 @@ public static class AvatarScenes
 		return av;
 	}
 
-	public static PageMarker Marker(Transform parent)
-	{
-		PageMarker mk = Add<PageMarker>(parent, "pageMarker");
-		mk.pageText = Text(mk.transform);
-		mk.m_page = Child(mk.transform, "page");
-		mk.m_pageUp = Child(mk.transform, "up");
-		mk.m_pageDown = Child(mk.transform, "down");
-		return mk;
-	}
-
 	/// <summary>A category screen: a paged grid of parts (two a page) and, when given, its colours and its top-button tabs.</summary>
 	static GameObject Screen(Transform ui, string name, string control, AssetButton.AssetType type, string colors = null)
 	{
@@ -162,7 +152,7 @@ public static class AvatarScenes
 		panel.referenceButton.assetType = type;
 		panel.referenceButton.target = new GameObject[0];
 		panel.selected = Add<Image>(main, "selected", typeof(RectTransform));
-		panel.m_pageMarker = Marker(screen);
+		panel.m_pageMarker = Fill(Add<PageMarker>(screen, "pageMarker"), 1);
 		panel.allowedModifiers = new AssetPanel.ModifierControls[0];
 		if (colors == null) return screen.gameObject;
 		CategoryContainer cc = screen.gameObject.AddComponent<CategoryContainer>();
@@ -247,7 +237,7 @@ public static class AvatarScenes
 		Rig(lp.sourceButton.transform, Avatar.eAvatarType.EDITOR);
 		lp.maxCols = 2;
 		lp.maxRows = 1;
-		lp.m_pageMarker = Marker(lp.m_oPanel.transform);
+		lp.m_pageMarker = Fill(Add<PageMarker>(lp.m_oPanel.transform, "pageMarker"), 1);
 		lp.marker = Add<RectTransform>(lp.m_oPanel.transform, "marker");
 	}
 }

@@ -6,35 +6,33 @@ using Xunit;
 
 public class FrameworkTests
 {
-	static T AddTo<T>(GameObject _oObject) where T : Component { return _oObject.AddComponent<T>(); }
-
 	[Fact]
 	public void MachineEntersStatesPlaysEventsUpdatesBehavioursAndMovesOn()
 	{
 		TestHost.Reset();
-		AddTo<EventManager>(new GameObject("events"));
+		new GameObject("events").AddComponent<EventManager>();
 		GameObject oCamera = new GameObject("camera") { tag = "MainCamera" };
-		AddTo<Camera>(oCamera);
+		oCamera.AddComponent<Camera>();
 		GameObject oPanel = new GameObject("panel");
 		oPanel.SetActive(false);
 		GameObject oSign = new GameObject("sign");
 
 		GameObject oMachine = TestHost.Inactive("menu");
-		StateMachine oSM = AddTo<StateMachine>(oMachine);
+		StateMachine oSM = oMachine.AddComponent<StateMachine>();
 		GameObject oIntro = TestHost.Child(oMachine.transform, "intro");
-		AddTo<MachineState>(oIntro);
-		ActivateObject oShow = AddTo<ActivateObject>(oIntro);
+		oIntro.AddComponent<MachineState>();
+		ActivateObject oShow = oIntro.AddComponent<ActivateObject>();
 		oShow.m_oObject = oPanel;
-		TriggerEvent oLater = AddTo<TriggerEvent>(oIntro);
+		TriggerEvent oLater = oIntro.AddComponent<TriggerEvent>();
 		oLater.m_sEvent = "IntroHalfway";
 		oLater.m_fTime = 0.5f;
-		BillboardUpdater oBillboard = AddTo<BillboardUpdater>(oIntro);
+		BillboardUpdater oBillboard = oIntro.AddComponent<BillboardUpdater>();
 		oBillboard.m_oTarget = new FENVERIXTransform { m_oT = oSign.transform };
 		GameObject oMain = TestHost.Child(oMachine.transform, "main");
-		MachineState oMainState = AddTo<MachineState>(oMain);
-		TriggerEvent oEnterMain = AddTo<TriggerEvent>(oMain);
+		MachineState oMainState = oMain.AddComponent<MachineState>();
+		TriggerEvent oEnterMain = oMain.AddComponent<TriggerEvent>();
 		oEnterMain.m_sEvent = "MainEntered";
-		TransitionTimed oTimed = AddTo<TransitionTimed>(oIntro);
+		TransitionTimed oTimed = oIntro.AddComponent<TransitionTimed>();
 		oTimed.m_fTime = 1f;
 		oTimed.m_oTargetState = oMainState;
 		oMachine.SetActive(true);
@@ -67,15 +65,15 @@ public class FrameworkTests
 	{
 		TestHost.Reset();
 		GameObject oMachine = TestHost.Inactive("tutorial");
-		StateMachine oSM = AddTo<StateMachine>(oMachine);
+		StateMachine oSM = oMachine.AddComponent<StateMachine>();
 		GameObject oLesson = TestHost.Child(oMachine.transform, "lesson");
-		MachineState oLessonState = AddTo<MachineState>(oLesson);
-		StateBehavior oStep = AddTo<StateBehavior>(TestHost.Child(oLesson.transform, "parts"));
-		AddTo<FENVERIXPlaceholder>(oStep.gameObject).m_iType = eFENVERIXComponent.Behavior;
-		StateTransition oOnFinished = AddTo<StateTransition>(oLesson);
-		MachineState oFirst = AddTo<MachineState>(TestHost.Child(oLesson.transform, "first"));
-		MachineState oSecond = AddTo<MachineState>(TestHost.Child(oLesson.transform, "second"));
-		MachineState oDone = AddTo<MachineState>(TestHost.Child(oMachine.transform, "done"));
+		MachineState oLessonState = oLesson.AddComponent<MachineState>();
+		StateBehavior oStep = TestHost.Add<StateBehavior>(oLesson.transform, "parts");
+		oStep.gameObject.AddComponent<FENVERIXPlaceholder>().m_iType = eFENVERIXComponent.Behavior;
+		StateTransition oOnFinished = oLesson.AddComponent<StateTransition>();
+		MachineState oFirst = TestHost.Add<MachineState>(oLesson.transform, "first");
+		MachineState oSecond = TestHost.Add<MachineState>(oLesson.transform, "second");
+		MachineState oDone = TestHost.Add<MachineState>(oMachine.transform, "done");
 		oOnFinished.m_oTargetState = oDone;
 		oMachine.SetActive(true);
 
@@ -94,7 +92,7 @@ public class FrameworkTests
 	public void EventBusCallsListenersUntilTheyStop()
 	{
 		TestHost.Reset();
-		AddTo<EventManager>(new GameObject("events"));
+		new GameObject("events").AddComponent<EventManager>();
 		int iCalls = 0;
 		UnityEngine.Events.UnityAction oListener = () => iCalls++;
 		EventManager.Instance.StartListening("Ping", oListener);
@@ -123,7 +121,7 @@ public class FrameworkTests
 
 		GameObject oRare = new GameObject("rare"), oCommon = new GameObject("common");
 		GameObject oSelectorObject = TestHost.Inactive("selector");
-		GameObjectSelector oSelector = AddTo<GameObjectSelector>(oSelectorObject);
+		GameObjectSelector oSelector = oSelectorObject.AddComponent<GameObjectSelector>();
 		oSelector.m_aoObjectProbabilities.Add(new ObjectProbability { m_oObject = oRare, m_fWeight = 1 });
 		oSelector.m_aoObjectProbabilities.Add(new ObjectProbability { m_oObject = oCommon, m_fWeight = 9 });
 		oSelectorObject.SetActive(true);
@@ -141,12 +139,12 @@ public class FrameworkTests
 		Vector3 vVelocity = ParabolaUtils.getInitialVelocity(vOrigin, vTarget, fTime, fGravity, Vector3.zero, fMass, fFriction, fFriction / fMass);
 
 		GameObject oBall = TestHost.Inactive("ball");
-		GameEntity oEntity = AddTo<GameEntity>(oBall);
+		GameEntity oEntity = oBall.AddComponent<GameEntity>();
 		oEntity.m_fFriction = fFriction;
 		oEntity.m_fMass = fMass;
 		GameObject oFlying = TestHost.Child(oBall.transform, "flying");
-		AddTo<MachineState>(oFlying);
-		AddTo<MoveEntityInAir>(oFlying);
+		oFlying.AddComponent<MachineState>();
+		oFlying.AddComponent<MoveEntityInAir>();
 		oBall.transform.position = vOrigin;
 		oBall.SetActive(true);
 		oEntity.m_vVelocity = vVelocity;

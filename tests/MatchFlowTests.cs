@@ -1,5 +1,5 @@
-// Match jobs on the court scene (CourtScene), part two: the flow between points, sets and matches (J8),
-// the AI (J12), the HUD and scoreboard (J13), drop-in (J14), super blast mode (J15) and the tutorial (J18).
+// Match jobs on the court scene (CourtScene), part two: the set-up and the flow between points, sets and
+// matches (J8), the AI (J12), the HUD and scoreboard (J13), drop-in (J14), super blast (J15), the tutorial (J18).
 using System;
 using System.Collections.Generic;
 using Rewired;
@@ -32,9 +32,7 @@ public class MatchFlowTests : IDisposable
 	/// <summary>The match flow's first state: CheckJoinedPlayers sets who plays.</summary>
 	static void CheckPlayers()
 	{
-		GameObject oFlow = new GameObject("Flow");
-		TestHost.Add<MachineState>(oFlow.transform, "check").gameObject.AddComponent<CheckJoinedPlayers>();
-		oFlow.AddComponent<StateMachine>();
+		TestHost.Machine("Flow", null, "check")[0].gameObject.AddComponent<CheckJoinedPlayers>();
 		EngineHost.RunFrame();
 	}
 
@@ -58,8 +56,9 @@ public class MatchFlowTests : IDisposable
 	// J8
 
 	[Fact]
-	public void PointsSetsAndMatchesHandOverThroughTheFlowMachinesUntilTheMainMenu()
+	public void MatchSetUpThenPointsSetsAndMatchesHandOverThroughTheFlowMachinesUntilTheMainMenu()
 	{
+		TestHost.Reset();
 		BootScene.Start();
 		CourtScene c = CourtScene.Register();
 		GameCommon.Instance.Sets = 3;
@@ -67,16 +66,31 @@ public class MatchFlowTests : IDisposable
 		LoadingManager.Instance.LoadLevel("match");
 		TestHost.Frames(3);
 		MatchManager m = c.Match;
+		Assert.Equal(new[] { c.Players[0], c.Players[1] }, m.m_aoTeamLeft);	// InitializeMatch, then ResetNewPoint
+		Assert.Equal(new[] { c.Players[2], c.Players[3] }, m.m_aoTeamRight);
+		Assert.Same(c.Net, m.m_oNet);
+		Assert.Same(c.Ball, GameBox.m_oBall);
+		Assert.Same(c.CurrentTarget, GameBox.m_oCurrentTarget);
+		Assert.Equal(0.4f, Smart(c.Players[0]), 3);	// Medium tier (difficulty 40)
+		Assert.Same(m.m_aoTeamRight[1], c.Server);
+		Assert.Equal(new Vector3(8.8f, 0f, 0f), c.Server.transform.position);
 
 		m.endPoint(true, "", eMatchMessageType.Out);		// a point: "EndPoint" pauses, then hands the next serve to "Game"
 		Assert.Equal(new[] { false, true, false }, Machines(c));
 		TestHost.Frames((int)(CourtScene.POINT_PAUSE * 60f) + 2);
 		Assert.Equal(new[] { true, false, false }, Machines(c));
-		Assert.True(m.m_aoTeamLeft[1].m_oStateTakeout.isActive());
+		Assert.Same(m.m_aoTeamLeft[1], c.Server);
+		Assert.True(c.Server.m_oStateTakeout.isActive());
+		Assert.Equal(new Vector3(-8.8f, 0f, 0f), c.Server.transform.position);
+		Assert.Equal(new Vector3(-4f, 0f, 2f), m.m_aoTeamLeft[0].transform.position);
+		Assert.Equal(new Vector3(5f, 0f, -2f), m.m_aoTeamRight[0].transform.position);
+		Assert.Equal(new Vector3(5f, 0f, 2f), m.m_aoTeamRight[1].transform.position);
+		Assert.True(m.m_aoTeamRight[0].m_oStatePlaying.isActive());
 
 		m.m_iLeftScore = 10;								// a set: "EndSet" waits for the end-of-set screen's button
 		m.endPoint(true, "", eMatchMessageType.Out);
 		Assert.Equal(new[] { false, false, true }, Machines(c));
+		Assert.False(m.isEndMatch());
 		InGameUI.Instance.ContinuePressed();
 		Assert.Equal(new[] { true, false, false }, Machines(c));
 		Assert.Equal(new[] { 0, 0, 1 }, new[] { m.m_iLeftScore, m.m_iRightScore, m.m_iLeftSets });
@@ -84,6 +98,11 @@ public class MatchFlowTests : IDisposable
 		m.m_iLeftScore = 10;								// the match, and a rematch from nothing
 		m.endPoint(true, "", eMatchMessageType.Out);
 		Assert.True(m.isEndMatch());
+		Assert.Equal(2, m.m_iLeftSets);
+		Assert.Equal(ePlayerMood.Win, c.Players[0].m_iMood);
+		Assert.Equal(ePlayerMood.Lost, c.Players[2].m_iMood);
+		Assert.True(c.Players[2].getState("endMatch").isActive());
+		Assert.Equal(1, DataManager.Instance.m_saveData.m_matchesPlayed);
 		InGameUI.Instance.RematchPressed();
 		Assert.Equal(new[] { true, false, false }, Machines(c));
 		Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { m.m_iLeftScore, m.m_iRightScore, m.m_iLeftSets, m.m_iRightSets });
@@ -271,7 +290,7 @@ public class MatchFlowTests : IDisposable
 		// The scene's drop-in machine: a pad that joins during the match goes to its NewPlayerJoins state
 		StateMachine oDropIn = new GameObject("DropIn").AddComponent<StateMachine>();
 		MachineState oPlaying = TestHost.Add<MachineState>(oDropIn.transform, "playing");
-		NewPlayerJoins oJoins = TestHost.Add<MachineState>(oDropIn.transform, "join").gameObject.AddComponent<NewPlayerJoins>();
+		NewPlayerJoins oJoins = TestHost.Add<NewPlayerJoins>(oDropIn.transform, "join", typeof(MachineState));
 		oJoins.m_oNextState = oPlaying;
 		oJoins.m_oSelector = new GameObject("selector").transform;
 		Joystick oPad = TestHost.JoinPad();

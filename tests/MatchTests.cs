@@ -1,4 +1,4 @@
-// Match jobs on the court scene (CourtScene): set-up and points (J8), serve, aim, hits and block (J9),
+// Match jobs on the court scene (CourtScene): serve, aim, hits and block (J9),
 // touch rules and scoring (J10), ball flight (J11).
 using System;
 using Rewired;
@@ -50,35 +50,6 @@ public class MatchTests : IDisposable
 	static void RightStill(CourtScene _c)
 	{
 		Still(_c.Players[2], _c.Players[3]);
-	}
-
-	//-----------------------------------------------------------
-	// J8
-
-	[Fact]
-	public void InitializeMatchSetsUpTheTeamsAndResetNewPointPutsTheServerOfTheLastWinnerAtTheTakeout()
-	{
-		CourtScene c = CourtScene.Load();
-		MatchManager m = c.Match;
-		Assert.Equal(new[] { c.Players[0], c.Players[1] }, m.m_aoTeamLeft);
-		Assert.Equal(new[] { c.Players[2], c.Players[3] }, m.m_aoTeamRight);
-		Assert.Same(c.Net, m.m_oNet);
-		Assert.Same(c.Ball, GameBox.m_oBall);
-		Assert.Same(c.CurrentTarget, GameBox.m_oCurrentTarget);
-		Assert.Equal(0.4f, c.Players[0].m_oStats.m_fSmartTargetProbability.getValue(), 3);	// Medium tier (difficulty 40)
-		Assert.Same(m.m_aoTeamRight[1], c.Server);
-		Assert.Equal(new Vector3(8.8f, 0f, 0f), c.Server.transform.position);
-
-		m.endPoint(true, "", eMatchMessageType.Out);
-		c.NextPoint();
-		EngineHost.RunFrame();
-		Assert.Same(m.m_aoTeamLeft[1], c.Server);
-		Assert.True(c.Server.m_oStateTakeout.isActive());
-		Assert.Equal(new Vector3(-8.8f, 0f, 0f), c.Server.transform.position);
-		Assert.Equal(new Vector3(-4f, 0f, 2f), m.m_aoTeamLeft[0].transform.position);
-		Assert.Equal(new Vector3(5f, 0f, -2f), m.m_aoTeamRight[0].transform.position);
-		Assert.Equal(new Vector3(5f, 0f, 2f), m.m_aoTeamRight[1].transform.position);
-		Assert.True(m.m_aoTeamRight[0].m_oStatePlaying.isActive());
 	}
 
 	//-----------------------------------------------------------
@@ -306,28 +277,6 @@ public class MatchTests : IDisposable
 		}
 		Assert.Equal(_iSetsAt12, m.m_iLeftSets);
 		Assert.True(c.EndSet.enabled);
-	}
-
-	[Fact]
-	public void AWonSetCountsTowardTheSetsToWinAndAWonMatchEndsIt()
-	{
-		CourtScene c = CourtScene.Load(s => { GameCommon.Instance.Sets = 3; GameCommon.Instance.Points = 11; });
-		MatchManager m = c.Match;
-		m.m_iLeftScore = 10;
-		m.endPoint(true, "", eMatchMessageType.Out);
-		Assert.Equal(1, m.m_iLeftSets);
-		Assert.False(m.isEndMatch());
-
-		c.EndSet.GetComponentInChildren<EndSetUpdater>().restart();	// next set
-		Assert.Equal(0, m.m_iLeftScore);
-		m.m_iLeftScore = 10;
-		m.endPoint(true, "", eMatchMessageType.Out);
-		Assert.Equal(2, m.m_iLeftSets);
-		Assert.True(m.isEndMatch());
-		Assert.Equal(ePlayerMood.Win, c.Players[0].m_iMood);
-		Assert.Equal(ePlayerMood.Lost, c.Players[2].m_iMood);
-		Assert.True(c.Players[2].getState("endMatch").isActive());
-		Assert.Equal(1, DataManager.Instance.m_saveData.m_matchesPlayed);
 	}
 
 	//-----------------------------------------------------------

@@ -25,16 +25,6 @@ public class MenuScene
 		return m;
 	}
 
-	static T[] Many<T>(Transform parent, string name, int count = 4) where T : Component
-	{
-		return Enumerable.Range(0, count).Select(i => TestHost.Add<T>(parent, name + i)).ToArray();
-	}
-
-	static GameObject[] Objects(Transform parent, string name, int count = 4)
-	{
-		return Many<Transform>(parent, name, count).Select(t => t.gameObject).ToArray();
-	}
-
 	static T Screen<T>(Transform menu, string name, out MachineState state) where T : StateBehavior
 	{
 		GameObject go = TestHost.Child(menu, name);
@@ -46,10 +36,7 @@ public class MenuScene
 	public static StoryUI StoryVersus(out StateMachine machine, out MachineState versus)
 	{
 		new GameObject("StoryManager").AddComponent<StoryManager>().SetSlot(0);
-		StoryUI ui = new GameObject("StoryUI").AddComponent<StoryUI>();
-		ui.m_remapScreens = Objects(ui.transform, "remap");
-		ui.m_remapTexts = ui.m_remapScreens.Select(g => g.AddComponent<TextMeshProUGUI>()).ToArray();
-		ui.m_customControllers = Objects(ui.transform, "custom");
+		StoryUI ui = TestHost.Fill(TestHost.Add<StoryUI>(null, "StoryUI"), 4);
 		GameObject story = TestHost.Inactive("Story");
 		machine = story.AddComponent<StateMachine>();
 		MachineState idle = TestHost.Add<MachineState>(story.transform, "idle");
@@ -61,15 +48,7 @@ public class MenuScene
 
 	void build()
 	{
-		GameObject canvas = new GameObject("Canvas");
-
-		Visuals = new GameObject("MenuVisuals").AddComponent<MenuVisuals>();
-		Visuals.m_avatars = Enumerable.Range(0, 4).Select(i => AvatarScenes.Rig(Visuals.transform, Avatar.eAvatarType.GAME)).ToArray();
-		Visuals.m_characterSelectionPos = Many<Transform>(Visuals.transform, "select");
-		Visuals.m_teamCenterPos = Many<Transform>(Visuals.transform, "center");
-		Visuals.m_teamPos = Many<Transform>(Visuals.transform, "seat");
-		Visuals.m_versusPos = Many<Transform>(Visuals.transform, "versus");
-		Visuals.m_cpuMarkers = Objects(Visuals.transform, "cpu");
+		Visuals = TestHost.Fill(TestHost.Add<MenuVisuals>(null, "MenuVisuals"), 4);
 		for (int i = 0; i < 4; i++)
 		{
 			Visuals.m_teamPos[i].position = new Vector3(i, 1, 0);
@@ -83,33 +62,24 @@ public class MenuScene
 		CharacterSelectionBehavior cs = Screen<CharacterSelectionBehavior>(menu, "characters", out Characters);
 		cs.m_maxCols = 2;
 		cs.m_maxRows = 1;
-		cs.m_sourceButton = TestHost.Child(canvas.transform, "avatarButton");
-		TestHost.Add<TextMeshProUGUI>(cs.m_sourceButton.transform, "name");
+		cs.m_sourceButton = TestHost.Child(cs.transform, "avatarButton");
+		TestHost.Text(cs.m_sourceButton.transform, "name");
 		AvatarScenes.Rig(cs.m_sourceButton.transform, Avatar.eAvatarType.GAME);
 		cs.m_buttonDelta = new Vector2(1, -1);
 		cs.m_playerDelta = 3;
-		cs.m_markers = Many<RectTransform>(canvas.transform, "marker");
-		cs.m_joinTexts = Many<TextMeshProUGUI>(canvas.transform, "join");
-		cs.m_readyTexts = Many<TextMeshProUGUI>(canvas.transform, "ready");
-		cs.m_pressAToContinueTexts = Many<TextMeshProUGUI>(canvas.transform, "pressA");
-		cs.m_markerInRandom = TestHost.Child(canvas.transform, "random").transform;
-		cs.m_otherCharactersText = TestHost.Add<TextMeshProUGUI>(canvas.transform, "others");
-		cs.m_pageMarker = Enumerable.Range(0, 4).Select(i => AvatarScenes.Marker(canvas.transform)).ToArray();
 		cs.m_idleAnim = "idle";
 		cs.m_joinedAnim = "joined";
 		cs.m_selectedAnim = "selected";
 		cs.m_allSelectedAnim = "allSelected";
+		TestHost.Fill(cs, 4);
 
 		TeamSelection teams = Screen<TeamSelection>(menu, "teams", out Teams);
-		TestHost.Set(teams, "m_silhouettes", Objects(canvas.transform, "silhouette"));
+		TestHost.Set(teams, "m_silhouettes", Enumerable.Range(0, 4).Select(i => TestHost.Child(teams.transform, "silhouette")).ToArray());
 
-		VSScreenBehavior vs = Screen<VSScreenBehavior>(menu, "versus", out Versus);
-		vs.m_playerPos = Many<Transform>(canvas.transform, "vsPos");
-		vs.m_playerPicture = Many<Transform>(canvas.transform, "vsPicture");
-		vs.m_button = TestHost.Add<Button>(canvas.transform, "vsContinue");
-		vs.m_remapScreens = RemapScreens = Objects(canvas.transform, "remap");
-		vs.m_remapTexts = RemapTexts = RemapScreens.Select(g => g.AddComponent<TextMeshProUGUI>()).ToArray();
-		vs.m_customControllers = Custom = Objects(canvas.transform, "custom");
+		VSScreenBehavior vs = TestHost.Fill(Screen<VSScreenBehavior>(menu, "versus", out Versus), 4);
+		RemapScreens = vs.m_remapScreens;
+		RemapTexts = vs.m_remapTexts;
+		Custom = vs.m_customControllers;
 		foreach (GameObject g in RemapScreens.Concat(Custom)) g.SetActive(false);
 
 		Stage = TestHost.Add<MachineState>(menu, "stage");

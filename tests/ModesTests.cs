@@ -149,7 +149,7 @@ public class ModesTests
 		MenuManager.Instance.SetTournamentTeamCount(1);
 		GameObject menu = TestHost.Inactive("menu");
 		StateMachine machine = menu.AddComponent<StateMachine>();
-		TestHost.Add<MachineState>(menu.transform, "draw").gameObject.AddComponent<TournamentDrawBehavior>();
+		TestHost.Add<TournamentDrawBehavior>(menu.transform, "draw", typeof(MachineState));
 		menu.SetActive(true);
 		int meetings = 0;
 		for (int i = 0; i < 600; i++)

@@ -2,6 +2,7 @@
 // of scene objects and presses of keys and pad buttons. Tests share static engine state, so they run one at a time.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Rewired;
 using TMPro;
@@ -52,6 +53,33 @@ public static class TestHost
 	public static TextMeshProUGUI Text(Transform _oParent, string _sName = "label")
 	{
 		return Add<TextMeshProUGUI>(_oParent, _sName);
+	}
+
+	/// <summary>A machine with its states (the first is entered first).</summary>
+	public static MachineState[] Machine(string name, Transform parent, params string[] states)
+	{
+		Transform m = Add<StateMachine>(parent, name).transform;
+		return states.Select(s => Add<MachineState>(m, s)).ToArray();
+	}
+
+	/// <summary>
+	/// Fills the component's empty scene references as a scene's would be: new child objects, transforms and
+	/// components (avatars are rigs, page markers filled too), arrays of n of them. States and machines are left.
+	/// </summary>
+	public static T Fill<T>(T c, int n) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields())
+		{
+			Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if (f.GetValue(c) != null || (e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) || e == typeof(MachineState) || e == typeof(StateMachine)) continue;
+			Func<int, object> make = i => e == typeof(GameObject) ? Child(c.transform, f.Name + i) : e == typeof(Transform) ? Child(c.transform, f.Name + i).transform
+				: e == typeof(Avatar) ? AvatarScenes.Rig(c.transform, Avatar.eAvatarType.GAME) : e == typeof(PageMarker) ? Fill(Add<PageMarker>(c.transform, f.Name), 1)
+				: (object)Child(c.transform, f.Name + i, e).GetComponent(e);
+			Array a = Array.CreateInstance(e, f.FieldType.IsArray ? n : 1);
+			for (int i = 0; i < a.Length; i++) a.SetValue(make(i), i);
+			f.SetValue(c, f.FieldType.IsArray ? a : a.GetValue(0));
+		}
+		return c;
 	}
 
 	/// <summary>Sets a field, public or not, as the inspector would.</summary>
