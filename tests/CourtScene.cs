@@ -357,28 +357,10 @@ public class CourtScene
 		new GameObject("CrowdManager").AddComponent<CrowdManager>().m_aoSeats = new Transform[0];
 		new GameObject("stage").AddComponent<StageData>();
 
-		GameObject oReport = new GameObject("ScoreReport");
-		ScoreReport oScores = oReport.AddComponent<ScoreReport>();
-		oScores.scoreScreen = TestHost.Child(oReport.transform, "scoreScreen");
-		oScores.players = uiTexts(oReport, "player", 4);
-		oScores.sets = new GameObject[5];
-		for (int i = 0; i < 5; i++) oScores.sets[i] = TestHost.Child(oReport.transform, "set" + i);
-		oScores.scoresTeam1 = uiTexts(oReport, "scoreLeft", 5);
-		oScores.scoresTeam2 = uiTexts(oReport, "scoreRight", 5);
-		oScores.totals = uiTexts(oReport, "total", 2);
-		oScores.m_matchesAndStreaks = TestHost.Child(oReport.transform, "matchesAndStreaks");
-		oScores.m_matches = uiTexts(oReport, "matches", 2);
-		oScores.m_streaks = uiTexts(oReport, "streaks", 2);
+		TestHost.Fill(TestHost.Add<ScoreReport>(null, "ScoreReport"), 5);
 
 		GameObject oUI = new GameObject("InGameUI");
-		InGameUI oGameUI = oUI.AddComponent<InGameUI>();
-		foreach (string sName in new[] { "background", "pauseMenu", "endSetScreen", "endGameMenu", "endGameTNMTScreen",
-			"endGameTNMTScreen_BackToMenuButton", "continueButton", "rematchButton", "backToMenuButton", "missingControllers" })
-		{
-			typeof(InGameUI).GetField("m_" + sName).SetValue(oGameUI, TestHost.Child(oUI.transform, sName));
-		}
-		oGameUI.m_menuMessage = text(oUI, "menuMessage");
-		oGameUI.m_buttonsToDisable = new UnityEngine.UI.Button[0];
+		InGameUI oGameUI = TestHost.Fill(oUI.AddComponent<InGameUI>(), 0);
 		Array aeTypes = Enum.GetValues(typeof(eMatchMessageType));
 		oGameUI.m_inGameMessages = new InGameUI.InGameMessage[aeTypes.Length];
 		for (int i = 0; i < aeTypes.Length; i++)
@@ -483,13 +465,6 @@ public class CourtScene
 	static TextMeshPro text(GameObject _oParent, string _sName)
 	{
 		return TestHost.Add<TextMeshPro>(_oParent.transform, _sName);
-	}
-
-	static TextMeshProUGUI[] uiTexts(GameObject _oParent, string _sName, int _iCount)
-	{
-		TextMeshProUGUI[] ao = new TextMeshProUGUI[_iCount];
-		for (int i = 0; i < _iCount; i++) ao[i] = TestHost.Add<TextMeshProUGUI>(_oParent.transform, _sName + i);
-		return ao;
 	}
 
 	static InGameUI.InGameMessage message(GameObject _oParent, string _sName, eMatchMessageType _eType)

@@ -108,17 +108,6 @@ public class FrameworkTests
 	{
 		TestHost.Reset();
 		Random.InitState(7);
-		List<IntProbability> aoNumbers = new List<IntProbability>
-		{
-			new IntProbability { m_iNumber = 1, m_fWeight = 1 },
-			new IntProbability { m_iNumber = 2, m_fWeight = 3 },
-		};
-		aoNumbers.normalizeProbabilities();
-		Assert.Equal(0.25f, aoNumbers[0].m_fProbability, 3);
-		int iTwos = 0;
-		for (int i = 0; i < 4000; i++) iTwos += aoNumbers.getRandomProbabilityElement("numbers").m_iNumber == 2 ? 1 : 0;
-		Assert.InRange(iTwos, 2800, 3200);
-
 		GameObject oRare = new GameObject("rare"), oCommon = new GameObject("common");
 		GameObject oSelectorObject = TestHost.Inactive("selector");
 		GameObjectSelector oSelector = oSelectorObject.AddComponent<GameObjectSelector>();

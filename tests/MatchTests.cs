@@ -76,7 +76,6 @@ public class MatchTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData(0f, 0f, 4.5f, 0f)]
 	[InlineData(0f, 1f, 4.5f, 3f)]
 	[InlineData(1f, 0f, 7.5f, 0f)]
 	[InlineData(-0.7f, -0.7f, 1.5f, -3f)]

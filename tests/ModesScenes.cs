@@ -17,10 +17,13 @@ public static class ModesScenes
 		T screen = state.gameObject.AddComponent<T>();
 		GameObject b = Child(screen.transform, "avatarButton", typeof(Button)), go = Child(screen.transform, "continue");
 		AvatarScenes.Rig(b.transform, Avatar.eAvatarType.GAME);
-		Add<TextMeshProUGUI>(b.transform, "name");
+		Text(b.transform, "name");
 		Child(go.transform, "button", typeof(Button));
-		foreach (object[] fv in new[] { new object[] { "sourceButton", b }, new object[] { "m_continueText", go }, new object[] { "buttonDelta", new Vector2(3, -3) },
-			new object[] { "m_maxCols", 2 }, new object[] { "m_maxRows", 2 } }) typeof(T).GetField((string)fv[0]).SetValue(screen, fv[1]);
+		Set(screen, "sourceButton", b);
+		Set(screen, "m_continueText", go);
+		Set(screen, "buttonDelta", new Vector2(3, -3));
+		Set(screen, "m_maxCols", 2);
+		Set(screen, "m_maxRows", 2);
 		return Fill(screen, players);
 	}
 
@@ -49,7 +52,7 @@ public static class ModesScenes
 			sp.slider = sp.GetComponent<Slider>();
 			sp.slider.wholeNumbers = true;
 			sp.slider.maxValue = sp == t.Players ? 15 : 2;
-			sp.text = Add<TextMeshProUGUI>(sp.transform, "value");
+			sp.text = Text(sp.transform, "value");
 		}
 		t.Players.teams = t.Teams;
 		t.Teams.players = t.Players;

@@ -23,9 +23,7 @@ public class SystemsTests
 		GameObject oMenu = TestHost.Inactive("Menu");
 		_oMachine = oMenu.AddComponent<StateMachine>();
 		_oOptions = TestHost.Add<MachineState>(oMenu.transform, "options");
-		GameObject oScreen = TestHost.Child(oMenu.transform, "screen");
-		oScreen.AddComponent<MachineState>();
-		T oBehavior = oScreen.AddComponent<T>();
+		T oBehavior = TestHost.Add<T>(oMenu.transform, "screen", typeof(MachineState));
 		_fill(oBehavior, _oOptions);
 		oMenu.SetActive(true);
 		EngineHost.RunFrame();
