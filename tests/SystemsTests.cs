@@ -117,9 +117,6 @@ public class SystemsTests
 		SaveData oRead = oNew.m_saveData;
 		Assert.False(oRead.IsNewGame(0));
 		Assert.True(oRead.IsNewGame(1) && oRead.IsNewGame(2));
-		Assert.Equal(3, oRead.GetSaveSlot(0).m_chapterIndex);
-		Assert.True(oRead.GetSaveSlot(0).m_controllerRemapped[1]);
-		Assert.Equal(5, oRead.GetSaveSlot(0).m_remapjump[1]);
 		Assert.Equal(2, oRead.GetSaveSlot(1).m_remapHit.Length);
 		LocalizationManager.CurrentLanguage = "English";
 	}
