@@ -1,5 +1,5 @@
-// Match jobs on the court scene (CourtScene), part two: the flow between points, sets and matches (J8),
-// the AI (J12), the HUD and scoreboard (J13), drop-in (J14), super blast mode (J15) and the tutorial (J18).
+// Match jobs on the court scene (CourtScene), part two: the set-up and the flow between points, sets and
+// matches (J8), the AI (J12), the HUD and scoreboard (J13), drop-in (J14), super blast (J15), the tutorial (J18).
 using System;
 using System.Collections.Generic;
 using Rewired;
@@ -7,11 +7,10 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestHost;
 
 public class MatchFlowTests : IDisposable
 {
-	const int A = 2, DPAD_LEFT = 12, DPAD_RIGHT = 13;	// pad buttons: UISubmit, "left", "right"
-
 	public void Dispose()
 	{
 		Assert.Empty(EngineHost.Exceptions);
@@ -33,17 +32,7 @@ public class MatchFlowTests : IDisposable
 	/// <summary>The match flow's first state: CheckJoinedPlayers sets who plays.</summary>
 	static void CheckPlayers()
 	{
-		GameObject oFlow = new GameObject("Flow");
-		TestHost.Child(oFlow.transform, "check").AddComponent<MachineState>().gameObject.AddComponent<CheckJoinedPlayers>();
-		oFlow.AddComponent<StateMachine>();
-		EngineHost.RunFrame();
-	}
-
-	static void Press(Joystick _oPad, int _iButton)
-	{
-		_oPad.SetButtonValue(_iButton, true);
-		EngineHost.RunFrame();
-		_oPad.SetButtonValue(_iButton, false);
+		TestHost.Machine("Flow", null, "check")[0].gameObject.AddComponent<CheckJoinedPlayers>();
 		EngineHost.RunFrame();
 	}
 
@@ -67,8 +56,9 @@ public class MatchFlowTests : IDisposable
 	// J8
 
 	[Fact]
-	public void PointsSetsAndMatchesHandOverThroughTheFlowMachinesUntilTheMainMenu()
+	public void MatchSetUpThenPointsSetsAndMatchesHandOverThroughTheFlowMachinesUntilTheMainMenu()
 	{
+		TestHost.Reset();
 		BootScene.Start();
 		CourtScene c = CourtScene.Register();
 		GameCommon.Instance.Sets = 3;
@@ -76,16 +66,31 @@ public class MatchFlowTests : IDisposable
 		LoadingManager.Instance.LoadLevel("match");
 		TestHost.Frames(3);
 		MatchManager m = c.Match;
+		Assert.Equal(new[] { c.Players[0], c.Players[1] }, m.m_aoTeamLeft);	// InitializeMatch, then ResetNewPoint
+		Assert.Equal(new[] { c.Players[2], c.Players[3] }, m.m_aoTeamRight);
+		Assert.Same(c.Net, m.m_oNet);
+		Assert.Same(c.Ball, GameBox.m_oBall);
+		Assert.Same(c.CurrentTarget, GameBox.m_oCurrentTarget);
+		Assert.Equal(0.4f, Smart(c.Players[0]), 3);	// Medium tier (difficulty 40)
+		Assert.Same(m.m_aoTeamRight[1], c.Server);
+		Assert.Equal(new Vector3(8.8f, 0f, 0f), c.Server.transform.position);
 
 		m.endPoint(true, "", eMatchMessageType.Out);		// a point: "EndPoint" pauses, then hands the next serve to "Game"
 		Assert.Equal(new[] { false, true, false }, Machines(c));
 		TestHost.Frames((int)(CourtScene.POINT_PAUSE * 60f) + 2);
 		Assert.Equal(new[] { true, false, false }, Machines(c));
-		Assert.True(m.m_aoTeamLeft[1].m_oStateTakeout.isActive());
+		Assert.Same(m.m_aoTeamLeft[1], c.Server);
+		Assert.True(c.Server.m_oStateTakeout.isActive());
+		Assert.Equal(new Vector3(-8.8f, 0f, 0f), c.Server.transform.position);
+		Assert.Equal(new Vector3(-4f, 0f, 2f), m.m_aoTeamLeft[0].transform.position);
+		Assert.Equal(new Vector3(5f, 0f, -2f), m.m_aoTeamRight[0].transform.position);
+		Assert.Equal(new Vector3(5f, 0f, 2f), m.m_aoTeamRight[1].transform.position);
+		Assert.True(m.m_aoTeamRight[0].m_oStatePlaying.isActive());
 
 		m.m_iLeftScore = 10;								// a set: "EndSet" waits for the end-of-set screen's button
 		m.endPoint(true, "", eMatchMessageType.Out);
 		Assert.Equal(new[] { false, false, true }, Machines(c));
+		Assert.False(m.isEndMatch());
 		InGameUI.Instance.ContinuePressed();
 		Assert.Equal(new[] { true, false, false }, Machines(c));
 		Assert.Equal(new[] { 0, 0, 1 }, new[] { m.m_iLeftScore, m.m_iRightScore, m.m_iLeftSets });
@@ -93,6 +98,11 @@ public class MatchFlowTests : IDisposable
 		m.m_iLeftScore = 10;								// the match, and a rematch from nothing
 		m.endPoint(true, "", eMatchMessageType.Out);
 		Assert.True(m.isEndMatch());
+		Assert.Equal(2, m.m_iLeftSets);
+		Assert.Equal(ePlayerMood.Win, c.Players[0].m_iMood);
+		Assert.Equal(ePlayerMood.Lost, c.Players[2].m_iMood);
+		Assert.True(c.Players[2].getState("endMatch").isActive());
+		Assert.Equal(1, DataManager.Instance.m_saveData.m_matchesPlayed);
 		InGameUI.Instance.RematchPressed();
 		Assert.Equal(new[] { true, false, false }, Machines(c));
 		Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { m.m_iLeftScore, m.m_iRightScore, m.m_iLeftSets, m.m_iRightSets });
@@ -110,7 +120,7 @@ public class MatchFlowTests : IDisposable
 	public void AITierManagerBlendsTheTiersAndAHumansPartnerGetsThePartnerDifficulty()
 	{
 		CourtScene c = CourtScene.Load(s => { GameCommon.Instance.SetDifficulty(45f); Picks(s); });
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		AITierManager.Instance.m_oPlayerPartnersDifficulty = AnimationCurve.Linear(0f, 0f, 100f, 50f);
 		CheckPlayers();
 		Assert.Equal(0, c.Players[0].m_iPlayerIndex);
@@ -165,7 +175,7 @@ public class MatchFlowTests : IDisposable
 	public void RecheckActiveHandsTheBallToTheAIPartnerWhenTheHumanFallsBehind()
 	{
 		CourtScene c = MatchTests.Rally(Vector3.zero, s => { MatchTests.Human(s.Players[0], 0); MatchTests.Still(s.Players[2], s.Players[3]); });
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		MatchTests.Hit(c.Players[2], new Vector3(-3f, 0f, 2f));
 		Assert.Same(c.Players[0], c.Match.m_oActivePlayer);
 		c.Players[0].transform.position = new Vector3(-7f, 0f, -3.5f);	// the human runs away
@@ -186,7 +196,7 @@ public class MatchFlowTests : IDisposable
 			MatchTests.Human(s.Players[0], 0);
 			MatchTests.Still(s.Players[2], s.Players[3]);
 		});
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		MatchTests.Hit(c.Players[2], new Vector3(-4f, 0f, 2f));
 		MatchTests.Hit(c.Players[0], new Vector3(-2f, 0f, -1f));		// the human's pass goes to the AI partner
 		Assert.Same(c.Players[1], c.Match.m_oActivePlayer);
@@ -252,8 +262,8 @@ public class MatchFlowTests : IDisposable
 		};
 		foreach (string sHint in new[] { "cancel", "accept", "top", "left", "stick" })
 		{
-			BootScene.Set(oChart, "m_" + sHint + "Icon", TestHost.Child(oChart.transform, sHint + "Icon"));
-			BootScene.Set(oChart, "m_" + sHint + "Text", label(sHint + "Text"));
+			TestHost.Set(oChart, "m_" + sHint + "Icon", TestHost.Child(oChart.transform, sHint + "Icon"));
+			TestHost.Set(oChart, "m_" + sHint + "Text", label(sHint + "Text"));
 		}
 		BasicLocalize oAccept = label("screenAccept");		// a screen's hint
 		oAccept.m_sCategory = "menus";
@@ -274,22 +284,22 @@ public class MatchFlowTests : IDisposable
 	public void ANewPadPicksAnAIPlayerWithLeftAndRightAndTakesItOver()
 	{
 		CourtScene c = CourtScene.Load(Picks);
-		CourtScene.JoinPad();
+		TestHost.JoinPad();
 		CheckPlayers();
 		AITierManager.Instance.m_oPlayerPartnersDifficulty = AnimationCurve.Linear(0f, 0f, 100f, 50f);
 		// The scene's drop-in machine: a pad that joins during the match goes to its NewPlayerJoins state
 		StateMachine oDropIn = new GameObject("DropIn").AddComponent<StateMachine>();
-		MachineState oPlaying = TestHost.Child(oDropIn.transform, "playing").AddComponent<MachineState>();
-		NewPlayerJoins oJoins = TestHost.Child(oDropIn.transform, "join").AddComponent<MachineState>().gameObject.AddComponent<NewPlayerJoins>();
+		MachineState oPlaying = TestHost.Add<MachineState>(oDropIn.transform, "playing");
+		NewPlayerJoins oJoins = TestHost.Add<NewPlayerJoins>(oDropIn.transform, "join", typeof(MachineState));
 		oJoins.m_oNextState = oPlaying;
 		oJoins.m_oSelector = new GameObject("selector").transform;
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		oDropIn.changeGlobalState("join");
 		Assert.Equal(c.Players[1].transform.position, oJoins.m_oSelector.position);	// the AIs from the left of the screen
-		Press(oPad, DPAD_RIGHT);
-		Press(oPad, DPAD_RIGHT);
+		Press(oPad, RIGHT);
+		Press(oPad, RIGHT);
 		Assert.Equal(c.Players[3].transform.position, oJoins.m_oSelector.position);
-		Press(oPad, DPAD_LEFT);
+		Press(oPad, LEFT);
 		Press(oPad, A);
 		Assert.Equal(new[] { eTeam.Players, eTeam.AIs }, new[] { c.Players[2].m_iTeam, c.Players[3].m_iTeam });
 		Assert.Equal(1, c.Players[2].m_iPlayerIndex);
@@ -393,10 +403,10 @@ public class MatchFlowTests : IDisposable
 			oBallMove.gameObject.AddComponent<TutorialBallVSNetCollision>();
 			PlayerEntity p = s.Players[0];
 			oTutorial = new GameObject("TutorialManager").AddComponent<TutorialManager>();
-			MachineState oJoin = TestHost.Child(oTutorial.transform, "join").AddComponent<MachineState>();
-			MachineState oServe = TestHost.Child(oTutorial.transform, "serve").AddComponent<MachineState>();
-			MachineState oAim = TestHost.Child(oTutorial.transform, "aim").AddComponent<MachineState>();
-			MachineState oDone = TestHost.Child(oTutorial.transform, "done").AddComponent<MachineState>();
+			MachineState oJoin = TestHost.Add<MachineState>(oTutorial.transform, "join");
+			MachineState oServe = TestHost.Add<MachineState>(oTutorial.transform, "serve");
+			MachineState oAim = TestHost.Add<MachineState>(oTutorial.transform, "aim");
+			MachineState oDone = TestHost.Add<MachineState>(oTutorial.transform, "done");
 			oJoin.gameObject.AddComponent<TutorialPlayerJoin>().m_oPlayer = p;
 			oJoin.gameObject.AddComponent<StateTransition>().m_oTargetState = oServe;
 			oServe.gameObject.AddComponent<InitializeTutorial>();
@@ -427,7 +437,7 @@ public class MatchFlowTests : IDisposable
 		});
 		TestHost.Frames(10);
 		Assert.True(oTutorial.getState("join").isActive());
-		Joystick oPad = CourtScene.JoinPad();
+		Joystick oPad = TestHost.JoinPad();
 		EngineHost.RunFrame();
 		Assert.True(oTutorial.getState("serve").isActive());
 		PlayerEntity p0 = c.Players[0];
