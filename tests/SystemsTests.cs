@@ -168,6 +168,11 @@ public class SystemsTests
 		MenuManager.Instance.ApplyGraphicsOptions();
 		Assert.Equal(1280, Screen.width);
 		Assert.Equal(1280, oData.m_resolutionWidth);
+
+		// The quality level is stored and applied
+		oData.SetQualityLevel(4);
+		Assert.Equal(4, QualitySettings.GetQualityLevel());
+		Assert.Equal(4, oData.m_qualityLevel);
 	}
 
 	[Fact]
