@@ -1,5 +1,6 @@
 /*
- * Helpers of the FENVERIX parts: playing the timed events grouped under an object.
+ * Functions of the FENVERIX parts: playing the timed events grouped under an object, and handing
+ * a player to a human controller.
  */
 using UnityEngine;
 

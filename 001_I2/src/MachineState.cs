@@ -31,12 +31,6 @@ public class MachineState : MonoBehaviour
 		return m_bActive;
 	}
 
-	/// <summary>Seconds since the state was entered.</summary>
-	public float getTime()
-	{
-		return m_fTime;
-	}
-
 	/// <summary>True once a behaviour of the state says it has finished.</summary>
 	public bool isFinished()
 	{

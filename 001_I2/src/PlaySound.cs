@@ -1,3 +1,7 @@
+/*
+ * Plays a clip of the AudioManager when the event plays: looping or not, and in 3D at an attach
+ * point or at its machine; StopSound stops the source it keeps.
+ */
 using System;
 using UnityEngine;
 

@@ -124,7 +124,6 @@ public class PlayerEntity : GameEntity
 		stopActions();
 		m_vVelocity = Vector3.zero;
 		m_bGoingOutside = false;
-		m_aoSteps.Clear();
 	}
 
 	public void postResetPoint()

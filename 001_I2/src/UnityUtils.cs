@@ -1,5 +1,5 @@
 /*
- * General helpers over Unity types: geometry on the court plane (x, z), ranges and interpolation,
+ * General functions over Unity types: geometry on the court plane (x, z), ranges and interpolation,
  * hierarchy searches, copies, colours and translations. Most are extension methods too.
  */
 using System.Collections.Generic;
@@ -177,11 +177,6 @@ public static class UnityUtils
 	public static T getRandom<T>(T[] _aoItems)
 	{
 		return _aoItems[Random.Range(0, _aoItems.Length)];
-	}
-
-	public static T getRandom<T>(List<T> _aoItems)
-	{
-		return _aoItems[Random.Range(0, _aoItems.Count)];
 	}
 
 	public static bool isNullOrEmpty(this string _s)

@@ -29,7 +29,5 @@ public class WaitingHitNet : MonoBehaviour
 		enabled = false;
 		MatchManager oMatch = StateMachineSingleton<MatchManager>.Instance;
 		AIUtils.receivingTeamNextMove(oMatch.m_oLastPlayer, m_bToLeft ? oMatch.m_aoTeamLeft : oMatch.m_aoTeamRight, 0);
-		m_oLeft = null;
-		m_oRight = null;
 	}
 }

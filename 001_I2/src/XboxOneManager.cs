@@ -3,7 +3,6 @@
  * per file, the latest kept) and written one at a time, TIME_BETWEEN_SAVES apart; Load reads a
  * file into the loaded bytes that DataManager turns into its save data.
  */
-using System.Collections.Generic;
 using UnityEngine;
 using XboxOne;
 
@@ -12,7 +11,6 @@ public class XboxOneManager : PlatformManager<XboxOneManager>
 	public string m_sStorageFolder = "XboxOne";		//!< The container's folder, under the persistent data path
 
 	ConnectedStorage m_oStorage;
-	List<int> m_aiUnlockedChallenges = new List<int>();
 
 	public override void Awake()
 	{
@@ -33,16 +31,11 @@ public class XboxOneManager : PlatformManager<XboxOneManager>
 
 	public override void UnlockChallenge(int id)
 	{
-		if (!m_aiUnlockedChallenges.Contains(id))
-		{
-			m_aiUnlockedChallenges.Add(id);
-			OnScreenLog.Add("Challenge unlocked: " + id);
-		}
+		OnScreenLog.Add("Challenge unlocked: " + id);
 	}
 
 	public override void Load(string _sFileName)
 	{
-		m_lastFileName = _sFileName;
 		m_loadedBytes = m_oStorage.Read(_sFileName);
 		m_loadDone = true;
 		OnScreenLog.Add("Loaded " + _sFileName + ": " + (m_loadedBytes != null ? m_loadedBytes.Length : 0));

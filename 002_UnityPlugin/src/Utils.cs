@@ -1,3 +1,6 @@
+/*
+ * Text of an exception for the plug-in's log callbacks.
+ */
 using System;
 
 namespace UnityPlugin

@@ -1,5 +1,5 @@
 /*
- * Graphics helpers of the post-processing code: Destroy frees an object the code created itself
+ * Graphics functions of the post-processing code: Destroy frees an object the code created itself
  * (a material, a texture) at once, since such objects belong to no scene.
  */
 namespace UnityEngine.PostProcessing
