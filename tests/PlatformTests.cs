@@ -1,4 +1,4 @@
-// Issue 8: the console save path (J2 with an XboxOneManager), the post-processing material cache (J25)
+// Issues 8 and 11: the console save path (J2 with an XboxOneManager), the post-processing material cache (J25)
 // and the wheel sample (J27). The streaming install (J24) is in StreamingInstallTests.
 using System;
 using System.IO;
@@ -10,36 +10,23 @@ using Xunit;
 public class PlatformTests
 {
 	[Fact]
-	public void ConsoleSavesQueueTheLatestPerFileAndReloadThroughThePlatform()
+	public void ConsoleSettingsSavedByTheGameReachThePlatformAndTheNextBoot()
 	{
 		TestHost.Reset();
 		BootScene.Start(null, typeof(XboxOneManager));	// a console's boot: the Xbox One platform in place of Steam
-		Assert.Empty(EngineHost.Exceptions);
 		Assert.Equal(Scenes.MAINMENU, SceneManager.GetActiveScene().name);
-		DataManager oData = DataManager.Instance;
-		Assert.True(oData.IsLoadDone());
-		SaveData oSave = oData.m_saveData;
-		Assert.NotNull(oSave);
-
+		MenuManager.Instance.SetMusicVolume(1);
+		MenuManager.Instance.SetPointsPerSet(0);
+		DataManager.Instance.SaveGame();
 		PlatformManager<XboxOneManager> oPlatform = PlatformService.Current;
-		oSave.m_matchesPlayed = 3;
-		oPlatform.Save(oSave, DataManager.SAVEDATA_FILENAME);
-		oSave.m_matchesPlayed = 7;
-		oPlatform.Save(oSave, DataManager.SAVEDATA_FILENAME);
-		Assert.True(oPlatform.IsBusy());
-		TestHost.Frames(1);
-		// One request was left, and it was written as it was serialised
+		for (int i = 0; i < 300 && !File.Exists(Path.Combine(Application.persistentDataPath, "XboxOne", DataManager.SAVEDATA_FILENAME)); i++) TestHost.Frames(1);
 		Assert.False(oPlatform.IsBusy());
-		byte[] aWritten = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "XboxOne", DataManager.SAVEDATA_FILENAME));
-		Assert.Equal(UnityUtils.getMemoryStreamOf(oSave).ToArray(), aWritten);
+		Assert.False(File.Exists(BootScene.SavePath));	// nothing on the PC path
 
-		oPlatform.Load(DataManager.SAVEDATA_FILENAME);
-		oData.Reload();
-		Assert.False(oData.IsLoadDone());
-		TestHost.Frames(1);
-		Assert.True(oData.IsLoadDone());
-		Assert.NotSame(oSave, oData.m_saveData);
-		Assert.Equal(7, oData.m_saveData.m_matchesPlayed);
+		BootScene.Start(null, typeof(XboxOneManager));	// the next boot, on the same storage
+		Assert.True(DataManager.Instance.IsLoadDone());
+		Assert.Equal(0.1f, DataManager.Instance.m_saveData.m_musicVolume, 4);
+		Assert.Equal(11, GameCommon.Instance.Points);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

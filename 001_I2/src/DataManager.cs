@@ -116,7 +116,14 @@ public class DataManager : SceneSingleton<DataManager>
 		{
 			saveData = new SaveData();
 		}
-		this.Save(this.m_saveDataPath, saveData);
+		if (PlatformService.Current != null)
+		{
+			PlatformService.Current.Save(saveData, SAVEDATA_FILENAME);
+		}
+		else
+		{
+			this.Save(this.m_saveDataPath, saveData);
+		}
 	}
 
 	public void Update()
