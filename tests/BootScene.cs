@@ -79,7 +79,7 @@ public static class BootScene
 		oConfirmation.m_buttonsOk = TestHost.Child(oConfirmation.m_screen.transform, "Ok");
 		Button oYes = _oYes = TestHost.Add<Button>(oConfirmation.m_buttonsYesNo.transform, "Yes");
 		oObject.SetActive(true);
-		EventManager.Instance.StartListening("ShowConfirmationMessage", () => oConfirmation.Show("Delete?"));
+		TestHost.Listen(oObject.transform, "ShowConfirmationMessage", () => oConfirmation.Show("Delete?"));
 		oYes.onClick.AddListener(oConfirmation.Accept);
 		oYes.onClick.AddListener(() => MenuManager.Instance.TriggerEvent("YesPressed"));
 		return oConfirmation;

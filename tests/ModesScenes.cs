@@ -97,7 +97,7 @@ public static class ModesScenes
 		m.Confirmation = BootScene.Confirmation(ui.transform, out m.Yes);
 
 		MachineState[] s = Machine("StoryMenu", ui.transform, "slots", "pick");
-		EventManager.Instance.StartListening("StoryNewGame", () => s[0].GetComponentInParent<StateMachine>().changeGlobalState("pick"));
+		Listen(ui.transform, "StoryNewGame", () => s[0].GetComponentInParent<StateMachine>().changeGlobalState("pick"));
 		PickScreen<StoryModeCharacterSelectionBehavior>(s[1], 2).prevState = s[0];
 		ui.SetActive(true);
 		return m;

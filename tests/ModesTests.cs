@@ -166,6 +166,7 @@ public class ModesTests
 		TestHost.Reset();
 		BootScene.Start();
 		SaveData save = Saved(1, 3, 1, "Alex", "Bea", Avatar.eAvatarType.GAME);
+		Saved(2, 1, 0, "Alex", "Bea", Avatar.eAvatarType.GAME);
 		ModesScenes.Systems();
 		ModesScenes.StoryMenu menu = ModesScenes.StoryScreens();
 		ModesScenes.Stage stage = null;
@@ -174,19 +175,26 @@ public class ModesTests
 		Press(KeyCode.Return);
 		RewiredManager.Instance.AllowPlayerJoining(false);
 
-		// new or continue per slot; the saved slot's details; delete: kept after no, gone after yes
-		Assert.Equal(new[] { "menus and UIs/storyNewGame", "menus and UIs/storyContinue", "menus and UIs/storyNewGame" }, menu.Slots.m_buttonsText.Select(t => t.text));
+		// new or continue per slot; the saved slot's details; delete: kept after no (also once the menu is left and
+		// entered again: the old screen's listener goes with it), gone after yes
+		Assert.Equal(new[] { "menus and UIs/storyNewGame", "menus and UIs/storyContinue", "menus and UIs/storyContinue" }, menu.Slots.m_buttonsText.Select(t => t.text));
 		menu.Slots.SelectedSlot(1);
 		Assert.Equal("menus and UIs/storyChapter 3", menu.Slots.m_chapterNumber.text);
 		Assert.Equal("Chapter3<color=yellow>   +</color>", menu.Slots.m_chapterTitle.text);
 		Assert.Equal(new[] { true, true, true, false }, menu.Slots.m_progressStages.Take(4).Select(g => g.activeSelf));
+		menu.Slots.SelectedSlot(2);
 		Press(KeyCode.Delete);
 		Assert.True(menu.Confirmation.m_screen.activeSelf);
 		Press(KeyCode.Escape);
-		Assert.False(save.IsNewGame(1));
+		Assert.False(save.IsNewGame(2));
+		LoadingManager.Instance.LoadLevel(Scenes.MAINMENU);
+		TestHost.Frames(3);
+		menu = ModesScenes.StoryScreens();
+		menu.Slots.SelectedSlot(1);
 		Press(KeyCode.Delete);
 		menu.Yes.onClick.Invoke();
 		Assert.True(save.IsNewGame(1));
+		Assert.False(save.IsNewGame(2));
 		Assert.Equal("menus and UIs/storyNewGame", menu.Slots.m_buttonsText[1].text);
 
 		// a new game: player 1 picks, steps back and picks again, player 2 picks; the first chapter's rules

@@ -1,5 +1,5 @@
 // Test helper: a fresh engine stand-in per test (objects, scenes, time, input, save folders), small builders
-// of scene objects and presses of keys and pad buttons. Tests share static engine state, so they run one at a time.
+// of scene objects and their event listeners, and presses of keys and pad buttons. Tests share static engine state, so they run one at a time.
 using System;
 using System.IO;
 using System.Linq;
@@ -7,6 +7,7 @@ using System.Reflection;
 using Rewired;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -80,6 +81,26 @@ public static class TestHost
 			f.SetValue(c, f.FieldType.IsArray ? a : a.GetValue(0));
 		}
 		return c;
+	}
+
+	/// <summary>A scene's listener of a game event (EventManager outlives the scenes): it goes with _oOwner.</summary>
+	public static void Listen(Transform _oOwner, string _sEvent, UnityAction _oAction)
+	{
+		SceneListener oListener = Add<SceneListener>(_oOwner, _sEvent);
+		oListener.m_sEvent = _sEvent;
+		oListener.m_oAction = _oAction;
+		EventManager.Instance.StartListening(_sEvent, _oAction);
+	}
+
+	public class SceneListener : MonoBehaviour
+	{
+		public string m_sEvent;
+		public UnityAction m_oAction;
+
+		void OnDestroy()
+		{
+			if (EventManager.Instance != null) EventManager.Instance.StopListening(m_sEvent, m_oAction);
+		}
 	}
 
 	/// <summary>Sets a field, public or not, as the inspector would.</summary>

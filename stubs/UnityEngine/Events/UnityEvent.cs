@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: runtime listeners added and removed by delegate, called in order.
+// Stand-in for Unity's UnityEngine.Events: runtime listeners added and removed by delegate, called in order;
+// a listener whose target is a destroyed UnityEngine.Object is skipped.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -15,9 +16,15 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { m_aoListeners.Remove(call); }
 		public void RemoveAllListeners() { m_aoListeners.Clear(); }
 
+		internal static bool Live(System.Delegate call)
+		{
+			Object target = call.Target as Object;
+			return ReferenceEquals(target, null) || target != null;
+		}
+
 		public void Invoke()
 		{
-			foreach (UnityAction a in m_aoListeners.ToArray()) a();
+			foreach (UnityAction a in m_aoListeners.ToArray()) if (Live(a)) a();
 		}
 	}
 
@@ -29,7 +36,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
-			foreach (UnityAction<T0> a in m_aoListeners.ToArray()) a(arg0);
+			foreach (UnityAction<T0> a in m_aoListeners.ToArray()) if (UnityEvent.Live(a)) a(arg0);
 		}
 	}
 }
