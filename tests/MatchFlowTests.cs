@@ -2,10 +2,12 @@
 // matches (J8), the AI (J12), the HUD and scoreboard (J13), drop-in (J14), super blast (J15), the tutorial (J18).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
@@ -385,6 +387,27 @@ public class MatchFlowTests : IDisposable
 		Assert.True(m.isEndMatch());
 		Assert.Contains(7, DataManager.Instance.m_saveData.m_achievementsCompleted);
 		Assert.Equal(1, DataManager.Instance.m_saveData.m_blastMatches);
+	}
+
+	[Fact]
+	public void TheBlastMenusButtonsChooseTheElementsTheMatchHasOn()
+	{
+		TestHost.Reset();
+		MenuScene m = MenuScene.Boot();
+		GameCommon.Instance.SetGameModeSuperBlast();
+		m.Menu.changeGlobalState(m.Blast);
+		EngineHost.RunFrame();
+		Button[] buttons = m.Blast.GetComponentsInChildren<Button>();
+		buttons[(int)eSuperBlastElement.Bomb].onClick.Invoke();
+		buttons[(int)eSuperBlastElement.IcyFloor].onClick.Invoke();
+		buttons[(int)eSuperBlastElement.Bomb].onClick.Invoke();	// taken back
+		MenuManager.Instance.BlastQuickGame();
+		MenuManager.Instance.SetScene("beach");
+		MenuManager.Instance.LoadLevel();
+		TestHost.Frames(3);
+		Assert.Equal(new[] { false, false, true, false, false }, SuperBlastManager.Instance.m_abFlags);
+		Assert.Equal(new[] { false, false, true, false, false }, SuperBlastManager.Instance.m_aoElements.Select(e => e.enabled));
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	//-----------------------------------------------------------

@@ -1,15 +1,16 @@
 // The main menu's quick match screens as the game's menu scene holds them: the four menu avatars
-// (MenuVisuals), the menu machine with the character selection, team and versus states and the menu
-// flow's "QuickGame" event leading to the character selection; the stage (ModesScenes) the quick match
+// (MenuVisuals), the menu machine with the super blast, character selection, team and versus states and the
+// menu flow's "QuickGame" event leading to the character selection; the stage (ModesScenes) the quick match
 // is played on, and the story's versus screen.
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class MenuScene
 {
 	public StateMachine Menu;
-	public MachineState Title, Characters, Teams, Versus, Stage;
+	public MachineState Title, Blast, Characters, Teams, Versus, Stage;
 	public MenuVisuals Visuals;
 	public GameObject[] RemapScreens, Custom;
 	public TextMeshProUGUI[] RemapTexts;
@@ -58,6 +59,15 @@ public class MenuScene
 		Menu = menu.gameObject.AddComponent<StateMachine>();
 		Title = TestHost.Add<MachineState>(menu, "title");
 
+		// The super blast menu: a button per element, wired to MenuManager with its BlastCategory
+		Blast = TestHost.Add<MachineState>(menu, "blast");
+		for (eSuperBlastElement e = 0; e < eSuperBlastElement.total; e++)
+		{
+			BlastCategory category = TestHost.Add<BlastCategory>(Blast.transform, e.ToString(), typeof(Button));
+			category.m_SuperBlastElement = e;
+			category.GetComponent<Button>().onClick.AddListener(() => MenuManager.Instance.ToggleBlastElement(category));
+		}
+
 		CharacterSelectionBehavior cs = Screen<CharacterSelectionBehavior>(menu, "characters", out Characters);
 		cs.m_maxCols = 2;
 		cs.m_maxRows = 1;
@@ -82,7 +92,8 @@ public class MenuScene
 		foreach (GameObject g in RemapScreens.Concat(Custom)) g.SetActive(false);
 
 		Stage = TestHost.Add<MachineState>(menu, "stage");
-		cs.m_prevState = cs.m_blastState = Title;
+		cs.m_prevState = Title;
+		cs.m_blastState = Blast;
 		cs.m_nextState = Teams;
 		teams.m_previousState = Characters;
 		teams.m_nextState = Versus;

@@ -132,6 +132,17 @@ public class MenuManager : SceneSingleton<MenuManager>
     }
 
     ///<summary>
+    /// Elige el elemento de Super blast del botón pulsado, o lo quita si ya estaba elegido.
+    /// </summary>
+    public void ToggleBlastElement(BlastCategory category)
+    {
+        if (!SceneSingleton<GameCommon>.Instance.m_aiSuperBlastElements.Remove(category.m_SuperBlastElement))
+        {
+            SceneSingleton<GameCommon>.Instance.m_aiSuperBlastElements.Add(category.m_SuperBlastElement);
+        }
+    }
+
+    ///<summary>
     /// Empieza el modo Silver blast (Tournament).
     /// </summary>
     public void BlastTournament()
