@@ -115,6 +115,7 @@ public class CourtScene
 		oShadowRenderer.sharedMaterial = new Material((Shader)null);
 
 		MachineState oIdle = state(oBall.transform, "idle");
+		add<SetEntityForce>(oIdle).m_oEntity = new FENVERIXComponentBaseEntity { m_iType = eReferenceType.Parents };	// a lob's force ends with the point
 		MachineState oMove = state(oBall.transform, "move");
 		add<MoveEntityInAir>(oMove);
 		add<BallVsNetCollision>(oMove);
@@ -397,9 +398,9 @@ public class CourtScene
 		EndSetUpdater oUpdater = state(EndSet.transform, "setEnded").gameObject.AddComponent<EndSetUpdater>();
 		EndGameMenu oMenu = add<EndGameMenu>(oUpdater);
 		EndSet.enabled = false;
-		EventManager.Instance.StartListening("ContinuePressed", oUpdater.restart);
-		EventManager.Instance.StartListening("RematchPressed", () => { Match.restart(); oUpdater.restart(); });
-		EventManager.Instance.StartListening("BackToMenuPressed", oMenu.BackToMenu);
+		TestHost.Listen(EndSet.transform, "ContinuePressed", oUpdater.restart);
+		TestHost.Listen(EndSet.transform, "RematchPressed", () => { Match.restart(); oUpdater.restart(); });
+		TestHost.Listen(EndSet.transform, "BackToMenuPressed", oMenu.BackToMenu);
 	}
 
 	/// <summary>Stands in for the scene's PlayMaker action that calls a method when its state starts.</summary>

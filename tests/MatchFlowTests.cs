@@ -110,9 +110,31 @@ public class MatchFlowTests : IDisposable
 		Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { m.m_iLeftScore, m.m_iRightScore, m.m_iLeftSets, m.m_iRightSets });
 		Assert.Equal("-", ScoreReport.Instance.scoresTeam1[0].text);
 
+		// All AIs play a long set, an alt shot wherever they may: after a lob (its force pulls the ball down) the next serve is hit from the hand
+		GameCommon.Instance.Points = 21;
+		foreach (PlayerEntity p in c.Players) p.m_oStats.m_fAIShotAlt.setValue(1f);
+		MatchTests.FramesUntil(() => c.Ball.m_vForce.y < 0f, 60 * 300);
+		MatchTests.FramesUntil(() => m.m_bEndPoint.getValue(), 60 * 60);
+		MatchTests.FramesUntil(() => c.Server.getState("serveHit").isActive(), 60 * 10);
+		Assert.True(c.Server.getState("serveHit").isActive());
+		TestHost.Frames(1);
+		Assert.InRange(c.Ball.transform.position.y, 2f, 5f);
+		Assert.True(m.m_oLastBallTarget.m_vGroundHitPosition.x * c.Server.transform.position.x < 0f);	// over to the other side
+
+		// Back to the menu, the stage built anew, and a rematch at the end of that match (the first stage's handlers went with it)
 		InGameUI.Instance.LoadMainMenu();
 		TestHost.Frames(3);
 		Assert.Equal(Scenes.MAINMENU, SceneManager.GetActiveScene().name);
+		c = CourtScene.Register();
+		LoadingManager.Instance.LoadLevel("match");
+		TestHost.Frames(3);
+		c.Match.m_iLeftSets = 1;
+		c.Match.m_iLeftScore = GameCommon.Instance.Points - 1;
+		c.Match.endPoint(true, "", eMatchMessageType.Out);
+		Assert.True(c.Match.isEndMatch());
+		InGameUI.Instance.RematchPressed();
+		Assert.Equal(new[] { true, false, false }, Machines(c));
+		Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { c.Match.m_iLeftScore, c.Match.m_iRightScore, c.Match.m_iLeftSets, c.Match.m_iRightSets });
 	}
 
 	//-----------------------------------------------------------
