@@ -42,12 +42,13 @@ public class AvatarTests
 		List<string> names = null;
 		List<Avatar.eAvatarType> types = null;
 		Manager.GetAllAvatars(ref all, ref names, ref types);
-		Assert.Equal(new[] { "Ann", "Cid", "Alex", "Bea", "Carlos", "Dana" }, names);
+		string[] game = AvatarScenes.LoadAvatars("Game").Select(t => t.name).ToArray();
+		Assert.Equal(new[] { "Ann", "Cid" }.Concat(game), names);
 
 		// two story avatars a chapter completed, between the editor's and the game's
 		DataManager.Instance.m_saveData.SetMaxLevelCompleted(2);
 		Manager.UpdateAvatarLists();
-		Assert.Equal(new[] { "Ann", "Cid", "Story1A", "Story1B", "Story2A", "Story2B", "Alex", "Bea", "Carlos", "Dana" }, names);
+		Assert.Equal(new[] { "Ann", "Cid", "Story1A", "Story1B", "Story2A", "Story2B" }.Concat(game), names);
 		Assert.Equal(Avatar.eAvatarType.STORY, types[2]);
 		Assert.Equal("hairLong", S(Manager.GetAvatar("Bea"), "hair"));
 		Assert.Same(all[1], Manager.GetAvatar("Cid"));

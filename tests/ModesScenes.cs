@@ -36,7 +36,7 @@ public static class ModesScenes
 	}
 
 	/// <summary>
-	/// The tournament screens, four teams' worth of participants: a machine with the states "settings" (the
+	/// The tournament screens, eight teams' worth of participants: a machine with the states "settings" (the
 	/// player and team sliders, wired to MenuManager), "participants", "teams" and "draw".
 	/// </summary>
 	public static TournamentMenu Tournament()
@@ -59,7 +59,7 @@ public static class ModesScenes
 		t.Players.slider.onValueChanged.AddListener(MenuManager.Instance.SetTournamentPlayerCount);
 		t.Teams.slider.onValueChanged.AddListener(MenuManager.Instance.SetTournamentTeamCount);
 
-		CharacterSelectionTournamentBehavior p = PickScreen<CharacterSelectionTournamentBehavior>(s[1], 8);
+		CharacterSelectionTournamentBehavior p = PickScreen<CharacterSelectionTournamentBehavior>(s[1], 16);
 		t.Names = p.avatarNamesRoot.Select(r => { TextMeshPro n = Add<TextMeshPro>(r, "name"); Add<TextMeshPro>(r, "caption"); return n; }).ToArray();
 		p.prevState = s[0];
 		p.nextState = s[2];
@@ -69,7 +69,7 @@ public static class ModesScenes
 		seats.m_playerNames = p.avatarNamesRoot;
 		seats.m_animators = p.m_animators;
 		seats.m_continueText = p.m_continueText;
-		Fill(seats, 8).m_prevState = s[1];
+		Fill(seats, 16).m_prevState = s[1];
 		seats.m_nextState = s[3];
 		s[3].gameObject.AddComponent<TournamentDrawBehavior>();
 		menu.SetActive(true);
@@ -151,7 +151,8 @@ public static class ModesScenes
 	/// A stage scene: the court (CourtScene) with an avatar on each player, the tournament's versus screen
 	/// (TournamentUI), the story's parts and the flow machine: its "check" state (CheckJoinedPlayers) sends the
 	/// match to "normal", to "demo" with no pad in, or to its mode's versus screen, which leads to "normal"; in a
-	/// story, the end menu's continue leads to "next" (StoryModeNextScene).
+	/// story, the end menu's continue leads to "next" (StoryModeNextScene), in a tournament the TNMT end screen's
+	/// continue to "tournamentNext" (TournamentNextScene).
 	/// The story's dialog machine: "closed" (the box hidden), "dialog" (a phrase: typing, skipped to its end with
 	/// submit, read until submit).
 	/// </summary>
@@ -164,7 +165,7 @@ public static class ModesScenes
 			foreach (PlayerEntity p in st.Court.Players) p.gameObject.AddComponent<Avatar>().controlList = AvatarScenes.Rig(p.transform, Avatar.eAvatarType.GAME).controlList;
 			st.Tournament = Fill(Add<TournamentUI>(null, "TournamentUI"), 16);
 
-			MachineState[] f = Machine("Flow", null, "check", "tournamentVS", "storyVS", "normal", "demo", "next");
+			MachineState[] f = Machine("Flow", null, "check", "tournamentVS", "storyVS", "normal", "demo", "next", "tournamentNext");
 			st.Flow = f[0].GetComponentInParent<StateMachine>();
 			CheckJoinedPlayers c = f[0].gameObject.AddComponent<CheckJoinedPlayers>();
 			c.m_oTargetStateNormal = f[3];
@@ -175,6 +176,8 @@ public static class ModesScenes
 			f[1].gameObject.AddComponent<TournamentVSBehavior>().m_nextState = f[3];
 			f[2].gameObject.AddComponent<StoryVSBehavior>().m_nextState = f[3];
 			f[5].gameObject.AddComponent<StoryModeNextScene>();
+			f[6].gameObject.AddComponent<TournamentNextScene>();
+			Listen(f[6].transform, "ContinuePressed", () => { if (InGameUI.Instance.m_endGameTNMTScreen.activeSelf) st.Flow.changeGlobalState(f[6]); });
 
 			Add<StoryDialogManager>(null, "StoryDialogManager").m_dialogs = dialogs;
 			StoryUI ui = Fill(Add<StoryUI>(null, "StoryUI"), 2);

@@ -56,44 +56,44 @@ public class ModesTests
 	{
 		TestHost.Reset();
 		BootScene.Start();
-		DataManager.Instance.m_saveData.SetMaxLevelCompleted(2);	// eight avatars in all
-		AvatarManager.Instance.UpdateAvatarLists();
 		ModesScenes.Systems();
 		Joystick pad = ReInput.controllers.ConnectJoystick();
 		ModesScenes.TournamentMenu menu = ModesScenes.Tournament();
 		MenuManager.Instance.BlastTournament();
 		TestHost.Frames(1);
 
-		// eleven players need eight teams; back to four teams, eight players at most; then two players
+		// eleven players need eight teams; back to four teams, eight players at most; then two players in eight teams
 		menu.Players.slider.value = 10;
 		Assert.Equal(new[] { 11, 8 }, new[] { Common.m_tournamentPlayerCount, Common.m_tournamentTeamCount });
 		menu.Teams.slider.value = 0;
 		Assert.Equal(new[] { 8, 4 }, new[] { Common.m_tournamentPlayerCount, Common.m_tournamentTeamCount });
 		menu.Players.slider.value = 1;
-		Assert.Equal(new[] { 1, 0 }, new[] { DataManager.Instance.m_saveData.m_tnmtPlayers, DataManager.Instance.m_saveData.m_tnmtTeams });
+		menu.Teams.slider.value = 1;
+		Assert.Equal(new[] { 1, 1 }, new[] { DataManager.Instance.m_saveData.m_tnmtPlayers, DataManager.Instance.m_saveData.m_tnmtTeams });
 
-		// participants: a pick from the grid, a generated one, random picks for the rest
+		// participants on a fresh save: a pick from the grid, a generated one, random picks for the rest
 		menu.Machine.changeGlobalState("participants");
 		TestHost.Frames(1);
 		Keys(KeyCode.RightArrow, KeyCode.Return, KeyCode.R);
 		string generated = menu.Names[1].text;
 		Keys(KeyCode.Return, KeyCode.Tab, KeyCode.Return);
-		List<string> names = Enumerable.Range(0, 8).Select(Common.GetTournamentPlayerName).ToList();
-		Assert.Equal(new[] { "Story1B", generated }, names.Take(2));
+		List<string> names = Enumerable.Range(0, 16).Select(Common.GetTournamentPlayerName).ToList();
+		Assert.Equal(new[] { "Bea", generated }, names.Take(2));
 		Assert.Contains(generated, NameGenerator.Instance.m_asMaleNames.Concat(NameGenerator.Instance.m_asFemaleNames));
-		Assert.Equal(7, names.Where((n, i) => i != 1).Distinct().Count());
+		Assert.Equal(15, names.Where((n, i) => i != 1).Distinct().Count());
 		Assert.True(Common.IsTournament());
 
 		// teams: participant 0, then 3 beside it, the rest seated at random; the draw
 		Keys(KeyCode.Return, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.R);
-		int[] seats = Enumerable.Range(0, 8).Select(Common.GetTournamentTeamSlot).ToArray();
+		int[] seats = Enumerable.Range(0, 16).Select(Common.GetTournamentTeamSlot).ToArray();
 		Assert.Equal(new[] { 0, 3 }, seats.Take(2));
-		Assert.Equal(Enumerable.Range(0, 8), seats.OrderBy(i => i));
+		Assert.Equal(Enumerable.Range(0, 16), seats.OrderBy(i => i));
 		Press(KeyCode.Return);
 		int[] draw = Common.GetTournamentTeamsInDraw();
-		Assert.Equal(Enumerable.Range(0, 4), draw.OrderBy(i => i));
+		Assert.Equal(Enumerable.Range(0, 8), draw.OrderBy(i => i));
 
-		// each match: its teams on the versus screen, where the humans join and confirm; the match to its end
+		// each match: its teams on the versus screen, where the humans join and confirm; the match to its end; continue:
+		// the stage's flow loads the next match, or the winner once the final is played
 		ModesScenes.Stage stage = null;
 		ModesScenes.RegisterStage("stage", s => stage = s);
 		WinScreen win = null;
@@ -102,9 +102,9 @@ public class ModesTests
 		MenuManager.Instance.SetAITier((float)eAITier.Medium);
 		MenuManager.Instance.SetScene("stage");
 		MenuManager.Instance.LoadLevel();
-		bool[] rightWins = { false, true, false };
-		float[] reaction = new float[3];
-		for (int match = 0; match < 3; match++)
+		bool[] rightWins = { false, true, false, true, true, false, false };
+		float[] reaction = new float[7];
+		for (int match = 0; match < 7; match++)
 		{
 			TestHost.Frames(5);
 			int[] slots = Enumerable.Range(0, 4).Select(i => Common.GetTournamentTeamSlot(Common.GetTeamInMatch(match, i / 2) * 2 + i % 2)).ToArray();
@@ -125,19 +125,17 @@ public class ModesTests
 			PlaySet(m, !rightWins[match], 3);
 			m.showEndSetOrMatchMessage();
 			InGameUI.Instance.ShowEndGameTNMT();
-			Assert.Equal(match < 2, InGameUI.Instance.m_endGameTNMTScreen_BackToMenuButton.activeSelf);
+			Assert.Equal(match < 6, InGameUI.Instance.m_endGameTNMTScreen_BackToMenuButton.activeSelf);
 			InGameUI.Instance.ContinuePressed();
-			// the scene's flow on continue: the next match, or the winner once the final is played
-			LoadingManager.Instance.LoadLevel(Common.GetTournamentResults().Count == 3 ? "win" : Common.m_sSceneToLoad);
 		}
 		Assert.Equal(rightWins, Common.GetTournamentResults());
-		Assert.Equal(new[] { draw[0], draw[3], draw[0] }, Common.GetTournamentWinners());
-		Assert.Equal(reaction[0], reaction[1]);
-		Assert.True(reaction[2] < reaction[1]);	// the final is harder
+		Assert.Equal(new[] { 0, 3, 4, 7, 3, 4, 3 }.Select(i => draw[i]), Common.GetTournamentWinners());
+		Assert.Equal(reaction[0], reaction[3]);
+		Assert.True(reaction[6] < reaction[5] && reaction[5] < reaction[3]);	// each round is harder
 
 		TestHost.Frames(5);
-		AssertShows(Common.GetTournamentAvatarData(Common.GetTournamentTeamSlot(draw[0] * 2)), win.m_avatars[0]);
-		AssertShows(Common.GetTournamentAvatarData(Common.GetTournamentTeamSlot(draw[0] * 2 + 1)), win.m_avatars[1]);
+		AssertShows(Common.GetTournamentAvatarData(Common.GetTournamentTeamSlot(draw[3] * 2)), win.m_avatars[0]);
+		AssertShows(Common.GetTournamentAvatarData(Common.GetTournamentTeamSlot(draw[3] * 2 + 1)), win.m_avatars[1]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

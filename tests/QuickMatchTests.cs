@@ -48,9 +48,9 @@ public class QuickMatchTests
 		// Both ready; player 0 draws the CPUs from the whole catalogue, then picks for CPU 2 itself
 		Press(p1, A);
 		Press(p2, A);
-		string[] catalogue = { "Alex", "Bea", "Carlos", "Dana" };
+		string[] catalogue = AvatarScenes.LoadAvatars("Game").Select(t => t.name).ToArray();
 		HashSet<string> drawn = new HashSet<string>();	// the last avatar too
-		for (int i = 0; i < 30; i++)
+		for (int i = 0; i < 100; i++)
 		{
 			Press(p1, Y);
 			drawn.Add(common.GetAvatarName(2));
@@ -58,7 +58,7 @@ public class QuickMatchTests
 		}
 		Assert.Equal(catalogue, drawn.OrderBy(s => s));
 		Press(p1, X);
-		for (int i = 0; i < 3; i++) Press(p1, LEFT);
+		for (int i = 0; i < catalogue.Length - 1; i++) Press(p1, LEFT);
 		Assert.Equal("Alex", common.GetAvatarName(2));
 		Press(p1, A);
 		EngineHost.RunFrame();
