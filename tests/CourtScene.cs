@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class CourtScene
 {
-	public const float HALF_LENGTH = 8f, HALF_WIDTH = 4f;		// the court: x in [-8, 8] (net at x = 0), z in [-4, 4]
+	public const float HALF_LENGTH = 9f, HALF_WIDTH = 4f;		// the court: x in [-9, 9] (net at x = 0), z in [-4, 4]
 	public const float POINT_PAUSE = 2f;					// seconds between a point and the next serve
 	public const float HAND_HEIGHT = 2.7f, SERVE_HEIGHT = 2.3f, TORSO_HEIGHT = 1.2f, HIT_RANGE = 1.2f, SHOULDERS = 1.6f;
 
@@ -187,7 +187,7 @@ public class CourtScene
 		oAuto.m_oTorsoHeight = new FENVERIXFloat(SERVE_HEIGHT);
 		oAuto.m_oTimed = timed(oToss, 1f, oServeHit);
 		SetTargetWithStick oServeAim = add<SetTargetWithStick>(oServeHit);
-		oServeAim.m_fMoveBackwards = 0.5f;
+		oServeAim.m_fMoveBackwards = 1f;
 		ServeHit oServe = add<ServeHit>(oServeHit);
 		oServe.m_oDrop = new FENVERIXBool(false);
 		oServe.m_oRegularEvents = TestHost.Child(oServeHit.transform, "regular").transform;
@@ -304,8 +304,8 @@ public class CourtScene
 		Match.m_oSpeedToMultiplier = AnimationCurve.Linear(0f, 0f, 20f, 1f);
 		Match.m_oBlockSpeedToMultiplier = AnimationCurve.Linear(0f, 0f, 30f, 1f);
 		Match.m_vSpeedErrorRange = new Vector2(1f, 1f);
-		Match.m_oTakeoutPos = point(oM, "takeoutPos", -8.8f, 0f, 0f);
-		Match.m_oBallTakeoutPos = point(oM, "ballTakeoutPos", -8.5f, HAND_HEIGHT, 0f);
+		Match.m_oTakeoutPos = point(oM, "takeoutPos", -9.8f, 0f, 0f);
+		Match.m_oBallTakeoutPos = point(oM, "ballTakeoutPos", -9.5f, HAND_HEIGHT, 0f);
 		Match.m_oAttack2Pos = formation(oM, "attack2Pos", new Vector3(-4f, 0f, 2f), new Vector3(-4f, 0f, -2f));
 		Match.m_oDefend2PosFront0 = formation(oM, "defend2PosFront0", new Vector3(-5f, 0f, 2f), new Vector3(-5f, 0f, -2f));
 		Match.m_oDefend2PosFront1 = formation(oM, "defend2PosFront1", new Vector3(-1.5f, 0f, 1f), new Vector3(-5f, 0f, -1.5f));
@@ -362,6 +362,7 @@ public class CourtScene
 
 		GameObject oUI = new GameObject("InGameUI");
 		InGameUI oGameUI = TestHost.Fill(oUI.AddComponent<InGameUI>(), 0);
+		foreach (GameObject oScreen in new[] { oGameUI.m_endSetScreen, oGameUI.m_endGameMenu, oGameUI.m_endGameTNMTScreen, oGameUI.m_pauseMenu, oGameUI.m_background }) oScreen.SetActive(false);
 		Array aeTypes = Enum.GetValues(typeof(eMatchMessageType));
 		oGameUI.m_inGameMessages = new InGameUI.InGameMessage[aeTypes.Length];
 		for (int i = 0; i < aeTypes.Length; i++)

@@ -75,7 +75,7 @@ public class MatchFlowTests : IDisposable
 		Assert.Same(c.CurrentTarget, GameBox.m_oCurrentTarget);
 		Assert.Equal(0.4f, Smart(c.Players[0]), 3);	// Medium tier (difficulty 40)
 		Assert.Same(m.m_aoTeamRight[1], c.Server);
-		Assert.Equal(new Vector3(8.8f, 0f, 0f), c.Server.transform.position);
+		Assert.Equal(new Vector3(9.8f, 0f, 0f), c.Server.transform.position);
 
 		m.endPoint(true, "", eMatchMessageType.Out);		// a point: "EndPoint" pauses, then hands the next serve to "Game"
 		Assert.Equal(new[] { false, true, false }, Machines(c));
@@ -83,7 +83,7 @@ public class MatchFlowTests : IDisposable
 		Assert.Equal(new[] { true, false, false }, Machines(c));
 		Assert.Same(m.m_aoTeamLeft[1], c.Server);
 		Assert.True(c.Server.m_oStateTakeout.isActive());
-		Assert.Equal(new Vector3(-8.8f, 0f, 0f), c.Server.transform.position);
+		Assert.Equal(new Vector3(-9.8f, 0f, 0f), c.Server.transform.position);
 		Assert.Equal(new Vector3(-4f, 0f, 2f), m.m_aoTeamLeft[0].transform.position);
 		Assert.Equal(new Vector3(5f, 0f, -2f), m.m_aoTeamRight[0].transform.position);
 		Assert.Equal(new Vector3(5f, 0f, 2f), m.m_aoTeamRight[1].transform.position);
@@ -121,13 +121,25 @@ public class MatchFlowTests : IDisposable
 		Assert.InRange(c.Ball.transform.position.y, 2f, 5f);
 		Assert.True(m.m_oLastBallTarget.m_vGroundHitPosition.x * c.Server.transform.position.x < 0f);	// over to the other side
 
-		// Back to the menu, the stage built anew, and a rematch at the end of that match (the first stage's handlers went with it)
+		// Back to the menu, the top tier chosen there, the stage built anew: the AI's serves clear the net and the receivers play them first
 		InGameUI.Instance.LoadMainMenu();
 		TestHost.Frames(3);
 		Assert.Equal(Scenes.MAINMENU, SceneManager.GetActiveScene().name);
+		MenuManager.Instance.SetAITier((float)eAITier.UltraHard);
 		c = CourtScene.Register();
 		LoadingManager.Instance.LoadLevel("match");
 		TestHost.Frames(3);
+		for (int i = 0; i < 3; i++)
+		{
+			PlayerEntity oServer = c.Server;
+			MatchTests.FramesUntil(() => c.Match.m_oLastPlayer == oServer, 60 * 10);
+			MatchTests.FramesUntil(() => c.Match.m_oLastPlayer != oServer || c.Match.m_bEndPoint.getValue(), 60 * 10);
+			Assert.NotEqual(oServer.m_iZone, c.Match.m_oLastPlayer.m_iZone);
+			c.Match.endPoint(i % 2 == 0, "", eMatchMessageType.Out);
+			TestHost.Frames((int)(CourtScene.POINT_PAUSE * 60f) + 2);
+		}
+
+		// A rematch at the end of that match (the first stage's handlers went with it)
 		c.Match.m_iLeftSets = 1;
 		c.Match.m_iLeftScore = GameCommon.Instance.Points - 1;
 		c.Match.endPoint(true, "", eMatchMessageType.Out);

@@ -209,7 +209,7 @@ public class MatchTests : IDisposable
 		switch (_eFault)
 		{
 			case Fault.Out:
-				Hit(p[0], new Vector3(9.5f, 0f, 0f));
+				Hit(p[0], new Vector3(10.5f, 0f, 0f));
 				break;
 			case Fault.NetAntenna:
 				p[0].transform.position = new Vector3(-1f, 0f, 7f);

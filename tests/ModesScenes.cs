@@ -150,9 +150,9 @@ public static class ModesScenes
 	/// <summary>
 	/// A stage scene: the court (CourtScene) with an avatar on each player, the tournament's versus screen
 	/// (TournamentUI), the story's parts and the flow machine: its "check" state (CheckJoinedPlayers) sends the
-	/// match to "normal", to "demo" with no pad in, or to its mode's versus screen, which leads to "normal"; in a
-	/// story, the end menu's continue leads to "next" (StoryModeNextScene), in a tournament the TNMT end screen's
-	/// continue to "tournamentNext" (TournamentNextScene).
+	/// match to "normal", to "demo" with no pad in, or to its mode's versus screen, which leads to "normal"; its
+	/// "next" state (StoryModeNextScene) loads a story's next scene and nothing here leads to it: a test enters it;
+	/// in a tournament the TNMT end screen's continue leads to "tournamentNext" (TournamentNextScene).
 	/// The story's dialog machine: "closed" (the box hidden), "dialog" (a phrase: typing, skipped to its end with
 	/// submit, read until submit).
 	/// </summary>

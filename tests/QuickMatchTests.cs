@@ -74,6 +74,7 @@ public class QuickMatchTests
 
 		Press(p1, A);
 		Assert.Equal(m.Stage, m.Menu.m_oCurrentState);
+		MenuManager.Instance.SetSets(1f);
 		common.m_scenes = new[] { "beach" };
 		MenuManager.Instance.SetRandomScene();
 		Assert.Equal("beach", common.m_sSceneToLoad);
@@ -91,6 +92,15 @@ public class QuickMatchTests
 		{
 			Assert.Equal(common.GetAvatar(common.GetPlayer(i / 2, i % 2)).values.First(v => v.name == "shirt").strValue, players[i].GetComponent<Avatar>().GetAsset("shirt"));
 		}
+
+		// The end-of-set screen's Continue plays the next set of the best of three on the same stage
+		MatchManager match = m.Match.Court.Match;
+		match.m_iLeftScore = common.Points - 1;
+		match.endPoint(true, "", eMatchMessageType.Out);
+		InGameUI.Instance.ContinuePressed();
+		TestHost.Frames(3);
+		Assert.Same(match, MatchManager.Instance);
+		Assert.Equal(new[] { 0, 0, 1 }, new[] { match.m_iLeftScore, match.m_iRightScore, match.m_iLeftSets });
 		Assert.Empty(EngineHost.Exceptions);
 
 		// The save keeps the picks for the next start; a stage loaded with no pad in plays the demo
