@@ -63,7 +63,7 @@ public static class AvatarScenes
 		AvatarControls ac = am.gameObject.AddComponent<AvatarControls>();
 		ac.m_controlList = new List<CC> { R("gender", 0, 100), R("fat", 0, 100), R("smile", 0, 1), R("blink", 0, 1),
 			R("earsUp", -0.1f, 0.1f, Vector3.up), R("earsTilt", -30, 30, Vector3.forward),
-			new CC { name = "headSize", scaleMin = 0.8f, scaleMax = 1.2f, scaleVector = Vector3.one } };
+			new CC { name = "headSize", scaleMin = 0.8f, scaleMax = 1.2f, scaleVector = new Vector3(1, 0, 1) } };
 		Set(am, "m_avatarControls", ac);
 		Set(am, "m_gameAvatars", LoadAvatars("Game"));
 		Set(am, "m_storyAvatars", LoadAvatars("Story"));
@@ -135,6 +135,9 @@ public static class AvatarScenes
 		Action<int, Transform[]> Objects = (i, a) => { CC c = av.controlList[i]; c.controlObjects = a; av.controlList[i] = c; };
 		Objects(5, new[] { earL, earR });
 		Objects(14, new[] { body, head });
+		CC size = av.controlList[7];
+		size.counterScaleObjects = av.controlList[13].controlObjects;	// the eyes keep their size on a wider head
+		av.controlList[7] = size;
 		root.SetActive(true);
 		return av;
 	}

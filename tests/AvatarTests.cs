@@ -110,6 +110,9 @@ public class AvatarTests
 		Assert.Equal(1, loaded);
 		AssertShows(av, bea);
 		Assert.False(av.IsMale());
+		av.SetFloat("headSize", 1f);
+		Near(1f / 1.2f, Find(av, "eyes").localScale.x);
+		Near(1f, Find(av, "eyes").localScale.y);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -266,6 +269,10 @@ public class AvatarTests
 		Assert.Equal("BobX", kb.GetInputText());
 		Press(KeyCode.Return);
 		Assert.Equal("BobX", ed.avatarName.text);
+		ed.OnSavePressed();
+		Press(KeyCode.Z);
+		Press(KeyCode.Escape);
+		Assert.Equal("BobX", kb.GetInputText());	// cancelled: the letter typed is dropped
 		AvatarData saved = new AvatarData();
 		saved.LoadFromBinary(EditorFile("BobX"));
 		SaveData save = DataManager.Instance.m_saveData;

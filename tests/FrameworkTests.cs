@@ -137,8 +137,17 @@ public class FrameworkTests
 		oBall.transform.position = vOrigin;
 		oBall.SetActive(true);
 		oEntity.m_vVelocity = vVelocity;
-
 		EngineHost.RunFrame(0f);
+		// where the flight meets a point (given 1 below the target, 1 up) or another entity drifting on its own force
+		MoveEntityInAir oInAir = oFlying.GetComponent<MoveEntityInAir>();
+		Assert.InRange(oInAir.collideWithStaticAt(vTarget - Vector3.up, 0.3f, Vector3.up), fTime - 0.1f, fTime + 0.1f);
+		GameEntity oOther = new GameObject("other").AddComponent<GameEntity>();
+		oOther.m_fGravity = 0f;
+		oOther.m_fFrictionMass = 0.5f;
+		oOther.m_vForce = new Vector3(0f, 0f, 5f);	// drifts 1.49 along z in fTime
+		oOther.transform.position = vTarget + new Vector3(0f, -1f, -1.49f);
+		Assert.InRange(oInAir.collideAt(oOther, 0.3f, Vector3.up), fTime - 0.1f, fTime + 0.1f);
+
 		for (int i = 0; i < 1200; i++) EngineHost.RunFrame(fTime / 1200);
 		Assert.True(Vector3.Distance(oBall.transform.position, vTarget) < 0.05f, oBall.transform.position.ToString());
 

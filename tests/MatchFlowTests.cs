@@ -165,6 +165,8 @@ public class MatchFlowTests : IDisposable
 		Assert.Equal(0.32f, vReaction.x, 3);
 		Assert.Equal(0.42f, vReaction.y, 3);
 		Assert.Equal(0.225f, Smart(c.Players[1]), 3);		// the partner plays at 22.5
+		AITierManager.Instance.applyAIDifficulty(c.Players[2], 100f);
+		Assert.Equal(1f, Smart(c.Players[2]), 3);		// the maximum plays the top tier
 	}
 
 	[Fact]

@@ -175,6 +175,12 @@ public class MatchTests : IDisposable
 		Assert.True(oAnimation.IsPlaying("hitEnd"));
 		TestHost.Frames(21);
 		Assert.True(oAnimation.IsPlaying("idle"));
+		// a clip asked for drops the follow-up still pending
+		CourtScene.Act(c.Players[0], "hit");
+		TestHost.Frames(5);
+		c.Players[0].GetComponentInChildren<ActionPlayerAnimationController>().play("idle");
+		TestHost.Frames(30);
+		Assert.True(oAnimation.IsPlaying("idle"));
 	}
 
 	//-----------------------------------------------------------

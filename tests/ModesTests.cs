@@ -130,6 +130,7 @@ public class ModesTests
 		}
 		Assert.Equal(rightWins, Common.GetTournamentResults());
 		Assert.Equal(new[] { 0, 3, 4, 7, 3, 4, 3 }.Select(i => draw[i]), Common.GetTournamentWinners());
+		Assert.Equal(3, Common.GetTournamentRound());	// past the final
 		Assert.Equal(reaction[0], reaction[3]);
 		Assert.True(reaction[6] < reaction[5] && reaction[5] < reaction[3]);	// each round is harder
 
@@ -192,6 +193,8 @@ public class ModesTests
 		Press(KeyCode.Delete);
 		menu.Yes.onClick.Invoke();
 		Assert.True(save.IsNewGame(1));
+		menu.Slots.SelectedSlot(2);
+		MenuManager.Instance.TriggerEvent("YesPressed");	// another yes, with no delete asked
 		Assert.False(save.IsNewGame(2));
 		Assert.Equal("menus and UIs/storyNewGame", menu.Slots.m_buttonsText[1].text);
 

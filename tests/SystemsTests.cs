@@ -91,6 +91,7 @@ public class SystemsTests
 		oData.SaveSlot(1, oOther);
 		Assert.False(oData.IsNewGame(1));
 		oData.DeleteSaveSlot(1);
+		Assert.Equal(4, oData.GetSaveSlot(0).m_remapHit[1]);
 
 		oData.m_version = 2; oData.m_tutorialPlayed = true; oData.m_musicVolume = 0.3f; oData.m_soundVolume = 0.2f; oData.m_rumble = false;
 		oData.m_resolutionWidth = 1920; oData.m_resolutionHeight = 1080; oData.m_fullscreen = true; oData.m_qualityLevel = 4;

@@ -34,7 +34,7 @@ public class AITierManager : SceneSingleton<AITierManager>
 	{
 		int _iLevelIndex = UnityEngine.Mathf.FloorToInt (_fDifficulty / 10);
 		if (_iLevelIndex > 9) _iLevelIndex = 9;
-		float _fDifference = (_fDifficulty % 10f) * 0.1f;
+		float _fDifference = _fDifficulty >= 100f ? 1f : (_fDifficulty % 10f) * 0.1f;
 		float _iInverseDifference = 1 - _fDifference;
 
 		AITier _oEntryTier = m_aoDifficultyTiers [_iLevelIndex];

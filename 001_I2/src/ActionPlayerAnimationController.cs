@@ -35,6 +35,7 @@ public class ActionPlayerAnimationController : ActionPlayerBase
 	public override void play(string _sName)
 	{
 		float fBlendTime =m_fDefaultBlend ;
+		m_sAutomaticAnimation = null;
 
 		for (int i = 0; i < m_aoAnimationEntries.Count; i++)
 		{

@@ -1,6 +1,6 @@
 /*
  * Parents this object under the target transform on Awake, then unparents it and unsubscribes when
- * the loading manager starts loading a scene.
+ * the loading manager starts loading a scene; it also unsubscribes when it is destroyed.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,6 +20,11 @@ public class AttachDeattachOnSceneChange : MonoBehaviour
 	void deattach( Scene _oScene )
 	{
 		transform.parent = null;
+		StateMachineSingleton<LoadingManager>.Instance.startLoadingScene -= deattach;
+	}
+
+	void OnDestroy()
+	{
 		StateMachineSingleton<LoadingManager>.Instance.startLoadingScene -= deattach;
 	}
 }

@@ -270,7 +270,7 @@ public class Avatar : MonoBehaviour
                         if (control.scaleVector.z > 0)
                             obj.localScale = new Vector3(obj.localScale.x, obj.localScale.y, Mathf.Lerp(control.scaleMin, control.scaleMax, value));
 
-                        counterScale = new Vector3(1f / obj.localScale.y, 1f / obj.localScale.x, 1f / obj.localScale.z);
+                        counterScale = new Vector3(1f / obj.localScale.x, 1f / obj.localScale.y, 1f / obj.localScale.z);
                     }
 
                     foreach (Transform obj in control.counterScaleObjects)

@@ -27,8 +27,14 @@ public class AvatarData
         BinaryFormatter bf = new BinaryFormatter();
         bf.Binder = new ControlValueBinder();
         FileStream file = File.Open(fullName, FileMode.Open);
-        values = (Avatar.ControlValue[])bf.Deserialize(file);
-        file.Close();
+        try
+        {
+            values = (Avatar.ControlValue[])bf.Deserialize(file);
+        }
+        finally
+        {
+            file.Close();
+        }
     }
     public void LoadFromBinary(TextAsset asset)
     {
@@ -42,7 +48,13 @@ public class AvatarData
     {
         FileStream file = File.Create(fullName);
         BinaryFormatter bf = new BinaryFormatter();
-        bf.Serialize(file, values);
-        file.Close();
+        try
+        {
+            bf.Serialize(file, values);
+        }
+        finally
+        {
+            file.Close();
+        }
     }
 }

@@ -74,8 +74,14 @@ public class DataManager : SceneSingleton<DataManager>
 		Stream stream = File.Open(_sFilePath, FileMode.Create);
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
 		binaryFormatter.Binder = new VersionDeserializationBinder();
-		binaryFormatter.Serialize(stream, _oObject);
-		stream.Close();
+		try
+		{
+			binaryFormatter.Serialize(stream, _oObject);
+		}
+		finally
+		{
+			stream.Close();
+		}
 	}
 
 	private AutoSerializableData Load(string _sFilePath)
@@ -86,8 +92,14 @@ public class DataManager : SceneSingleton<DataManager>
 			Stream stream = File.Open(_sFilePath, FileMode.Open);
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			binaryFormatter.Binder = new VersionDeserializationBinder();
-			autoSerializableData = (AutoSerializableData)binaryFormatter.Deserialize(stream);
-			stream.Close();
+			try
+			{
+				autoSerializableData = (AutoSerializableData)binaryFormatter.Deserialize(stream);
+			}
+			finally
+			{
+				stream.Close();
+			}
 		}
 		return autoSerializableData;
 	}

@@ -120,7 +120,7 @@ public class MoveEntityInAir : EntityBehavior
 						_oOther.transform.position,
 						_oOther.m_vVelocity,
 						_oOther.m_fGravity,
-						m_oEntity.m_vForce,
+						_oOther.m_vForce,
 						_oOther.m_fFrictionMass);
 
 		for (int i = 0; i < avTrajectory.Length; i++)
@@ -151,7 +151,7 @@ public class MoveEntityInAir : EntityBehavior
 
 		for (int i = 0; i < avTrajectory.Length; i++)
 		{
-			if (UnityUtils.sqrDistance(avTrajectory[i], _vOther) < fSqrDistance)
+			if (UnityUtils.sqrDistance(avTrajectory[i], _vOther + _vOtherOffset) < fSqrDistance)
 			{
 				return i * fStep;
 			}

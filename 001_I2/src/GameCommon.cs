@@ -361,7 +361,7 @@ public class GameCommon : SceneSingleton<GameCommon> {
 
         int round = 0;
 
-        while (toPlay >= remaining) {
+        while (remaining > 0 && toPlay >= remaining) {
             round++;
             toPlay -= remaining;
             remaining /= 2;

@@ -44,7 +44,7 @@ public class HitBallSmash : HitBallBase
 
         if (fBallDistanceToPlayerShoulders < (GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue()))
         {
-            float fAddedSpeed = UnityUtils.applyPercentageProgressionToRange(0f, (float)m_fSuperHitDistance, fBallDistanceToPlayerShoulders, m_vAddedSuperSpeedRange.getValue().y, m_vAddedSuperSpeedRange.getValue().x);
+            float fAddedSpeed = UnityUtils.applyPercentageProgressionToRange(0f, GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue(), fBallDistanceToPlayerShoulders, m_vAddedSuperSpeedRange.getValue().y, m_vAddedSuperSpeedRange.getValue().x);
             fTargetHitSpeed += fAddedSpeed;
             GameBox.m_oBall.m_bFireEnabled = true;
             FENVERIXUtils.playEvents(m_oSuperSmash);

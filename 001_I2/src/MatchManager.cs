@@ -571,7 +571,7 @@ public class MatchManager : StateMachineSingleton<MatchManager>
             }
 
             // EXCLUSE THE CASE WHERE THE BALL OPPOSITE PLAYER HASN' T TOUCH YET
-            if (getZoneHits(GameUtils.getOtherZone(_oTouched.m_iZone)) == 1)
+            if (getZoneHits(GameUtils.getOtherZone(_oTouched.m_iZone)) == 0)
             {
                 List<PlayerEntity> aoOtherTeam2 = (_oTouched.m_iZone == eActiveZone.Left) ? m_aoTeamRight : m_aoTeamLeft;
                 AIUtils.moveTeamToPreferredPositions(null, aoOtherTeam2, false);

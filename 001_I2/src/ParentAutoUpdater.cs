@@ -1,7 +1,7 @@
 /*
  * Moves its object to the scene root when it wakes, and can later place it back under a chosen
- * parent. Awake also subscribes onLevelFinishedLoading to every later scene load, and that
- * handler's body is empty.
+ * parent. Awake also subscribes onLevelFinishedLoading to every later scene load until it is
+ * destroyed, and that handler's body is empty.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,6 +35,7 @@ public class ParentAutoUpdater : MonoBehaviour
 
 	void OnDestroy()
 	{
+		SceneManager.sceneLoaded -= onLevelFinishedLoading;
 	}
 
     // ------------------------------------------------------------------------------

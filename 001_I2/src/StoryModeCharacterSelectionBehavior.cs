@@ -402,7 +402,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
         // Player 0 cancelling never reaches here, because update sends it to Back first, so the
         // index stays at 0 or above.
         --m_currentPlayer;
-        m_shadows[m_currentPlayer].SetActive(true);
+        m_shadows[m_currentPlayer].SetActive(SceneSingleton<GameCommon>.Instance.m_tournamentTeamCount == 4);
         
         // Returns the cursor and page to the pick being undone.
         m_cursorIndex = m_playerAvatarIndex[m_currentPlayer] % (m_maxRows * m_maxCols);

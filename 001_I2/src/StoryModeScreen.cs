@@ -174,6 +174,7 @@ public class StoryModeScreen : MonoBehaviour
             if (!SceneSingleton<DataManager>.Instance.m_saveData.IsNewGame(m_selectedSlot))
             {
                 AudioHelper.PlayUIBack();
+                SceneSingleton<EventManager>.Instance.StopListening("YesPressed", OnDeletePressed);
                 SceneSingleton<EventManager>.Instance.StartListening("YesPressed", OnDeletePressed);
                 SceneSingleton<EventManager>.Instance.TriggerEvent("ShowConfirmationMessage");
             }
@@ -182,6 +183,7 @@ public class StoryModeScreen : MonoBehaviour
 
     public void OnDeletePressed()
     {
+        SceneSingleton<EventManager>.Instance.StopListening("YesPressed", OnDeletePressed);
         SceneSingleton<DataManager>.Instance.m_saveData.DeleteSaveSlot(m_selectedSlot);
         SceneSingleton<DataManager>.Instance.SaveGame(false);
 

@@ -242,7 +242,7 @@ public class TournamentTeamSelectionBehavior : StateBehavior {
 		}
 
 		m_currentPlayer = lSlot;
-		m_animators[m_currentPlayer].Play( m_animationSelected );
+		m_animators[m_currentPlayer].Play( m_animationSelecting );
 		m_playerInTeamFlags[lSlot] = false;
 
 		if( SceneSingleton<GameCommon>.Instance.m_tournamentTeamCount == 4 ) {

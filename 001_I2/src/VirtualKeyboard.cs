@@ -234,6 +234,7 @@ public class VirtualKeyboard : SceneSingleton<VirtualKeyboard>
             {
                 if (RewiredManager.Instance.GetMenuPlayerActionDown("UICancel") || Input.GetKeyDown(KeyCode.Escape))
                 {
+                    m_sText = m_sTextBackup;
                     SceneSingleton<EventManager>.Instance.TriggerEvent("NameCancel");
                     m_bExit = true;
                 }
