@@ -107,9 +107,9 @@ public class AssetPanel : MonoBehaviour
         int row = (buttonList.Count - 1) / maxColumns;
         int col = (buttonList.Count - 1) % maxColumns;
 
-        Vector3 m_moveVector = new Vector3(gap.x * col, gap.y * row, 0);
+        Vector3 moveVector = new Vector3(gap.x * col, gap.y * row, 0);
 
-        newButton.GetComponent<RectTransform>().localPosition = referenceButton.GetComponent<RectTransform>().localPosition + m_moveVector;
+        newButton.GetComponent<RectTransform>().localPosition = referenceButton.GetComponent<RectTransform>().localPosition + moveVector;
 
         string assetName = SceneSingleton<AvatarEditor>.Instance.avatar.GetAsset(avatarControlName);
         // A null (empty) entry matches when the avatar's asset name is empty.

@@ -157,15 +157,15 @@ public class Avatar : MonoBehaviour
             for (int i = 0; i < controlList.Count; i++)
             {
                 CustomizationControl control = controlList[i];
-                CustomizationControl? control2 = SceneSingleton<AvatarManager>.Instance.GetAvatarControls().GetControl(control.name);
-                if (control2.HasValue)
+                CustomizationControl? sharedControl = SceneSingleton<AvatarManager>.Instance.GetAvatarControls().GetControl(control.name);
+                if (sharedControl.HasValue)
                 {
-                    CustomizationControl control3 = control2.Value;
-                    control.range = control3.range;
-                    control.min = control3.min;
-                    control.scaleMin = control3.scaleMin;
-                    control.scaleMax = control3.scaleMax;
-                    control.scaleVector = control3.scaleVector;
+                    CustomizationControl sharedValues = sharedControl.Value;
+                    control.range = sharedValues.range;
+                    control.min = sharedValues.min;
+                    control.scaleMin = sharedValues.scaleMin;
+                    control.scaleMax = sharedValues.scaleMax;
+                    control.scaleVector = sharedValues.scaleVector;
                     controlList[i] = control;
                 }
             }

@@ -111,10 +111,10 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
 		}
         else
         {
-            bool fPreferedGender = !SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale;
-            avatarName.text = SceneSingleton<GameCommon>.Instance.GetEditorAvatarName(fPreferedGender);
+            bool bMasculine = !SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale;
+            avatarName.text = SceneSingleton<GameCommon>.Instance.GetEditorAvatarName(bMasculine);
             avatar.SetLoadingControlValues(true);
-            SetAvatarControls(SceneSingleton<GameCommon>.Instance.GetEditorAvatar(fPreferedGender));
+            SetAvatarControls(SceneSingleton<GameCommon>.Instance.GetEditorAvatar(bMasculine));
             avatar.SetLoadingControlValues(false);
             m_sCurrentName = avatarName.text;
         }
@@ -361,27 +361,27 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
 
     public void GenderChanged()
     {
-        bool fMasculine = avatar.GetFloat("gender") == 0f;
+        bool bMasculine = avatar.GetFloat("gender") == 0f;
 
         avatar.SetLoadingControlValues(true);
 
-        SetAvatarControls(SceneSingleton<GameCommon>.Instance.GetEditorAvatar(fMasculine));
+        SetAvatarControls(SceneSingleton<GameCommon>.Instance.GetEditorAvatar(bMasculine));
 
         avatar.SetLoadingControlValues(false);
-        m_sCurrentName = SceneSingleton<GameCommon>.Instance.GetEditorAvatarName(fMasculine);
+        m_sCurrentName = SceneSingleton<GameCommon>.Instance.GetEditorAvatarName(bMasculine);
         avatarName.text = m_sCurrentName;
-        SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale = !fMasculine;
+        SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale = !bMasculine;
     }
 
 
     public void AutoSaveAvatar()
     {
-        bool fMasculine = avatar.GetFloat("gender") == 0f;
+        bool bMasculine = avatar.GetFloat("gender") == 0f;
 
-        SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale = !fMasculine;
+        SceneSingleton<GameCommon>.Instance.EditorLastAvatarFemale = !bMasculine;
 
-        SceneSingleton<GameCommon>.Instance.SetEditorAvatarName(fMasculine, m_sCurrentName);
-        SceneSingleton<GameCommon>.Instance.SetEditorAvatar(fMasculine, avatar.GetAvatarData());
+        SceneSingleton<GameCommon>.Instance.SetEditorAvatarName(bMasculine, m_sCurrentName);
+        SceneSingleton<GameCommon>.Instance.SetEditorAvatar(bMasculine, avatar.GetAvatarData());
     }
 
     public void SetAvatarControls(AvatarData controls)

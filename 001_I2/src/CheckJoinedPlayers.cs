@@ -16,16 +16,16 @@ public class CheckJoinedPlayers : TimedEvent {
 
         if (SceneSingleton<GameCommon>.Instance.IsStoryMode()) {
 
-            string[] avatarData = SceneSingleton<StoryManager>.Instance.GetPlayingAvatars();
+            string[] avatarNames = SceneSingleton<StoryManager>.Instance.GetPlayingAvatars();
 
-            for(int i = 0; i < avatarData.Length; i++) {
+            for(int i = 0; i < avatarNames.Length; i++) {
                 int teamIndex = i / 2;
                 int playerIndex = i % 2;
 
                 PlayerEntity player = teamIndex == 0 ? StateMachineSingleton<MatchManager>.Instance.m_aoTeamLeft[playerIndex] : StateMachineSingleton<MatchManager>.Instance.m_aoTeamRight[playerIndex];
 
-                player.PlayerName = SceneSingleton<StoryManager>.Instance.GetAvatarName(avatarData[i]);
-                player.GetComponent<Avatar>().LoadStoryAvatar(avatarData[i]);               
+                player.PlayerName = SceneSingleton<StoryManager>.Instance.GetAvatarName(avatarNames[i]);
+                player.GetComponent<Avatar>().LoadStoryAvatar(avatarNames[i]);               
 
                 SceneSingleton<ScoreReport>.Instance.SetPlayerName(i, player.PlayerName);
 

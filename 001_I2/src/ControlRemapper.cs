@@ -57,9 +57,9 @@ public class ControlRemapper
         {
             m_notRecognized = true;
             var playerControllerMaps = m_player.controllers.maps.GetAllMaps();
-            foreach (var i in playerControllerMaps)
+            foreach (var controllerMap in playerControllerMaps)
             {
-                m_controllerMap = i;
+                m_controllerMap = controllerMap;
                 break;
             }
         }

@@ -8,12 +8,12 @@ public class DataManager : SceneSingleton<DataManager>
 {
 	public void InitializeDataPaths()
 	{
-		string text = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments).Replace("\\", "/");
-		string text2 = text + "/My Games/" + "SuperVolleyBlast" + "/";
-		this.m_saveDataPath = text2 + "SuperVolleyBlast" + ".sav";
-		if (!Directory.Exists(text2))
+		string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments).Replace("\\", "/");
+		string saveFolder = documentsPath + "/My Games/" + "SuperVolleyBlast" + "/";
+		this.m_saveDataPath = saveFolder + "SuperVolleyBlast" + ".sav";
+		if (!Directory.Exists(saveFolder))
 		{
-			Directory.CreateDirectory(text2);
+			Directory.CreateDirectory(saveFolder);
 		}
 		foreach (Resolution resolution in Screen.resolutions)
 		{
@@ -106,9 +106,9 @@ public class DataManager : SceneSingleton<DataManager>
 
 	private bool ContainsResolution(Resolution resolution)
 	{
-		foreach (Resolution resolution2 in this.m_resolutions)
+		foreach (Resolution knownResolution in this.m_resolutions)
 		{
-			if (resolution2.width == resolution.width && resolution2.height == resolution.height)
+			if (knownResolution.width == resolution.width && knownResolution.height == resolution.height)
 			{
 				return true;
 			}

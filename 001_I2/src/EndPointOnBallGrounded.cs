@@ -21,23 +21,23 @@ public class EndPointOnBallGrounded : TimedEvent {
             lastZone = StateMachineSingleton<MatchManager>.Instance.m_oLastPlayer.m_iZone;
 		}
 
-        string messageKey = string.Empty;
+        string message = string.Empty;
 
         if (!inLimits) {
             if (StateMachineSingleton<MatchManager>.Instance.m_bComesFromBlock) {
-                messageKey = UnityUtils.getTranslation("gameplay/faultBlockOut");
+                message = UnityUtils.getTranslation("gameplay/faultBlockOut");
             } else {
-                messageKey = UnityUtils.getTranslation("gameplay/faultOut");
+                message = UnityUtils.getTranslation("gameplay/faultOut");
             }
         }
 
         if (StateMachineSingleton<MatchManager>.Instance.m_bLastHitWasFromOppositeCourt) {
             StateMachineSingleton<MatchManager>.Instance.endPoint( !(StateMachineSingleton<MatchManager>.Instance.m_oLastPlayer.m_iZone == eActiveZone.Left), UnityUtils.getTranslation("gameplay/faultBallNotSaved"), eMatchMessageType.Out, 1);
         } else if (pos.x < 0) {
-			StateMachineSingleton<MatchManager>.Instance.endPoint( !inLimits && lastZone == eActiveZone.Right, messageKey, eMatchMessageType.Out, 1 );
+			StateMachineSingleton<MatchManager>.Instance.endPoint( !inLimits && lastZone == eActiveZone.Right, message, eMatchMessageType.Out, 1 );
 		}
 		else {			
-            StateMachineSingleton<MatchManager>.Instance.endPoint( inLimits || (!inLimits && lastZone == eActiveZone.Right), messageKey, eMatchMessageType.Out, 1 );
+            StateMachineSingleton<MatchManager>.Instance.endPoint( inLimits || (!inLimits && lastZone == eActiveZone.Right), message, eMatchMessageType.Out, 1 );
 		}
 	}
 }

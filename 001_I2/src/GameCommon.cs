@@ -214,10 +214,10 @@ public class GameCommon : SceneSingleton<GameCommon> {
 
     //return true if we are playing the final of the tournament
     public bool IsTournamentFinal() {
-        int resulting = SceneSingleton<GameCommon>.Instance.GetTournamentResults().Count;
-        int halfTeams = SceneSingleton<GameCommon>.Instance.m_tournamentTeamCount-2;
+        int playedMatches = SceneSingleton<GameCommon>.Instance.GetTournamentResults().Count;
+        int matchesBeforeFinal = SceneSingleton<GameCommon>.Instance.m_tournamentTeamCount-2;
 
-        return resulting == halfTeams;
+        return playedMatches == matchesBeforeFinal;
     }
 
     public void SetTournamentPlayerCount(float value) {

@@ -28,12 +28,12 @@ public static class GameUtils
         return UnityUtils.isBetween(_vPosition.x, -vCourtHalfSize.x, vCourtHalfSize.x) && UnityUtils.isBetween(_vPosition.y, -vCourtHalfSize.y, vCourtHalfSize.y);
     }
 
-    public static bool isPositionInsideVerticalCourt(float _vZPos, float _fVerticalAdded)
+    public static bool isPositionInsideVerticalCourt(float _fZPos, float _fVerticalAdded)
     {
         // Only the width is tested, widened on each side by _fVerticalAdded; a width of 8 with 1
         // added gives the range -5 to 5.
         float fCourtHalfZ = StateMachineSingleton<MatchManager>.Instance.m_vFieldSize.y * 0.5f + _fVerticalAdded;
-        return UnityUtils.isBetween(_vZPos, -fCourtHalfZ, fCourtHalfZ);
+        return UnityUtils.isBetween(_fZPos, -fCourtHalfZ, fCourtHalfZ);
     }
 
     public static Vector3 getPositionWithinPlayableZone(Vector3 _vCurrent)

@@ -30,11 +30,11 @@ public class HitBallBase : PlayerTimedEvent
 
         m_oBall.changeGlobalState("move");
 
-        bool isServe = true;
+        bool bCrossesNet = true;
         if (m_oBallTarget.transform.position.x < 0 && m_oBall.m_iZone == eActiveZone.Left ||
             m_oBallTarget.transform.position.x >= 0 && m_oBall.m_iZone == eActiveZone.Right)
         {
-            isServe = false;
+            bCrossesNet = false;
         }
 
         Vector3 vTarget;
@@ -68,7 +68,7 @@ public class HitBallBase : PlayerTimedEvent
         m_oPlayer.m_vShotDirection.setValue(UnityUtils.toVector2xz((vTarget - m_oPlayer.transform.position).normalized));
 
         StateMachineSingleton<MatchManager>.Instance.hitBall(m_oPlayer, false, false, false);
-        m_oBall.hit(isServe, false);
+        m_oBall.hit(bCrossesNet, false);
 
         if (m_fFreezeTime > 0)
             StatesManager.Instance.freezeGame(m_fFreezeTime, 0f);

@@ -30,17 +30,17 @@ public class HitBallTutorial : TimedEvent
 		m_oBall.changeGlobalState("move");
 		m_oBallTarget.m_fFlyTime = m_fFlyTime;
 		
-		bool isSaveda = true;
+		bool crossesNet = true;
 		if( ((m_oBallTarget.transform.position.x < 0.0f) && (m_oBall.m_iZone == eActiveZone.Left))
 			|| ((m_oBallTarget.transform.position.x >= 0.0f) && (m_oBall.m_iZone == eActiveZone.Right)) )
 		{
-			isSaveda = false;
+			crossesNet = false;
 		}
 		
 		Vector3 targetPosition = Vector3.zero;
 		var referencia = (UnityUtils.toVector2xz (m_oBall.m_vVelocity)).magnitude;
 		var multiplier = StateMachineSingleton<MatchManager>.Instance.m_oSpeedToMultiplier.Evaluate (referencia);
-		if(isSaveda)
+		if(crossesNet)
 		{
 			targetPosition = m_oBallTarget.calculatePosition (new Vector2 (6.0f, 8.0f) * multiplier);
 		}
@@ -73,7 +73,7 @@ public class HitBallTutorial : TimedEvent
 		
 		m_oBall.m_iPredictedZone = (targetPosition.x < 0)?eActiveZone.Left:eActiveZone.Right;
 
-		m_oBall.hit(isSaveda, false);
+		m_oBall.hit(crossesNet, false);
 
 		StateMachineSingleton<MatchManager>.Instance.m_oLastPlayer = m_oPlayer;
 		StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget = m_oBallTarget;

@@ -18,18 +18,18 @@ public class OutOfNetChecker : StateBehavior
         eActiveZone team = lastPlayer.m_iZone;
 
         m_bCheckLeftOrRight = (team != eActiveZone.Left);
-        var ballIsOnOtherSide = GameBox.m_oBall.transform.position.x < 0;
-        if (m_bCheckLeftOrRight && !m_bLastLeftOrRight && ballIsOnOtherSide || !m_bCheckLeftOrRight && m_bLastLeftOrRight && !ballIsOnOtherSide)
+        var ballIsOnLeftSide = GameBox.m_oBall.transform.position.x < 0;
+        if (m_bCheckLeftOrRight && !m_bLastLeftOrRight && ballIsOnLeftSide || !m_bCheckLeftOrRight && m_bLastLeftOrRight && !ballIsOnLeftSide)
         {
             if (GameUtils.isPositionInsideCourt(UnityUtils.toVector2xz(StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vOrigin)))
             {
-                m_bLastLeftOrRight = ballIsOnOtherSide;
+                m_bLastLeftOrRight = ballIsOnLeftSide;
                 return;
             }
 
             if (!GameUtils.ballFallsInsidePitch(StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_fLandDistanceToBorder, 0.8f))
             {
-                m_bLastLeftOrRight = ballIsOnOtherSide;
+                m_bLastLeftOrRight = ballIsOnLeftSide;
                 return;
             }
 
@@ -37,17 +37,17 @@ public class OutOfNetChecker : StateBehavior
                 StateMachineSingleton<MatchManager>.Instance.endPoint((team != eActiveZone.Left), UnityUtils.getTranslation("gameplay/faultCrossingSpace"), eMatchMessageType.SamePlayer, 1);
         }
 
-        bool bOriginIsRightSide = StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vOrigin.x < 0;
-        bool bTargetIsRightSide = StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vGroundHitPosition.x < 0;
+        bool bOriginIsLeftSide = StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vOrigin.x < 0;
+        bool bTargetIsLeftSide = StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vGroundHitPosition.x < 0;
 
-        if (team == eActiveZone.Left && !bOriginIsRightSide && !bTargetIsRightSide ||
-            team == eActiveZone.Right && bOriginIsRightSide && bTargetIsRightSide)
+        if (team == eActiveZone.Left && !bOriginIsLeftSide && !bTargetIsLeftSide ||
+            team == eActiveZone.Right && bOriginIsLeftSide && bTargetIsLeftSide)
         {
             if (!isZInNetBounds(StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vOrigin) && !StateMachineSingleton<MatchManager>.Instance.m_bEndPoint.getValue())
                 StateMachineSingleton<MatchManager>.Instance.endPoint((team != eActiveZone.Left), UnityUtils.getTranslation("gameplay/faultCrossingSpace"), eMatchMessageType.SamePlayer, 1);
         }
 
-        m_bLastLeftOrRight = ballIsOnOtherSide;
+        m_bLastLeftOrRight = ballIsOnLeftSide;
     }
 
     bool isZInNetBounds(Vector3 _vPosition)

@@ -115,10 +115,9 @@ public class ParabolaCalculator : MonoBehaviour
 
 	public Vector3 getPositionAtTime(float fTime)
 	{
-		Vector3 temp = Vector3.zero;
-		temp.y = gravity;
-		Vector3 aleat = m_vInitPos + m_vSpeed*fTime + 0.5f*temp*fTime*fTime;
-		return aleat;
+		Vector3 vGravity = Vector3.zero;
+		vGravity.y = gravity;
+		return m_vInitPos + m_vSpeed*fTime + 0.5f*vGravity*fTime*fTime;
 	}
 
 	public virtual void updatePredictionStep(float dt)

@@ -27,11 +27,11 @@ public static class ParabolaUtils
 		fG.y += _fGravity;                                      // add gravity
 		fG += _vWind * _fFrictionMass;                          // add wind
 
-        float fMss = Mathf.Exp( -_fFrictionMass * fTime ) - 1;
-        Vector3 v = ( fG * _fMass * ( _fMass * fMss / _fFriction + fTime ) / _fFriction );
-        float num = _fMass * fMss / _fFriction;
+        float fTermX = Mathf.Exp( -_fFrictionMass * fTime ) - 1;
+        Vector3 vTermAX = ( fG * _fMass * ( _fMass * fTermX / _fFriction + fTime ) / _fFriction );
+        float fTermVX = _fMass * fTermX / _fFriction;
 
-        Vector3 vInitialVelocity = ( v + _vOrigin - _vTarget ) / num;
+        Vector3 vInitialVelocity = ( vTermAX + _vOrigin - _vTarget ) / fTermVX;
 		return vInitialVelocity;
 	}
 

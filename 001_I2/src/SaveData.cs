@@ -149,13 +149,13 @@ public class SaveData : AutoSerializableData
 		InitRemaps (index);
 	}
 
-	public void InitRemaps (int a)
+	public void InitRemaps (int slotIndex)
 	{
-			m_savedSlots [a].m_controllerRemapped = new bool [2];
-				m_savedSlots [a].m_remapHit = new int [2];
-				m_savedSlots [a].m_remapPass = new int [2];
-				m_savedSlots [a].m_remapAlt = new int [2];
-				m_savedSlots [a].m_remapjump = new int [2];
+			m_savedSlots [slotIndex].m_controllerRemapped = new bool [2];
+				m_savedSlots [slotIndex].m_remapHit = new int [2];
+				m_savedSlots [slotIndex].m_remapPass = new int [2];
+				m_savedSlots [slotIndex].m_remapAlt = new int [2];
+				m_savedSlots [slotIndex].m_remapjump = new int [2];
 	}
 
 	/// <summary>

@@ -163,7 +163,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
             bool playSelected = true;
             // Compared at the end so the move sound plays only when the cursor moved; page changes
             // that keep the cursor index are silent.
-            int lastx = m_cursorIndex;
+            int lastCursorIndex = m_cursorIndex;
             if (m_updateAfterEnable)
             {
                 m_updateAfterEnable = false;
@@ -278,7 +278,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
                 m_avatarNames[m_currentPlayer].text = m_allNames[index];
             }
 
-            if(lastx != m_cursorIndex)
+            if(lastCursorIndex != m_cursorIndex)
             {
                 AudioHelper.PlayUIMoveWeak();
             }

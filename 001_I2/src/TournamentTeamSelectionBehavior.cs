@@ -234,25 +234,25 @@ public class TournamentTeamSelectionBehavior : StateBehavior {
 	void PlayerCancelled() {
 		m_currentSlot--;
 
-		int lSlot = SceneSingleton<GameCommon>.Instance.GetTournamentTeamSlot( m_currentSlot );
+		int lPlayer = SceneSingleton<GameCommon>.Instance.GetTournamentTeamSlot( m_currentSlot );
 
 		if( m_currentSlot+1 == m_playerCount ) {
 			m_playerMarker.gameObject.SetActive( true );
 			SetContinueEnabled( false );
 		}
 
-		m_currentPlayer = lSlot;
+		m_currentPlayer = lPlayer;
 		m_animators[m_currentPlayer].Play( m_animationSelecting );
-		m_playerInTeamFlags[lSlot] = false;
+		m_playerInTeamFlags[lPlayer] = false;
 
 		if( SceneSingleton<GameCommon>.Instance.m_tournamentTeamCount == 4 ) {
-			UnityUtils.SetValues( m_players[lSlot], m_playersWaiting8[lSlot] );
-			m_playerNames[lSlot].SetParent( m_playerNamesWaiting8[lSlot], false );
+			UnityUtils.SetValues( m_players[lPlayer], m_playersWaiting8[lPlayer] );
+			m_playerNames[lPlayer].SetParent( m_playerNamesWaiting8[lPlayer], false );
 
 			m_shadows8[m_currentSlot].SetActive( true );
 		} else {
-			UnityUtils.SetValues( m_players[lSlot], m_playersWaiting16[lSlot] );
-			m_playerNames[lSlot].SetParent( m_playerNamesWaiting16[lSlot], false );
+			UnityUtils.SetValues( m_players[lPlayer], m_playersWaiting16[lPlayer] );
+			m_playerNames[lPlayer].SetParent( m_playerNamesWaiting16[lPlayer], false );
 
 			m_shadows16[m_currentSlot].SetActive( true );
 		}

@@ -84,59 +84,59 @@ public class TournamentVSBehavior : StateBehavior {
                 if (m_slotInController[i] == -1) {
                     continue;
                 }
-                int teamIndex = m_slotInController[i];
+                int slot = m_slotInController[i];
                 if (m_remappers[i].IsRemapping()) {
                     m_remappers[i].Update();
                 } else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UICancel")) {
                     // Player want to leave the team
-                    if (m_confirmedSlots[teamIndex] == i) {
+                    if (m_confirmedSlots[slot] == i) {
                         // Unconfirm choice
-                        m_confirmedSlots[teamIndex] = -1;
+                        m_confirmedSlots[slot] = -1;
                         SceneSingleton<TournamentUI>.Instance.ShowVSContinueButton(false);
-                        SceneSingleton<TournamentUI>.Instance.SetPlayerConfirmed(i, teamIndex, false);
+                        SceneSingleton<TournamentUI>.Instance.SetPlayerConfirmed(i, slot, false);
                         canFinishVSScreen = false;
-                        SceneSingleton<TournamentUI>.Instance.m_customControllers[teamIndex].SetActive(false);
+                        SceneSingleton<TournamentUI>.Instance.m_customControllers[slot].SetActive(false);
                     } else {
                         // Unsuscribe
                         m_joinedPlayerCount--;
                         SceneSingleton<RewiredManager>.Instance.PlayerLeaves(i);
                         SceneSingleton<RewiredManager>.Instance.AllowPlayerJoining(true);
-                        SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, teamIndex, false);
+                        SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, slot, false);
                         m_slotInController[i] = -1;
-                        m_controllersInSlot[teamIndex].Remove(i);
+                        m_controllersInSlot[slot].Remove(i);
                     }
-                } else if (m_confirmedSlots[teamIndex] != i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UILeft")) {
+                } else if (m_confirmedSlots[slot] != i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UILeft")) {
                     // Move positions
-                    m_controllersInSlot[teamIndex].Remove(i);
-                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, teamIndex, false);
-                    int newTeamIndex = (teamIndex - 1 + 4) % 4;
-                    m_controllersInSlot[newTeamIndex].Add(i);
-                    m_slotInController[i] = newTeamIndex;
-                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, newTeamIndex, true, m_isHuman[newTeamIndex] && m_confirmedSlots[newTeamIndex] == -1);
-                } else if (m_confirmedSlots[teamIndex] != i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRight")) {
+                    m_controllersInSlot[slot].Remove(i);
+                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, slot, false);
+                    int newSlot = (slot - 1 + 4) % 4;
+                    m_controllersInSlot[newSlot].Add(i);
+                    m_slotInController[i] = newSlot;
+                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, newSlot, true, m_isHuman[newSlot] && m_confirmedSlots[newSlot] == -1);
+                } else if (m_confirmedSlots[slot] != i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRight")) {
                     // Move positions
-                    m_controllersInSlot[teamIndex].Remove(i);
-                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, teamIndex, false);
-                    int newTeamIndex = (teamIndex + 1) % 4;
-                    m_controllersInSlot[newTeamIndex].Add(i);
-                    m_slotInController[i] = newTeamIndex;
-                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, newTeamIndex, true, m_isHuman[newTeamIndex] && m_confirmedSlots[newTeamIndex] == -1);
+                    m_controllersInSlot[slot].Remove(i);
+                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, slot, false);
+                    int newSlot = (slot + 1) % 4;
+                    m_controllersInSlot[newSlot].Add(i);
+                    m_slotInController[i] = newSlot;
+                    SceneSingleton<TournamentUI>.Instance.SetControllerInSlot(i, newSlot, true, m_isHuman[newSlot] && m_confirmedSlots[newSlot] == -1);
                 } else if(SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UISubmit")) {
                     if(canFinishVSScreen && !isRemapping) {
                         // Change state
                         Next();
-                    } else if (m_isHuman[teamIndex] && m_confirmedSlots[teamIndex] == -1) {
+                    } else if (m_isHuman[slot] && m_confirmedSlots[slot] == -1) {
                         // Confirm
-                        m_confirmedSlots[teamIndex] = i;
-                        SceneSingleton<TournamentUI>.Instance.SetPlayerConfirmed(i, teamIndex, true);
-                        int controllerSlot = SceneSingleton<GameCommon>.Instance.GetTournamentTeamSlot(SceneSingleton<GameCommon>.Instance.GetTeamInMatch(m_currentMatchIndex, teamIndex / 2) * 2 + teamIndex % 2);
-                        m_remappers[i].Setup(i, eGameMode.Tournament, SceneSingleton<TournamentUI>.Instance.m_remapScreens[teamIndex], SceneSingleton<TournamentUI>.Instance.m_remapTexts[teamIndex], SceneSingleton<TournamentUI>.Instance.m_customControllers[teamIndex], controllerSlot);
+                        m_confirmedSlots[slot] = i;
+                        SceneSingleton<TournamentUI>.Instance.SetPlayerConfirmed(i, slot, true);
+                        int controllerSlot = SceneSingleton<GameCommon>.Instance.GetTournamentTeamSlot(SceneSingleton<GameCommon>.Instance.GetTeamInMatch(m_currentMatchIndex, slot / 2) * 2 + slot % 2);
+                        m_remappers[i].Setup(i, eGameMode.Tournament, SceneSingleton<TournamentUI>.Instance.m_remapScreens[slot], SceneSingleton<TournamentUI>.Instance.m_remapTexts[slot], SceneSingleton<TournamentUI>.Instance.m_customControllers[slot], controllerSlot);
                         // Personalized control indicator
                         if (m_remappers[i].IsControlRemapped()) {
-                            SceneSingleton<TournamentUI>.Instance.m_customControllers[teamIndex].SetActive(true);
+                            SceneSingleton<TournamentUI>.Instance.m_customControllers[slot].SetActive(true);
                         }
                     }
-                } else if(m_confirmedSlots[teamIndex] == i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRandom")) {
+                } else if(m_confirmedSlots[slot] == i && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRandom")) {
                     // Disable control remap
                     if (m_remappers[i].IsControlRemapped()) {
                         m_remappers[i].ResetRemap();
