@@ -185,17 +185,17 @@ public static class AIUtils {
 		}
 	}
 	public static void performHitPassAlt(PlayerEntity _oPlayer, int _iMove, float _fReactionTime = -1) {
-		float fEarlyHitAt = (float)_oPlayer.m_oStats.m_fAIEarlyHitAt1;
+		float fEarlyHitAt = _oPlayer.m_oStats.m_fAIEarlyHitAt1;
 		if (_oPlayer.m_iZone != GameUtils.getZoneOfPosition(StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget.m_vDiveHitPosition)) {
 			fEarlyHitAt = 0;
 		} else if (_iMove == StateMachineSingleton<MatchManager>.Instance.m_iMaxHitsPerZone - 2) {
-			fEarlyHitAt = (float)_oPlayer.m_oStats.m_fAIEarlyHitAt2;
+			fEarlyHitAt = _oPlayer.m_oStats.m_fAIEarlyHitAt2;
 		} else if (_iMove >= StateMachineSingleton<MatchManager>.Instance.m_iMaxHitsPerZone - 1) {
 			fEarlyHitAt = 1;
 		}
 		float fReactionTime = (_fReactionTime < 0)? _oPlayer.getReactionTime(0) : _fReactionTime;
 		if (Random.value < fEarlyHitAt) {
-			if (Random.value < (float)_oPlayer.m_oStats.m_fAIShotAlt) {
+			if (Random.value < _oPlayer.m_oStats.m_fAIShotAlt) {
 				_oPlayer.m_iHitType = eHitType.Alt;
 				if (SceneSingleton<SuperBlastManager>.Instance.m_abFlags[(int)eSuperBlast.Icy]) {
 					SceneSingleton<SuperBlastManager>.Instance.toIcyMoveBall(_oPlayer, fReactionTime, StateMachineSingleton<MatchManager>.Instance.m_oLastBallTarget);
@@ -303,7 +303,6 @@ public static class AIUtils {
 			iZone = _aoOpponents[0].m_iZone;
 		}
 		eActiveZone iOtherZone = GameUtils.getOtherZone(iZone);
-		Vector3 vTarget = Vector3.zero;
 		int iSelection = 0;
 		if (Random.value > 0.2f) {
 			while (true) {

@@ -495,8 +495,7 @@ public class Avatar : MonoBehaviour
             {
                 if (m_controlValuesDict.ContainsKey(name))
                 {
-                    ControlValue cValue = m_controlValuesDict[name];
-                    return cValue.fValue;
+                    return m_controlValuesDict[name].fValue;
                 }
                 return Mathf.InverseLerp(control.range.x, control.range.y, 0f);
             }
@@ -526,8 +525,7 @@ public class Avatar : MonoBehaviour
             {
                 if (m_controlValuesDict.ContainsKey(name))
                 {
-                    ControlValue cValue = m_controlValuesDict[name];
-                    return cValue.fValue;
+                    return m_controlValuesDict[name].fValue;
                 }
                 return Mathf.InverseLerp(control.range.x, control.range.y, 0f);
             }
@@ -549,8 +547,7 @@ public class Avatar : MonoBehaviour
             default:
                 if (m_controlValuesDict.ContainsKey(name))
                 {
-                    ControlValue cValue = m_controlValuesDict[name];
-                    return cValue.fValue;
+                    return m_controlValuesDict[name].fValue;
                 }
                 return 0f;
         }
@@ -725,8 +722,7 @@ public class Avatar : MonoBehaviour
 
         if(!animated)
         {
-            var onAvatarLoaded = OnAvatarLoaded;
-            if(onAvatarLoaded != null) OnAvatarLoaded();
+            if(OnAvatarLoaded != null) OnAvatarLoaded();
         }
 
         RevertScale();
@@ -777,8 +773,7 @@ public class Avatar : MonoBehaviour
             if (absValue >= 1.0f)
             {
                 isMorphing = false;
-                var onAvatarLoaded = OnAvatarLoaded;
-                if (onAvatarLoaded != null) OnAvatarLoaded();
+                if (OnAvatarLoaded != null) OnAvatarLoaded();
             }
 
             RevertScale();

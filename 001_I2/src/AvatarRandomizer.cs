@@ -113,15 +113,13 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer>
 			{
 				if (UnityEngine.Random.Range(0.0f, 1.0f) < beardVsMoustacheProb) // if has beard
 				{
-					var btm = new Avatar.ControlValue(beardControl, GetRandomAsset(beardControl, true));
-					values.Add(btm);
+					values.Add(new Avatar.ControlValue(beardControl, GetRandomAsset(beardControl, true)));
 					values.Add(new Avatar.ControlValue(moustacheControl, string.Empty));
 
 				}
 				else // MOUSTACHE
 				{
-					var btm = new Avatar.ControlValue(moustacheControl, GetRandomAsset(moustacheControl, true));
-					values.Add(btm);
+					values.Add(new Avatar.ControlValue(moustacheControl, GetRandomAsset(moustacheControl, true)));
 					values.Add(new Avatar.ControlValue(beardControl, string.Empty));
 				}
 			}

@@ -460,7 +460,7 @@ public class CharacterSelectionTournamentBehavior : StateBehavior {
 
 	private void ReadAllAvatars() {
 		SceneSingleton<AvatarManager>.Instance.GetAllAvatars( ref m_allAvatars, ref m_allNames );
-		m_numPages = Mathf.CeilToInt( (float)m_allNames.Count / (float)( m_maxRows * m_maxCols ) );
+		m_numPages = Mathf.CeilToInt( (float)m_allNames.Count / ( m_maxRows * m_maxCols ) );
 	}
 
 	private void FillButtons( int page ) {

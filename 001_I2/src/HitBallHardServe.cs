@@ -30,7 +30,7 @@ public class HitBallHardServe : HitBallBase
                 break;
         }
 
-        Vector3 vPlayerShoulders = m_oOwner.transform.position + Vector3.up * (float)m_fTorsoHeight;
+        Vector3 vPlayerShoulders = m_oOwner.transform.position + Vector3.up * m_fTorsoHeight;
         float fBallDistanceToPlayerShoulders = UnityUtils.distance(vPlayerShoulders, GameBox.m_oBall.transform.position);
         float fAddedSpeed = UnityUtils.applyPercentageProgressionToRange(m_fAirHitRange.getValue(), 0, fBallDistanceToPlayerShoulders, m_vAddedSuperSpeedRange.getValue().x, m_vAddedSuperSpeedRange.getValue().y);
 

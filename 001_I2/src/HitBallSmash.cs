@@ -39,7 +39,7 @@ public class HitBallSmash : HitBallBase
                 break;
         }
 
-        Vector3 vPlayerShoulders = m_oOwner.transform.position + Vector3.up * (float)m_fTorsoHeight;
+        Vector3 vPlayerShoulders = m_oOwner.transform.position + Vector3.up * m_fTorsoHeight;
         float fBallDistanceToPlayerShoulders = UnityUtils.distance(vPlayerShoulders, GameBox.m_oBall.transform.position);
 
         if (fBallDistanceToPlayerShoulders < (GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue()))

@@ -38,8 +38,7 @@ public class HitBallTutorial : TimedEvent
 		}
 		
 		Vector3 targetPosition = Vector3.zero;
-		var referencia = (UnityUtils.toVector2xz (m_oBall.m_vVelocity)).magnitude;
-		var multiplier = StateMachineSingleton<MatchManager>.Instance.m_oSpeedToMultiplier.Evaluate (referencia);
+		var multiplier = StateMachineSingleton<MatchManager>.Instance.m_oSpeedToMultiplier.Evaluate (UnityUtils.toVector2xz (m_oBall.m_vVelocity).magnitude);
 		if(crossesNet)
 		{
 			targetPosition = m_oBallTarget.calculatePosition (new Vector2 (6.0f, 8.0f) * multiplier);

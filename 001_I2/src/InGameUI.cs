@@ -180,7 +180,7 @@ public class InGameUI : SceneSingleton<InGameUI>
 	{
 		m_keptMessage.m_text.text = text;
 		Vector3 pos = m_keptMessage.m_gameObject.transform.position;
-		pos.x = side == KeptMessageSide.Center ? 0.0f : ((int)side == 0 ? -0.1f : 0.1f);
+		pos.x = side == KeptMessageSide.Center ? 0.0f : (side == KeptMessageSide.Left ? -0.1f : 0.1f);
 		m_keptMessage.m_gameObject.transform.position = pos;
 		m_keptMessage.m_gameObject.SetActive(true);
 	}

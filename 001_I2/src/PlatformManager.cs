@@ -23,7 +23,7 @@ public abstract class PlatformManager<T> : SceneSingleton<T> where T : MonoBehav
 	}
 	protected float m_lastSaveTime;
 	public const float TIME_BETWEEN_SAVES = 1.5f;
-	protected List<PlatformManager<T>.SaveRequest> m_saveRequests = new List<PlatformManager<T>.SaveRequest>();
+	protected List<SaveRequest> m_saveRequests = new List<SaveRequest>();
 
 	public abstract void Initialize();
 	public abstract bool IsInitialized();
@@ -42,9 +42,7 @@ public abstract class PlatformManager<T> : SceneSingleton<T> where T : MonoBehav
 
 		if (m_loadedBytes != null)
 		{
-			var lObject = UnityUtils.loadObjectFromBuffer<T1>(m_loadedBytes);
-
-			return lObject;
+			return UnityUtils.loadObjectFromBuffer<T1>(m_loadedBytes);
 		}
 
 		OnScreenLog.Add(" ERROR: No data");
@@ -53,7 +51,7 @@ public abstract class PlatformManager<T> : SceneSingleton<T> where T : MonoBehav
 
 	public void Save(System.Object _oObject, string _sFileName, bool isAvatar = false)
 	{
-		var saveRequest = default(PlatformManager<T>.SaveRequest);
+		var saveRequest = default(SaveRequest);
 
 		saveRequest.m_object = UnityUtils.getMemoryStreamOf(_oObject).ToArray();
 		saveRequest.m_filename = _sFileName;
@@ -76,7 +74,7 @@ public abstract class PlatformManager<T> : SceneSingleton<T> where T : MonoBehav
 		m_saveRequests.Add(saveRequest);
 	}
 
-	protected abstract void Save(PlatformManager<T>.SaveRequest saveRequest);
+	protected abstract void Save(SaveRequest saveRequest);
 
 	public abstract bool IsBusy();
 }

@@ -313,7 +313,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
         int y = m_cursorIndex / m_maxCols;
 
         UnityUtils.setAlpha(marker, 1.0f);
-        marker.transform.position = m_markerInitPos + new Vector3(buttonDelta.x * (float)x, buttonDelta.y * (float)y, 0f);
+        marker.transform.position = m_markerInitPos + new Vector3(buttonDelta.x * x, buttonDelta.y * y, 0f);
     }
 
     /// <summary>
@@ -455,7 +455,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
 
                 // Cell [i, j] sits i steps of buttonDelta.x and j steps of buttonDelta.y from the
                 // source button.
-                go.transform.position = sourceButton.transform.position + new Vector3(buttonDelta.x * (float)i, buttonDelta.y * (float)j, 0f);
+                go.transform.position = sourceButton.transform.position + new Vector3(buttonDelta.x * i, buttonDelta.y * j, 0f);
 
                 go.name = "Button" + i + "-" + j;
             }
@@ -481,7 +481,7 @@ public class StoryModeCharacterSelectionBehavior : StateBehavior
         SceneSingleton<AvatarManager>.Instance.GetAllAvatars(ref m_allAvatars, ref m_allNames, ref m_allAvatarTypes);
 
         // Rounded up, so with 3 by 3, 9 avatars give 1 page and 10 give 2.
-        m_numPages = Mathf.CeilToInt((float)m_allNames.Count / (float)(m_maxRows * m_maxCols));
+        m_numPages = Mathf.CeilToInt((float)m_allNames.Count / (m_maxRows * m_maxCols));
     }
 
     private void FillButtons(int page)

@@ -275,7 +275,7 @@ public class TournamentTeamSelectionBehavior : StateBehavior {
 
 	void SetContinueEnabled( bool value ) {
 		m_continueText.SetActive( value );
-		if( value && value ) {
+		if( value ) {
 			UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
 			UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject( m_continueText.GetComponentInChildren<UnityEngine.UI.Button>().gameObject );
 		}

@@ -18,10 +18,8 @@ public class TutorialBallVSNetCollision : EntityBehavior
 		bool raycast = Physics.SphereCast(m_oEntity.transform.position - m_oEntity.m_vLastIncrement, GameBox.m_fBallRadius, m_oEntity.m_vLastIncrement.normalized, out hitInfo, m_oEntity.m_vLastIncrement.magnitude, LayerManager.sceneCollisions);
 		if (raycast)
 		{
-			Vector3 intoVector = hitInfo.point;
-
 			// We must hit the ball
-			ball.transform.position = intoVector + (hitInfo.normal * GameBox.m_fBallRadius);
+			ball.transform.position = hitInfo.point + (hitInfo.normal * GameBox.m_fBallRadius);
 			
 			ball.m_vVelocity = ball.m_vVelocity.magnitude * 0.3f * hitInfo.normal;
 			
