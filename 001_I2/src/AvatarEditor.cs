@@ -347,7 +347,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
 				} else
 				{
 					AutoSaveAvatar();
-					StateMachineSingleton<LoadingManager>.Instance.LoadLevel("mainMenu");
+					StateMachineSingleton<LoadingManager>.Instance.LoadLevel(Scenes.MAINMENU);
 					SceneSingleton<EventManager>.Instance.TriggerEvent("AvatarEditorExit");
 
 					AudioHelper.PlayUIBack();

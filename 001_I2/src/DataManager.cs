@@ -9,8 +9,8 @@ public class DataManager : SceneSingleton<DataManager>
 	public void InitializeDataPaths()
 	{
 		string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments).Replace("\\", "/");
-		string saveFolder = documentsPath + "/My Games/" + "SuperVolleyBlast" + "/";
-		this.m_saveDataPath = saveFolder + "SuperVolleyBlast" + ".sav";
+		string saveFolder = documentsPath + "/My Games/" + FOLDERNAME + "/";
+		this.m_saveDataPath = saveFolder + FOLDERNAME + ".sav";
 		if (!Directory.Exists(saveFolder))
 		{
 			Directory.CreateDirectory(saveFolder);

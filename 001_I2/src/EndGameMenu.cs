@@ -22,11 +22,11 @@ public class EndGameMenu : StateBehavior {
 
     public void ContinuePressed() {
 
-        StateMachineSingleton<LoadingManager>.Instance.LoadLevel("mainMenu");
+        StateMachineSingleton<LoadingManager>.Instance.LoadLevel(Scenes.MAINMENU);
     }
 
     public void BackToMenu() {
-        StateMachineSingleton<LoadingManager>.Instance.LoadLevel("mainMenu");
+        StateMachineSingleton<LoadingManager>.Instance.LoadLevel(Scenes.MAINMENU);
     }
 
 }

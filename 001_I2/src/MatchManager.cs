@@ -1324,7 +1324,7 @@ public class MatchManager : StateMachineSingleton<MatchManager>
 
     public void LoadMainMenu()
     {
-        StateMachineSingleton<LoadingManager>.Instance.LoadLevel("mainMenu");
+        StateMachineSingleton<LoadingManager>.Instance.LoadLevel(Scenes.MAINMENU);
     }
 
     public void SetDemoPlayerNames()

@@ -26,7 +26,7 @@ public class MenuManager : SceneSingleton<MenuManager>
     /// </summary>
     public void UnloadAvatarEditor()
     {
-        StateMachineSingleton<LoadingManager>.Instance.LoadLevel("mainMenu");
+        StateMachineSingleton<LoadingManager>.Instance.LoadLevel(Scenes.MAINMENU);
     }
     /// <summary>
     /// Quit for button.

@@ -45,7 +45,7 @@ public class ParentAutoUpdater : MonoBehaviour
     void onStartLoadingScene(Scene scene)
 	{
         // A scene named exactly "loading" is skipped, so the current parent stays as it is.
-        if(scene.name == "loading")
+        if(scene.name == Scenes.LOADING)
             return;
         
         transform.parent = m_oParent;

@@ -44,21 +44,21 @@ public class TopButtons : SceneSingleton<TopButtons>
 	public void OnAssetButtonPressed() {
 		receiver.OnAssetsPressed();
 
-		currentPanel = 0;
+		currentPanel = (int)AdjustPanelType.Assets;
 		selected.transform.position = buttons[currentPanel].transform.position;
 	}
 
 	public void OnModifiersButtonPressed() {
 		receiver.OnModifiersPressed();
 
-		currentPanel = 1;
+		currentPanel = (int)AdjustPanelType.Modifiers;
 		selected.transform.position = buttons[currentPanel].transform.position;
 	}
 
 	public void OnColorsButtonPressed() {
 		receiver.OnColorsPressed();
 
-		currentPanel = 2;
+		currentPanel = (int)AdjustPanelType.Colors;
 		selected.transform.position = buttons[currentPanel].transform.position;
 	}
 
