@@ -42,9 +42,10 @@ public class HitBallSmash : HitBallBase
         Vector3 vPlayerShoulders = m_oOwner.transform.position + Vector3.up * m_fTorsoHeight;
         float fBallDistanceToPlayerShoulders = UnityUtils.distance(vPlayerShoulders, GameBox.m_oBall.transform.position);
 
-        if (fBallDistanceToPlayerShoulders < (GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue()))
+        float fSuperHitDistance = GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue();
+        if (fBallDistanceToPlayerShoulders < fSuperHitDistance)
         {
-            float fAddedSpeed = UnityUtils.applyPercentageProgressionToRange(0f, GameBox.m_oBall.hasPerfectState() ? m_fSuperHitDistanceBallPerfect.getValue() : m_fSuperHitDistance.getValue(), fBallDistanceToPlayerShoulders, m_vAddedSuperSpeedRange.getValue().y, m_vAddedSuperSpeedRange.getValue().x);
+            float fAddedSpeed = UnityUtils.applyPercentageProgressionToRange(0f, fSuperHitDistance, fBallDistanceToPlayerShoulders, m_vAddedSuperSpeedRange.getValue().y, m_vAddedSuperSpeedRange.getValue().x);
             fTargetHitSpeed += fAddedSpeed;
             GameBox.m_oBall.m_bFireEnabled = true;
             FENVERIXUtils.playEvents(m_oSuperSmash);
