@@ -19,7 +19,7 @@ public class PlatformTests
 		MenuManager.Instance.SetPointsPerSet(0);
 		DataManager.Instance.SaveGame();
 		PlatformManager<XboxOneManager> oPlatform = PlatformService.Current;
-		for (int i = 0; i < 300 && !File.Exists(Path.Combine(Application.persistentDataPath, "XboxOne", DataManager.SAVEDATA_FILENAME)); i++) TestHost.Frames(1);
+		MatchTests.FramesUntil(() => File.Exists(Path.Combine(Application.persistentDataPath, "XboxOne", DataManager.SAVEDATA_FILENAME)), 300);
 		Assert.False(oPlatform.IsBusy());
 		Assert.False(File.Exists(BootScene.SavePath));	// nothing on the PC path
 
